@@ -1,0 +1,8 @@
+namespace GameEvents {
+	/// <summary>
+	/// Quantity is a float, so walked distance can hold fractional values.
+	/// </summary>
+	public class DistanceWalked {
+		public float Quantity;
+	}
+}

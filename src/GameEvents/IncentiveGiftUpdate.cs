@@ -1,0 +1,8 @@
+namespace GameEvents {
+	/// <summary>
+	/// Quantity is a whole-number count for the incentive gift, carried as an int.
+	/// </summary>
+	public class IncentiveGiftUpdate {
+		public int Quantity;
+	}
+}

@@ -1,0 +1,303 @@
+using System;
+using UI.Popups.Controllers;
+using UI.Presenters;
+using UnityEngine;
+
+namespace UI.Controllers
+{
+    /// <summary>
+    /// Room navigation HUD: gym, kitchen, bedroom, shop and the bed upgrade purchase flow.
+    /// </summary>
+    public class HUDGameStatesViewController : HUDBaseController
+    {
+        HUDGameStatesViewPresenter _hudView;
+
+        PopupNoCoinsViewController PopupNoCoinsViewController { get; set; }
+        PopupUpgradePropViewController PopupUpgradePropViewController { get; set; }
+
+        public HUDGameStatesViewController()
+        {
+            InstantiateHud(UIPaths.KHUDGameStatesView, GUIManager.CameraType.HUDCamera);
+            _hudView = HudView as HUDGameStatesViewPresenter;
+            _hudView.InitButtons();
+
+            PopupNoCoinsViewController = PopupNoCoinsViewController.Create();
+            PopupUpgradePropViewController = PopupUpgradePropViewController.Create(false);
+            RegisterEvents();
+        }
+
+        public static HUDGameStatesViewController Create()
+        {
+            var hud = new HUDGameStatesViewController();
+            return hud;
+        }
+
+        private void RegisterEvents()
+        {
+            _hudView.OnGymButtonClickedEvent += OnGymButtonClicked;
+            _hudView.OnKitchenButtonClickedEvent += OnKitchenButtonClicked;
+            _hudView.OnShopButtonClickedEvent += OnShopButtonClicked;
+            _hudView.OnBedroomButtonClickedEvent += OnBedroomButtonClicked;
+            _hudView.OnBedroomUpgradeButtonClickedEvent += OnBedroomUpgradeButtonClicked;
+        }
+
+        private void UnregisterEvents()
+        {
+            _hudView.OnGymButtonClickedEvent -= OnGymButtonClicked;
+            _hudView.OnKitchenButtonClickedEvent -= OnKitchenButtonClicked;
+            _hudView.OnShopButtonClickedEvent -= OnShopButtonClicked;
+            _hudView.OnBedroomButtonClickedEvent -= OnBedroomButtonClicked;
+            _hudView.OnBedroomUpgradeButtonClickedEvent -= OnBedroomUpgradeButtonClicked;
+        }
+
+        public override void Uninitialize()
+        {
+            UnregisterEvents();
+        }
+
+        public override void Show()
+        {
+            // The upgrade button can only be switched off here, never on: it is cleared while the
+            // player sleeps and otherwise left as ActivateGameState set it.
+            _hudView.IsBedroomUpgradeActivate &= !MonoBehaviourSingleton<PlayerManager>.Instance.IsSleeping;
+            base.Show();
+        }
+
+        public override void Hide()
+        {
+            // The panel is reset to its expanded form on hide, so it reopens unminimized.
+            _hudView.IsGameStatesMinimize = false;
+            MonoBehaviourSingleton<GUIManager>.Instance.ActiveHUDBubbles(false);
+
+            base.Hide();
+        }
+
+        private void OnGymButtonClicked(object sender, EventArgs args)
+        {
+            MonoBehaviourSingleton<SoundManager>.Instance.PlayUI("FX/Botones 1");
+
+            // When sleeping, the state change waits for the wake-up animation's callback, and the
+            // camera is reset first so the new room starts from the default view.
+            if (MonoBehaviourSingleton<GameStateManager>.Instance.IsInState<GameStateSleep>())
+            {
+                var gs = MonoBehaviourSingleton<GameStateManager>.Instance.currentGameState as GameStateSleep;
+                gs.PlayerWakeUp(() =>
+                {
+                    MonoBehaviourSingleton<Player>.Instance.ResetCameraPosition();
+                    ChangeGameSate("GameStateGym");
+                });
+            }
+            else
+            {
+                // The transition reaction plays only on the direct path, not after waking.
+                ChangeGameSate("GameStateGym");
+                LaunchTransitionAnimation();
+            }
+        }
+
+        private void OnKitchenButtonClicked(object sender, EventArgs args)
+        {
+            MonoBehaviourSingleton<SoundManager>.Instance.PlayUI("FX/Botones 1");
+
+            if (MonoBehaviourSingleton<GameStateManager>.Instance.IsInState<GameStateSleep>())
+            {
+                var gs = MonoBehaviourSingleton<GameStateManager>.Instance.currentGameState as GameStateSleep;
+                gs.PlayerWakeUp(() =>
+                {
+                    MonoBehaviourSingleton<Player>.Instance.ResetCameraPosition();
+
+                    // A first kitchen visit from bed starts the shop tutorial in place of entering
+                    // the kitchen, and it reopens the game-states HUD on the bedroom tab.
+                    if (MonoBehaviourSingleton<TutorialManager>.Instance.CurrentTutorial == null &&
+                        !MonoBehaviourSingleton<TutorialManager>.Instance.IsShopTutorialFinished())
+                    {
+                        MonoBehaviourSingleton<TutorialManager>.Instance.CheckAndApplyShopTutorial(true, "KitchenButton");
+                        MonoBehaviourSingleton<GUIManager>.Instance.ActiveHUDGameStates(true, EGameState.Bedroom);
+                    }
+                    else
+                    {
+                        ChangeGameSate("GameStateKitchen");
+                    }
+                });
+            }
+            else
+            {
+                ChangeGameSate("GameStateKitchen");
+                LaunchTransitionAnimation();
+            }
+        }
+
+        private void OnBedroomButtonClicked(object sender, EventArgs args)
+        {
+            MonoBehaviourSingleton<SoundManager>.Instance.PlayUI("FX/Botones 1");
+            ChangeGameSate("GameStateBedroom");
+            LaunchTransitionAnimation();
+        }
+        
+        private void OnShopButtonClicked(object sender, EventArgs args)
+        {
+            MonoBehaviourSingleton<SoundManager>.Instance.PlayUI("FX/Botones 1");
+            MonoBehaviourSingleton<GUIManager>.Instance.ActivePopupShop(true, EShopState.Food);
+        }
+
+        private void OnBedroomUpgradeButtonClicked(object sender, EventArgs args)
+        {
+            // The bed upgrade is modelled as the sleep activity; the next prop level is current
+            // level + 1, e.g. level 2 offers the level-3 prop.
+            ActivityDataModel activityData = MonoBehaviourSingleton<ActivityManager>.Instance.GetActivity("com.fitthefat2.activity_sleep");
+            uint levelActivity = MonoBehaviourSingleton<ActivityManager>.Instance.GetActivityLevel(activityData.ItemId);
+            PropDataModel nextLevelActivity = activityData.GetPropData(levelActivity + 1);
+
+            PopupUpgradePropViewController.SetActivity(activityData, nextLevelActivity);
+            PopupUpgradePropViewController.ShowView();
+            // A new lambda is attached on every click, so repeated opens stack handlers and one
+            // press can start several purchases.
+            PopupUpgradePropViewController.PopupUpgradePropView.UnlockNowButton.ButtonClicked += (s, e) => OnUpgradeActivityButtonClicked(activityData, nextLevelActivity);
+        }
+
+        private void OnUpgradeActivityButtonClicked(ActivityDataModel activityData, PropDataModel nextLevelActivity)
+        {
+            // This removal builds a fresh lambda instance, so it matches nothing and detaches no
+            // handler.
+            PopupUpgradePropViewController.PopupUpgradePropView.UnlockNowButton.ButtonClicked -= (s, e) => OnUpgradeActivityButtonClicked(activityData, nextLevelActivity);
+            uint cpl = MonoBehaviourSingleton<ActivityManager>.Instance.GetCoinsActivityCPL(activityData.ItemId, nextLevelActivity);
+
+            // Price is compared against coins held; an equal amount is enough.
+            if (cpl <= MonoBehaviourSingleton<InventoryManager>.Instance.Coins)
+            {
+                // The progress window blocks input until the purchase callback hides it on both
+                // outcomes.
+                MonoBehaviourSingleton<GUIManager>.Instance.ShowProgressWindow(GUIManager.ProgressType.AddToInventory);
+                
+                nextLevelActivity.PurchaseDiscounted(cpl, "CPL Discount Purchase", delegate(bool success, string errorMessage)
+                {
+                    MonoBehaviourSingleton<GUIManager>.Instance.HideProgressWindow();
+
+                    if (success)
+                    {
+                        uint newLevel = MonoBehaviourSingleton<ActivityManager>.Instance.GetActivityLevel(activityData.ItemId);
+                        // The upgrade button stays only while the new level is below the maximum,
+                        // e.g. reaching the max level hides it.
+                        _hudView.IsBedroomUpgradeActivate = newLevel < MonoBehaviourSingleton<ActivityManager>.Instance.MaxActivityLevel;
+
+                        // BedBought is raised only on success so listeners can refresh the bed.
+                        MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.BedBought());
+                    }
+                    else
+                    {
+                        MonoBehaviourSingleton<GUIManager>.Instance.ShowError(
+                            false,
+                            MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$shop.purchase.error.text"),
+                            null,
+                            null,
+                            null);
+                    }
+                });
+            }
+            else
+            {
+                // With too few coins the popup is told the required price; its skip-video button
+                // reruns this purchase attempt.
+                PopupNoCoinsViewController.Init(cpl);
+                PopupNoCoinsViewController.ShowView();
+                PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked -= (s, e) => OnUpgradeActivityButtonClicked(activityData, nextLevelActivity);
+                PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked += (s, e) => OnUpgradeActivityButtonClicked(activityData, nextLevelActivity);
+            }
+        }
+
+        private void InstantiateFx(Vector3 position, string fxName)
+        {
+            var loadeed = UnityEngine.Object.Instantiate(Resources.Load(fxName)) as GameObject;
+            loadeed.transform.position = position;
+        }
+
+        /// <summary>
+        /// Per-room HUD timers, patrol and activity animation are reset before switching so nothing
+        /// carries over into the new room.
+        /// </summary>
+        private void ChangeGameSate(string gameState)
+        {
+            MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.ResetGameStateHUDTimes());
+            MonoBehaviourSingleton<Player>.Instance.CancelPatrol();
+            MonoBehaviourSingleton<Player>.Instance.animator.SetInteger(AnimationConstants.Parameters.Activity, AnimationConstants.Activity.None);
+
+            // set game state for the player
+            Type classType = Type.GetType(gameState);
+            var newGameState = Activator.CreateInstance(classType) as GameStateManager.GameState;
+            MonoBehaviourSingleton<GameStateManager>.Instance.ChangeGameState(newGameState);
+        }
+
+        public void ActivateGameState(EGameState state)
+        {
+            ActivityDataModel activityData = MonoBehaviourSingleton<ActivityManager>.Instance.GetActivity("com.fitthefat2.activity_sleep");
+            uint levelActivity = MonoBehaviourSingleton<ActivityManager>.Instance.GetActivityLevel(activityData.ItemId);
+
+            // The same max-level rule as after a purchase, reapplied whenever a room is activated.
+            _hudView.IsBedroomUpgradeActivate = levelActivity < MonoBehaviourSingleton<ActivityManager>.Instance.MaxActivityLevel;
+
+            _hudView.ActivateGameState(state);
+        }
+        
+        public EGameState CurrentGameState
+        {
+            get { return _hudView.CurrentState; }
+        }
+
+        public override GameObject GetButtonElement(UIButtonType type)
+        {
+            GameObject obj = null;
+
+            switch (type)
+            {
+                // Resolving a tutorial target also animates the panel: collapsed for the show/hide
+                // toggle, expanded for room buttons so the target is visible.
+                case UIButtonType.ShowHideButton:
+                {
+                    _hudView.PlayAnimation(false);
+                    obj = _hudView.ShowHideGameStatesButton.Button.gameObject;
+                    break;
+                }
+                
+                case UIButtonType.GymButton:
+                {
+                    _hudView.PlayAnimation(true);
+                    obj = _hudView.GymButton.Button.gameObject;
+                    break;
+                }
+                
+                case UIButtonType.KitchenButton:
+                {
+                    _hudView.PlayAnimation(true);
+                    obj = _hudView.KitchenButton.Button.gameObject;
+                    break;
+                }
+                
+                case UIButtonType.SleepButton:
+                {
+                    _hudView.PlayAnimation(true);
+                    obj = _hudView.BedroomButton.Button.gameObject;
+                    break;
+                }
+
+                case UIButtonType.ShopButton:
+                {
+                    _hudView.PlayAnimation(true);
+                    obj = _hudView.ShopButton.Button.gameObject;
+                    break;
+                }
+            }
+
+            // Unhandled button types return null without animating.
+            return obj;
+        }
+
+        private void LaunchTransitionAnimation()
+        {
+            // Stamina is a fraction; below 0.2 (20%) the transition reaction is skipped.
+            var stamina = MonoBehaviourSingleton<StatsManager>.Instance.GetPercentResource(StatDataModel.EnumStatsType.STAMINA);
+
+            if(stamina >= 0.2f)
+                MonoBehaviourSingleton<Player>.Instance.PlayReaction(AnimationConstants.Reaction.SceneTransition, false);
+        }
+    }
+}
