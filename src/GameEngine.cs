@@ -1,0 +1,68 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The boot object: it holds what the boot scene held. Its Awake adds the managers (each registers itself
+/// through AddManager in its own Awake), the GUIManager and the GameStateManager, which starts GameStateInit.
+/// </summary>
+public class GameEngine : MonoBehaviourSingleton<GameEngine>
+{
+	private readonly List<ManagerInterface> _managers = new List<ManagerInterface>();
+	private readonly EventManager _eventManager = new EventManager();
+	private readonly Dictionary<string, Coroutine> _timers = new Dictionary<string, Coroutine>();
+
+	public List<ManagerInterface> AllManagers
+	{
+		get { return _managers; }
+	}
+
+	public EventManager EventManager
+	{
+		get { return _eventManager; }
+	}
+
+	void Awake()
+	{
+		DontDestroyOnLoad(gameObject);
+		gameObject.AddComponent<UserDataManager>();
+		gameObject.AddComponent<SettingsGlobalsManager>();
+		gameObject.AddComponent<GameStateManager>();
+	}
+
+	public void AddManager(ManagerInterface manager)
+	{
+		if (!_managers.Contains(manager))
+		{
+			_managers.Add(manager);
+			Debug.LogFormat("[GameEngine] manager {0} registered", manager.GetType().Name);
+		}
+	}
+
+	/// <summary>
+	/// Calls back after the given seconds. Timers are keyed by id: starting one again restarts it with the
+	/// new callback.
+	/// </summary>
+	public void StartTimer(string id, float seconds, Action callback)
+	{
+		Coroutine running;
+		if (_timers.TryGetValue(id, out running))
+		{
+			StopCoroutine(running);
+		}
+		_timers[id] = StartCoroutine(RunTimer(id, seconds, callback));
+	}
+
+	private IEnumerator RunTimer(string id, float seconds, Action callback)
+	{
+		yield return new WaitForSeconds(seconds);
+		_timers.Remove(id);
+		callback();
+	}
+
+	public void SaveSettings()
+	{
+		MonoBehaviourSingleton<UserDataManager>.Instance.Save();
+	}
+}
