@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test boots a fresh game on the engine stand-in with a fresh data folder.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+	protected GameTest()
+	{
+		PlayerLoop.Reset();
+		Directory.CreateDirectory(DataDir);
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+	}
+
+	protected static void Boot()
+	{
+		new GameObject("GameEngine").AddComponent<GameEngine>();
+		PlayerLoop.Step(1f / 30f);
+	}
+
+	/// <summary>Quits and boots again on the same data folder.</summary>
+	protected static void Restart()
+	{
+		PlayerLoop.Quit();
+		PlayerLoop.Reset();
+		Boot();
+	}
+
+	protected static void Wait(float seconds)
+	{
+		PlayerLoop.Run(seconds);
+	}
+
+	public void Dispose()
+	{
+		PlayerLoop.Reset();
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+		try { Directory.Delete(DataDir, true); } catch (IOException) { }
+	}
+}
