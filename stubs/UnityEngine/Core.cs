@@ -93,6 +93,9 @@ namespace UnityEngine
 		public static string version { get { return "1.0"; } }
 		public static int targetFrameRate { get; set; } = 30;
 		public static bool runInBackground { get; set; }
+		public static void OpenURL(string url) { Debug.Log("[Application] OpenURL " + url); }
+		/// <summary>No process ends here: the behaviours get OnApplicationQuit, and the host decides what follows.</summary>
+		public static void Quit() { Debug.Log("[Application] Quit"); PlayerLoop.Quit(); }
 
 		/// <summary>The folder named by GAME_DATA_DIR, or one beside the program.</summary>
 		public static string persistentDataPath

@@ -112,6 +112,7 @@ namespace UnityEngine
 			foreach (var (src, dst) in pairs)
 			{
 				if (src is Transform) continue;
+				if (dst is IEngineState state) state.CopyStateFrom(src, map);
 				foreach (FieldInfo f in Serialization.SerializedFields(src.GetType()))
 				{
 					f.SetValue(dst, Remap(f.GetValue(src), f.FieldType, map));
