@@ -23,9 +23,13 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 		get { return _eventManager; }
 	}
 
+	/// <summary>The camera settings from the title data, set by PlayFabManager.</summary>
+	public CameraSettingsDataModel DefaultCameraSettings { get; set; }
+
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
+		gameObject.AddComponent<PlayFabManager>();
 		gameObject.AddComponent<UserDataManager>();
 		gameObject.AddComponent<SettingsGlobalsManager>();
 		gameObject.AddComponent<GameStateManager>();

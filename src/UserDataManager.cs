@@ -98,12 +98,12 @@ public class UserDataManager : MonoBehaviourSingleton<UserDataManager>, ManagerI
 
     /// <summary>
     /// A device without the "LocalDataAvailable" flag pulls from the server; otherwise local data
-    /// is pushed up. On the pull path, ready stays false until SyncFromServer finds server data.
+    /// is pushed up. The pull waits for the server's answer; an account with nothing to pull is new.
     /// </summary>
     public void SetupData()
     {
         if (ShouldSyncFromServer()) {
-            SyncFromServer();
+            StartCoroutine(SyncFromServerDelay());
         }
         else {
             SyncToServer();
@@ -140,7 +140,14 @@ public class UserDataManager : MonoBehaviourSingleton<UserDataManager>, ManagerI
     private IEnumerator SyncFromServerDelay()
     {
         yield return new WaitForSeconds(0.5f);
+        while (!PlayFabManager.Instance.Ready()) {
+            yield return null;
+        }
         SyncFromServer();
+        if (!ready) {
+            SetNewAccount();
+            ready = true;
+        }
         yield return null;
     }
 
@@ -169,7 +176,6 @@ public class UserDataManager : MonoBehaviourSingleton<UserDataManager>, ManagerI
 
             Debug.LogFormat("[UserDataManager] Sync Finished. {0} UserData Keys. {1} UserStatisticsData Keys", PlayFabManager.Instance.UserData.Count, PlayFabManager.Instance.UserStatisticsData.Count);
 
-            // This is the only place the pull path marks the manager ready.
             ready = true;
         }
     }
