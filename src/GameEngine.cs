@@ -26,6 +26,7 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
+		gameObject.AddComponent<UI.GUIManager>();
 		gameObject.AddComponent<UserDataManager>();
 		gameObject.AddComponent<SettingsGlobalsManager>();
 		gameObject.AddComponent<GameStateManager>();

@@ -1,4 +1,3 @@
-using UI.Popups.Models;
 using UI.Popups.Presenters;
 
 namespace UI.Popups.Controllers
