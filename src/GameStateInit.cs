@@ -76,8 +76,8 @@ public class GameStateInit : GameStateManager.GameState
 			camera.SetSettings(Player.Instance.cameraTransform,
 				GameEngine.Instance.DefaultCameraSettings);
 
-			// for now we'll denote the end of all our initilalization here
-			UI.GUIManager.Instance.HUDSplashScreenViewController.NotifyLoadFinished();
+			// the managers are ready: the game state's part of the loading bar (0.8); End marks the load finished
+			UI.GUIManager.Instance.HUDSplashScreenViewController.NotifyGameStateInit();
 
 			UI.GUIManager.Instance.CreateMainGUI();
 			UI.GUIManager.Instance.ActiveHUDThinkingBubbles(show:true);
@@ -90,6 +90,6 @@ public class GameStateInit : GameStateManager.GameState
 	
 	public override void End()
 	{
-		UI.GUIManager.Instance.HUDSplashScreenViewController.NotifyGameStateInit ();
+		UI.GUIManager.Instance.HUDSplashScreenViewController.NotifyLoadFinished ();
 	}
 }
