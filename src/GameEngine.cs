@@ -29,6 +29,7 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
+		gameObject.AddComponent<UI.GUIManager>();
 		gameObject.AddComponent<PlayFabManager>();
 		gameObject.AddComponent<UserDataManager>();
 		gameObject.AddComponent<SettingsGlobalsManager>();
