@@ -16,6 +16,11 @@ namespace Lean
 	{
 		public static event Action<LeanFinger> OnFingerDown;
 
+		internal static void Clear()
+		{
+			OnFingerDown = null;
+		}
+
 		internal static void RaiseFingerDown(LeanFinger finger)
 		{
 			Action<LeanFinger> handler = OnFingerDown;

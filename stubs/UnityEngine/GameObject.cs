@@ -154,7 +154,8 @@ namespace UnityEngine
 			if (name.Contains("/"))
 			{
 				string[] parts = name.Trim('/').Split('/');
-				foreach (GameObject root in PlayerLoop.SceneObjects().Where(g => g.transform.parent == null && g.name == parts[0]))
+				bool fromRoot = name.StartsWith("/");
+				foreach (GameObject root in PlayerLoop.SceneObjects().Where(g => (!fromRoot || g.transform.parent == null) && g.name == parts[0]))
 				{
 					Transform t = root.transform;
 					for (int i = 1; i < parts.Length && t != null; i++) t = t.Find(parts[i]);

@@ -51,7 +51,7 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			var found = new List<Object>();
+			var found = new ArrayList();
 			foreach (GameObject go in PlayerLoop.SceneObjects())
 			{
 				if (!go.activeInHierarchy) continue;
@@ -61,7 +61,7 @@ namespace UnityEngine
 					if (type.IsInstanceOfType(c)) found.Add(c);
 				}
 			}
-			return found.ToArray();
+			return (Object[])found.ToArray(type);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
@@ -113,7 +113,7 @@ namespace UnityEngine
 			{
 				if (src is Transform) continue;
 				if (dst is IEngineState state) state.CopyStateFrom(src, map);
-				foreach (FieldInfo f in Serialization.SerializedFields(src.GetType()))
+				foreach (FieldInfo f in Serialization.ClonedFields(src.GetType()))
 				{
 					f.SetValue(dst, Remap(f.GetValue(src), f.FieldType, map));
 				}
@@ -194,23 +194,36 @@ namespace UnityEngine
 	/// <summary>Which fields Unity would serialize.</summary>
 	internal static class Serialization
 	{
-		private static readonly Dictionary<Type, FieldInfo[]> _cache = new Dictionary<Type, FieldInfo[]>();
+		private static readonly Dictionary<(Type, bool), FieldInfo[]> _cache = new Dictionary<(Type, bool), FieldInfo[]>();
 
 		public static FieldInfo[] SerializedFields(Type type)
 		{
-			if (_cache.TryGetValue(type, out FieldInfo[] fields)) return fields;
+			return Fields(type, false);
+		}
+
+		/// <summary>What a clone copies: the serialized fields, and the whole state of the vendors' stand-in components.</summary>
+		public static FieldInfo[] ClonedFields(Type type)
+		{
+			return Fields(type, true);
+		}
+
+		private static FieldInfo[] Fields(Type type, bool vendorState)
+		{
+			if (_cache.TryGetValue((type, vendorState), out FieldInfo[] fields)) return fields;
 			var list = new List<FieldInfo>();
-			for (Type t = type; t != null && t != typeof(object) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+			for (Type t = type; t != null && t != typeof(object) && t.Namespace != "UnityEngine"; t = t.BaseType)
 			{
+				bool vendor = vendorState && t.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || f.Name.Contains("<")) continue;
-					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+					if (f.IsInitOnly || f.IsNotSerialized) continue;
+					if (!vendor && (f.Name.Contains("<") || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null))) continue;
+					if (vendor && typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 					list.Add(f);
 				}
 			}
 			fields = list.ToArray();
-			_cache[type] = fields;
+			_cache[(type, vendorState)] = fields;
 			return fields;
 		}
 

@@ -278,6 +278,7 @@ namespace UnityEngine
 			Time.ResetClock();
 			PlayerPrefs.Unload();
 			Resources.UnloadAll();
+			Lean.LeanTouch.Clear();
 			FrameEnded = null;
 		}
 	}
