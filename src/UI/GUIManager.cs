@@ -36,6 +36,7 @@ namespace UI
 		private readonly Dictionary<CameraType, Camera> _cameras = new Dictionary<CameraType, Camera>();
 		private readonly List<HUDBaseController> _viewControllers = new List<HUDBaseController>();
 		private readonly List<PopupErrorViewController> _errorViewControllers = new List<PopupErrorViewController>();
+		private PopupPurchaseProgressViewController _progressViewController;
 
 		/// <summary>
 		/// The camera of the main HUD, to place things on the 2D screen.
@@ -45,9 +46,12 @@ namespace UI
 			get { return _cameras[CameraType.HUDCamera]; }
 		}
 
+		public HUDSplashScreenViewController HUDSplashScreenViewController { get; private set; }
+
 		void Awake()
 		{
 			CreateCameras();
+			HUDSplashScreenViewController = HUDSplashScreenViewController.Create();
 		}
 
 		private void CreateCameras()
@@ -100,6 +104,32 @@ namespace UI
 		public void UnregisterViewController(HUDBaseController viewController)
 		{
 			_viewControllers.Remove(viewController);
+		}
+
+		/// <summary>
+		/// Covers the screen until HideProgressWindow; shown again while up, it only changes its text.
+		/// </summary>
+		public void ShowProgressWindow(ProgressType type)
+		{
+			if (_progressViewController == null)
+			{
+				_progressViewController = PopupPurchaseProgressViewController.Create();
+			}
+			if (!_progressViewController.IsShown)
+			{
+				_progressViewController.ShowView();
+				// A purchase under way cannot be dismissed.
+				_progressViewController.PopupViewPresenter.ExitButton.HideWithoutTransition();
+			}
+			_progressViewController.SetPurchaseType(type);
+		}
+
+		public void HideProgressWindow()
+		{
+			if (_progressViewController != null && _progressViewController.IsShown)
+			{
+				_progressViewController.HideView();
+			}
 		}
 
 		/// <summary>
