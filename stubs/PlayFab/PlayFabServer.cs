@@ -243,25 +243,22 @@ namespace PlayFab
 		}
 
 		/// <summary>
-		/// The receipt is Google's purchase JSON: its productId names the catalog item to grant, and each
-		/// purchase token is taken once.
+		/// The receipt is Google's purchase JSON, signed by the store (the OpenIAB stand-in): its productId
+		/// names the catalog item to grant, and each purchase token is taken once.
 		/// </summary>
 		public void ValidateGooglePlayPurchase(string receiptJson, string signature)
 		{
-			JObject receipt;
-			try
+			if (!OnePF.StoreReceipt.IsSigned(receiptJson, signature))
 			{
-				receipt = JObject.Parse(receiptJson ?? "");
+				throw new PlayFabException(PlayFabErrorCode.InvalidReceipt, "The receipt is not signed by the store");
 			}
-			catch (JsonException)
-			{
-				throw new PlayFabException(PlayFabErrorCode.InvalidReceipt, "The receipt is not JSON");
-			}
+			// The store signs only the purchase JSON it wrote.
+			JObject receipt = JObject.Parse(receiptJson);
 			string productId = (string)receipt["productId"];
 			string token = (string)receipt["purchaseToken"];
-			if (string.IsNullOrEmpty(productId) || string.IsNullOrEmpty(token) || string.IsNullOrEmpty(signature))
+			if (string.IsNullOrEmpty(productId) || string.IsNullOrEmpty(token))
 			{
-				throw new PlayFabException(PlayFabErrorCode.InvalidReceipt, "The receipt is not signed or names no product");
+				throw new PlayFabException(PlayFabErrorCode.InvalidReceipt, "The receipt names no product");
 			}
 			if (_player.RedeemedReceipts.Contains(token))
 			{
