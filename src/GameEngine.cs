@@ -32,6 +32,9 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 		gameObject.AddComponent<PlayFabManager>();
 		gameObject.AddComponent<UserDataManager>();
 		gameObject.AddComponent<SettingsGlobalsManager>();
+		gameObject.AddComponent<PaymentManager>();
+		gameObject.AddComponent<AdsManager>();
+		gameObject.AddComponent<AnalyticsManager>();
 		gameObject.AddComponent<GameStateManager>();
 	}
 

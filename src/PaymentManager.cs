@@ -78,6 +78,7 @@ public class PaymentManager : MonoBehaviourSingleton<PaymentManager>, ManagerInt
 		_storePrices = new Dictionary<string, string>();
 		_skuCurrencyCodes = new Dictionary<string, string>();
 		_skuPrices = new Dictionary<string, float>();
+		GameEngine.Instance.AddManager(this);
 	}
 	
 	private void Start()
@@ -169,9 +170,8 @@ public class PaymentManager : MonoBehaviourSingleton<PaymentManager>, ManagerInt
 	public void RestorePurchases()
 	{
 		GUIManager.Instance.ShowProgressWindow(GUIManager.ProgressType.AwardItems);
-		const string text = "[PaymentManager] Restore not available in this platform!";
-		Fabric.Crashlytics.Crashlytics.Log(text);
-		Debug.Log(text);
+		// Nothing restores on this platform: answer at once as a failed restore, which hides the window.
+		OnRestoreFailedEvent("Restore not available in this platform!");
 	}
 
 	public bool GetMarketPrice(string itemId, out string marketPrice, out string currencyCode)
@@ -273,6 +273,7 @@ public class PaymentManager : MonoBehaviourSingleton<PaymentManager>, ManagerInt
 			case SKU_COIN_MEDIUM:
 			case SKU_COIN_LARGE:
 			case SKU_COIN_XLARGE:
+			case SKU_COIN_HUGE:
 			case SKU_HUNGER1:
 			case SKU_HUNGER2:
 			case SKU_STAMINA1:
