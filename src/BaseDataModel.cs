@@ -100,6 +100,34 @@ public class BaseDataModel
 		_properties[key] = value;
 	}
 
+	/// <summary>
+	/// Stat modifiers by stat name, from entries {"Stat", "Id", "Property", "Value"}.
+	/// </summary>
+	public Dictionary<string, List<BaseStat.Modifier>> ProcessModifiers(JsonArray modifiers)
+	{
+		Dictionary<string, List<BaseStat.Modifier>> result = new Dictionary<string, List<BaseStat.Modifier>>();
+		foreach (object entry in modifiers)
+		{
+			BaseDataModel modifier = new BaseDataModel(entry as JsonObject);
+			string stat = modifier.GetProperty<string>("Stat");
+			if (string.IsNullOrEmpty(stat))
+			{
+				Debug.LogErrorFormat("[{0}] modifier names no stat: {1}", GetType().Name, JsonWrapper.SerializeObject(entry));
+				continue;
+			}
+			if (!result.ContainsKey(stat))
+			{
+				result[stat] = new List<BaseStat.Modifier>();
+			}
+			result[stat].Add(new BaseStat.Modifier {
+				id = modifier.GetProperty<string>("Id"),
+				property = modifier.GetProperty<string>("Property"),
+				value = modifier.GetProperty<float>("Value")
+			});
+		}
+		return result;
+	}
+
 	private static bool TryConvert<T>(object value, out T result)
 	{
 		if (value is T)
