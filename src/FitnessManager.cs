@@ -7,6 +7,8 @@ public class FitnessManager : MonoBehaviourSingleton<FitnessManager>, ManagerInt
 	public float AbsoluteMinWeight { get; private set; }
 	public float StartingWeight { get; private set; }
 
+	private float _lastWeight;
+
 	/// <summary>
 	/// Read from the "UnitConversion" settings on every access, never cached.
 	/// </summary>
@@ -100,6 +102,17 @@ public class FitnessManager : MonoBehaviourSingleton<FitnessManager>, ManagerInt
 		StartingWeight = 70f + 100f * FatKiloPerPoint;
 		AbsoluteMaxWeight = StartingWeight + 20f * MuscleKiloPerPoint;
 		AbsoluteMinWeight = 70f - 100f * ThinKiloPerPoint;
+
+		_lastWeight = CurrentWeight;
+		GameEngine.Instance.EventManager.AddListener<GameEvents.FitnessStatChanged>(OnFitnessStatChanged);
+	}
+
+	// Fat, thin and muscle make the weight; the loss is told in pounds.
+	private void OnFitnessStatChanged(GameEvents.FitnessStatChanged e)
+	{
+		float weight = CurrentWeight;
+		GameEngine.Instance.EventManager.Raise(new GameEvents.WeightUpdateEvent { Weight = UnitAdaptedWeight, LbsLost = (_lastWeight - weight) * 2.20462f, Delay = 0f });
+		_lastWeight = weight;
 	}
 
 	public bool Ready()

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PlayFab.Json;
-using DataModel.DataTypes;
-using DataModel.DataTypeInterfaces;
 
 /// <summary>
 /// A data model used to configs ore represent Player Levels

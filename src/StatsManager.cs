@@ -75,6 +75,8 @@ public class StatsManager : DataManagerSingleton<StatsManager, StatDataModel>, M
 				BaseStat stat = initializedData[i];
 				stat.Save();
 			}
+			// Written to disk with the list of keys to sync, whether UserDataManager saved before or not.
+			MonoBehaviourSingleton<UserDataManager>.Instance.Save();
 			Debug.LogFormat("[StatsManager] Saved Stats {0}", DateTime.Now);
 		}
 		else
@@ -278,6 +280,8 @@ public class StatsManager : DataManagerSingleton<StatsManager, StatDataModel>, M
 	
 	public void PostInitialize()
 	{
+		// The time away since the last quit, as on a resume.
+		RestoreStats();
 	}
 
 	public bool Ready()
