@@ -32,6 +32,9 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 		gameObject.AddComponent<PlayFabManager>();
 		gameObject.AddComponent<UserDataManager>();
 		gameObject.AddComponent<SettingsGlobalsManager>();
+		gameObject.AddComponent<PlayerManager>();
+		gameObject.AddComponent<StatsManager>();
+		gameObject.AddComponent<FitnessManager>();
 		gameObject.AddComponent<GameStateManager>();
 	}
 

@@ -147,6 +147,8 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>, ManagerInt
 		// Each title-data entry goes to the one that reads it: one line per manager.
 		HandOn(result.Data, "SettingsGlobals", MonoBehaviourSingleton<SettingsGlobalsManager>.Instance.SetData);
 		HandOn(result.Data, "DefaultCameraSettings", data => GameEngine.Instance.DefaultCameraSettings = new CameraSettingsDataModel(data));
+		HandOn(result.Data, "Stats", MonoBehaviourSingleton<StatsManager>.Instance.SetData);
+		HandOn(result.Data, "PlayerLevels", MonoBehaviourSingleton<PlayerManager>.Instance.SetData);
 		_titleDataLoaded = true;
 	}
 
@@ -311,6 +313,14 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>, ManagerInt
 	public void LevelUp(string[] itemsToUnlock, string[] itemsToGrant, uint coins, Action<bool, string> callback)
 	{
 		RunCloudScript("levelUp", new { ItemsToUnlock = itemsToUnlock, ItemsToGrant = itemsToGrant, Coins = coins }, callback);
+	}
+
+	/// <summary>
+	/// Adds coins earned in the game (rewards, gifts) to the player's balance.
+	/// </summary>
+	public void AddCoins(int coins, Action<bool, string> callback)
+	{
+		RunCloudScript("addCoins", new { Coins = coins }, callback);
 	}
 
 	/// <summary>

@@ -297,6 +297,11 @@ namespace PlayFab
 						GrantAll(args["ItemsToGrant"]);
 						AddCoins((int?)args["Coins"] ?? 0);
 						break;
+					case "addCoins":
+						// Coins earned in the game; the client may only add.
+						if (((int?)args["Coins"] ?? 0) < 0) throw new PlayFabException(PlayFabErrorCode.InvalidParams, "Coins to add must not be negative");
+						AddCoins((int?)args["Coins"] ?? 0);
+						break;
 					default:
 						throw new PlayFabException(PlayFabErrorCode.CloudScriptNotFound, "No Cloud Script function " + functionName);
 				}
