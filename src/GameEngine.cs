@@ -36,6 +36,9 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 		gameObject.AddComponent<PaymentManager>();
 		gameObject.AddComponent<AdsManager>();
 		gameObject.AddComponent<AnalyticsManager>();
+		gameObject.AddComponent<PlayerManager>();
+		gameObject.AddComponent<StatsManager>();
+		gameObject.AddComponent<FitnessManager>();
 		gameObject.AddComponent<GameStateManager>();
 	}
 
