@@ -5,7 +5,8 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// No controller is rebuilt: a parameter exists once set, and a layer once asked for by name
-	/// (index 0 is the base layer, weight 1; a new layer starts at weight 0).
+	/// (index 0 is the base layer, weight 1; a new layer starts at weight 0). A placeholder declares its
+	/// layers in order by the children of its child "Layers" (prefab lines such as "Model/Layers/Facial: Transform").
 	/// </summary>
 	public class Animator : Behaviour
 	{
@@ -27,6 +28,11 @@ namespace UnityEngine
 
 		public int GetLayerIndex(string layerName)
 		{
+			if (_layers.Count == 1)
+			{
+				Transform declared = transform.Find("Layers");
+				if (declared != null) foreach (Transform layer in declared) { _layers.Add(layer.name); _layerWeights.Add(0f); }
+			}
 			int i = _layers.IndexOf(layerName);
 			if (i >= 0) return i;
 			_layers.Add(layerName);

@@ -2,6 +2,7 @@
 // A .prefab file is a placeholder prefab: each line names a component type for the root ("Type") or for a
 // child ("Child/Path: Type"); an empty file is a blank object. Null serialized Component or GameObject fields
 // of a prefab's components get a child named after the field carrying that type, wired the same way.
+// A null list of serializable records gets one record per child of the child named after the field.
 // .txt, .tsv, .json and .bytes load as TextAsset; any other file loads as a blank asset of the asked type.
 using System;
 using System.Collections.Generic;
@@ -141,7 +142,7 @@ namespace UnityEngine
 				Type ft = f.FieldType;
 				if (ft == typeof(string)) { f.SetValue(c, ""); continue; }
 				if (ft.IsArray) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
-				if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
+				if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { f.SetValue(c, Records(c.gameObject, f.Name, ft)); continue; }
 				if (Serialization.IsSerializableClass(ft)) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
 				if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
 				if (chain.Contains(ft)) continue;
@@ -158,6 +159,32 @@ namespace UnityEngine
 			}
 			chain.RemoveAt(chain.Count - 1);
 		}
+
+		/// <summary>
+		/// A list of serializable records gets one record per child of the child named after the field (lines such
+		/// as "Bones/Head: Transform"): the record's enum or string fields take the child's name, its Transform or
+		/// GameObject fields the child. Without that child the list is empty.
+		/// </summary>
+		private static object Records(GameObject owner, string field, Type listType)
+		{
+			var list = (System.Collections.IList)Activator.CreateInstance(listType);
+			Type et = listType.GetGenericArguments()[0];
+			Transform holder = owner.transform.Find(field);
+			if (holder == null || !Serialization.IsSerializableClass(et)) return list;
+			foreach (Transform child in holder)
+			{
+				object record = Activator.CreateInstance(et);
+				foreach (FieldInfo rf in Serialization.SerializedFields(et))
+				{
+					if (rf.FieldType.IsEnum && Enum.TryParse(rf.FieldType, child.name, out object value)) rf.SetValue(record, value);
+					else if (rf.FieldType == typeof(string)) rf.SetValue(record, child.name);
+					else if (rf.FieldType == typeof(Transform)) rf.SetValue(record, child);
+					else if (rf.FieldType == typeof(GameObject)) rf.SetValue(record, child.gameObject);
+				}
+				list.Add(record);
+			}
+			return list;
+		}
 	}
 
 	/// <summary>Finds a type by full or simple name in every loaded assembly.</summary>
@@ -165,10 +192,14 @@ namespace UnityEngine
 	{
 		public static Type Find(string name)
 		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			// An engine type first, so "Transform" is not some other loaded assembly's Transform.
+			foreach (string fullName in new[] { name, "UnityEngine." + name })
 			{
-				Type t = a.GetType(name, false);
-				if (t != null) return t;
+				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					Type t = a.GetType(fullName, false);
+					if (t != null) return t;
+				}
 			}
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
