@@ -75,6 +75,7 @@ public class GameStateInit : GameStateManager.GameState
 			SmoothFollowCamera camera = mainCamera.GetComponentInChildren<SmoothFollowCamera>();
 			camera.SetSettings(Player.Instance.cameraTransform,
 				GameEngine.Instance.DefaultCameraSettings);
+			Debug.LogFormat("[GameStateInit] Player spawned at {0}, MainCamera following it", playerStartPos);
 
 			// for now we'll denote the end of all our initilalization here
 			UI.GUIManager.Instance.HUDSplashScreenViewController.NotifyLoadFinished();

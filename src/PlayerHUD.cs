@@ -69,8 +69,7 @@ public class PlayerHUD : MonoBehaviour, PlayerSkeletonInterface
 
     public float GetFatBlendAmount()
     {
-        // Returns 0 to 1, while Player.GetFatBlendAmount returns the same blend times 100.
-        return MonoBehaviourSingleton<Player>.Instance.FatBlend;
+        return MonoBehaviourSingleton<Player>.Instance.GetFatBlendAmount();
     }
 
     public Renderer GetMesh()
