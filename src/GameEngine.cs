@@ -32,6 +32,7 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 		gameObject.AddComponent<PlayFabManager>();
 		gameObject.AddComponent<UserDataManager>();
 		gameObject.AddComponent<SettingsGlobalsManager>();
+		gameObject.AddComponent<SoundManager>().soundPrefab = Resources.Load<GameObject>("Sound");
 		gameObject.AddComponent<GameStateManager>();
 	}
 

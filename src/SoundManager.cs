@@ -115,6 +115,8 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager> , ManagerInterf
 	public void Awake () 
   {
     MonoBehaviourSingleton<GameEngine>.Instance.AddManager(this);
+    MonoBehaviourSingleton<GameEngine>.Instance.EventManager.AddListener<GameEvents.MusicState>(OnMusicState);
+    MonoBehaviourSingleton<GameEngine>.Instance.EventManager.AddListener<GameEvents.AudioState>(OnAudioState);
   }
   //-----------------------------------------------------------------------------------------------------------
   public bool Ready()
@@ -139,7 +141,10 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager> , ManagerInterf
   //-----------------------------------------------------------------------------------------------------------
   public void PostInitialize()
   {
-   
+    // The saved settings: sounds muted when off, and the music starts now that the game is loaded.
+    MuteAllExceptUI = !MonoBehaviourSingleton<PlayerManager>.Instance.AudioEnabled;
+    if(MonoBehaviourSingleton<PlayerManager>.Instance.MusicEnabled)
+      PlayMusic(Music.Main);
   }
   //-----------------------------------------------------------------------------------------------------------
 
@@ -307,6 +312,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager> , ManagerInterf
     StopMusic();
     // Fades in over the same 0.8 s the previous track uses to fade out.
     playingMusic = InternalPlay(musicClips[theme], 1f, true, musicFadeValue, Sound.Type.Music);
+    Debug.LogFormat("[SoundManager] Playing music {0}", theme);
   }
   //-----------------------------------------------------------------------------------------------------------
   public void StopMusic()
@@ -315,6 +321,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager> , ManagerInterf
     {
       playingMusic.Stop(musicFadeValue);
       playingMusic = null;
+      Debug.Log("[SoundManager] Music stopped");
     }
   }
 
@@ -343,6 +350,24 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager> , ManagerInterf
         comp.Mute(muteExceptUI);
       }
     }
+  }
+
+  //-----------------------------------------------------------------------------------------------------------
+  void OnMusicState(GameEvents.MusicState state)
+  {
+    if(state.Enabled)
+      PlayMusic(Music.Main);
+    else
+      StopMusic();
+  }
+  //-----------------------------------------------------------------------------------------------------------
+  void OnAudioState(GameEvents.AudioState state)
+  {
+    MuteAllExceptUI = !state.Enabled;
+
+    // The music has its own setting.
+    if(playingMusic != null)
+      playingMusic.Mute(false);
   }
 
   //-----------------------------------------------------------------------------------------------------------
