@@ -39,6 +39,7 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 		gameObject.AddComponent<PlayerManager>();
 		gameObject.AddComponent<StatsManager>();
 		gameObject.AddComponent<FitnessManager>();
+		gameObject.AddComponent<SoundManager>().soundPrefab = Resources.Load<GameObject>("Sound");
 		gameObject.AddComponent<GameStateManager>();
 	}
 

@@ -75,6 +75,7 @@ public class GameStateInit : GameStateManager.GameState
 			SmoothFollowCamera camera = mainCamera.GetComponentInChildren<SmoothFollowCamera>();
 			camera.SetSettings(Player.Instance.cameraTransform,
 				GameEngine.Instance.DefaultCameraSettings);
+			Debug.LogFormat("[GameStateInit] Player spawned at {0}, MainCamera following it", playerStartPos);
 
 			// the managers are ready: the game state's part of the loading bar (0.8); End marks the load finished
 			UI.GUIManager.Instance.HUDSplashScreenViewController.NotifyGameStateInit();
