@@ -144,6 +144,18 @@ namespace PlayFab.ClientModels
 		public int? RemainingUses;
 	}
 
+	public class ConsumeItemRequest
+	{
+		public string ItemInstanceId;
+		public int ConsumeCount;
+	}
+
+	public class ConsumeItemResult
+	{
+		public string ItemInstanceId;
+		public int RemainingUses;
+	}
+
 	public class PurchaseItemRequest
 	{
 		public string ItemId;

@@ -72,6 +72,11 @@ namespace PlayFab
 			PlayFabHttp.Send(true, http => http.Server.GetInventory(), resultCallback, errorCallback);
 		}
 
+		public static void ConsumeItem(ConsumeItemRequest request, Action<ConsumeItemResult> resultCallback, Action<PlayFabError> errorCallback)
+		{
+			PlayFabHttp.Send(true, http => new ConsumeItemResult { ItemInstanceId = request.ItemInstanceId, RemainingUses = http.Server.ConsumeItem(request.ItemInstanceId, request.ConsumeCount) }, resultCallback, errorCallback);
+		}
+
 		public static void PurchaseItem(PurchaseItemRequest request, Action<PurchaseItemResult> resultCallback, Action<PlayFabError> errorCallback)
 		{
 			PlayFabHttp.Send(true, http => new PurchaseItemResult { Items = http.Server.PurchaseItem(request.ItemId, request.VirtualCurrency, request.Price) }, resultCallback, errorCallback);

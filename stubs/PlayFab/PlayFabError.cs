@@ -11,6 +11,7 @@ namespace PlayFab
 		InvalidParams = 1000,
 		AccountNotFound = 1001,
 		InsufficientFunds = 1059,
+		NoRemainingUses = 1060,
 		ItemNotFound = 1047,
 		WrongPrice = 1086,
 		NotAuthenticated = 1074,

@@ -172,6 +172,27 @@ namespace PlayFab
 				new GetUserInventoryResult { Inventory = _player.Inventory, VirtualCurrency = _player.VirtualCurrency }));
 		}
 
+		/// <summary>Takes uses of a consumable instance; one with none left leaves the inventory.</summary>
+		public int ConsumeItem(string itemInstanceId, int count)
+		{
+			ItemInstance instance = _player.Inventory.Find(i => i.ItemInstanceId == itemInstanceId);
+			if (instance == null)
+			{
+				throw new PlayFabException(PlayFabErrorCode.ItemNotFound, "No item instance " + itemInstanceId);
+			}
+			if (count <= 0 || instance.RemainingUses == null || instance.RemainingUses < count)
+			{
+				throw new PlayFabException(PlayFabErrorCode.NoRemainingUses, string.Format("{0} has {1} uses, not {2}", instance.ItemId, instance.RemainingUses, count));
+			}
+			instance.RemainingUses -= count;
+			if (instance.RemainingUses == 0)
+			{
+				_player.Inventory.Remove(instance);
+			}
+			Save();
+			return instance.RemainingUses.Value;
+		}
+
 		public List<ItemInstance> PurchaseItem(string itemId, string currency, int price)
 		{
 			CatalogItem item = FindItem(itemId);
