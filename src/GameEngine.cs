@@ -32,6 +32,13 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 		gameObject.AddComponent<PlayFabManager>();
 		gameObject.AddComponent<UserDataManager>();
 		gameObject.AddComponent<SettingsGlobalsManager>();
+		gameObject.AddComponent<FoodItemsManager>();
+		gameObject.AddComponent<PowerupItemsManager>();
+		gameObject.AddComponent<WardrobeItemsManager>();
+		gameObject.AddComponent<CoinsItemsManager>();
+		gameObject.AddComponent<SpecialPackItemsManager>();
+		gameObject.AddComponent<ActivityManager>();
+		gameObject.AddComponent<InventoryManager>();
 		gameObject.AddComponent<GameStateManager>();
 	}
 

@@ -129,6 +129,13 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>, ManagerInt
 			// Each item manager takes the items of its class: one case per manager.
 			switch (item.ItemClass)
 			{
+				case "Food": MonoBehaviourSingleton<FoodItemsManager>.Instance.AddCatalogItem(item); break;
+				case "Powerup": MonoBehaviourSingleton<PowerupItemsManager>.Instance.AddCatalogItem(item); break;
+				case "Wardrobe": MonoBehaviourSingleton<WardrobeItemsManager>.Instance.AddCatalogItem(item); break;
+				case "Coins": MonoBehaviourSingleton<CoinsItemsManager>.Instance.AddCatalogItem(item); break;
+				case "SpecialPack": MonoBehaviourSingleton<SpecialPackItemsManager>.Instance.AddCatalogItem(item); break;
+				case "Activity": MonoBehaviourSingleton<ActivityManager>.Instance.AddCatalogItem(item); break;
+				case "Prop": MonoBehaviourSingleton<ActivityManager>.Instance.AddPropCatalogItem(item); break;
 				default:
 					notTaken.Add(item.ItemClass);
 					break;
@@ -249,8 +256,21 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>, ManagerInt
 		WhenSignedIn(() => PlayFabClientAPI.GetUserInventory(new GetUserInventoryRequest(), result => {
 			Inventory = result.Inventory;
 			VirtualCurrency = result.VirtualCurrency;
+			MonoBehaviourSingleton<InventoryManager>.Instance.Refresh();
 			callback(true, null);
 		}, error => {
+			OnCallbackError(error);
+			callback(false, error.ErrorMessage);
+		}));
+	}
+
+	/// <summary>
+	/// Uses up uses of an item instance, then fetches the inventory.
+	/// </summary>
+	public void ConsumeItem(string itemInstanceId, int count, Action<bool, string> callback)
+	{
+		ConsumeItemRequest request = new ConsumeItemRequest { ItemInstanceId = itemInstanceId, ConsumeCount = count };
+		WhenSignedIn(() => PlayFabClientAPI.ConsumeItem(request, result => FetchUserInventory(callback), error => {
 			OnCallbackError(error);
 			callback(false, error.ErrorMessage);
 		}));
