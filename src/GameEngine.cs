@@ -40,6 +40,13 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 		gameObject.AddComponent<StatsManager>();
 		gameObject.AddComponent<FitnessManager>();
 		gameObject.AddComponent<SoundManager>().soundPrefab = Resources.Load<GameObject>("Sound");
+		gameObject.AddComponent<FoodItemsManager>();
+		gameObject.AddComponent<PowerupItemsManager>();
+		gameObject.AddComponent<WardrobeItemsManager>();
+		gameObject.AddComponent<CoinsItemsManager>();
+		gameObject.AddComponent<SpecialPackItemsManager>();
+		gameObject.AddComponent<ActivityManager>();
+		gameObject.AddComponent<InventoryManager>();
 		gameObject.AddComponent<GameStateManager>();
 	}
 
