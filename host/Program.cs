@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public static class Program
@@ -48,13 +49,36 @@ public static class Program
 			case "wait":
 				PlayerLoop.Run(Number(words[1]), Frame);
 				break;
+			case "option":
+				Option(words[1], words.Length > 2 ? string.Join(" ", words.Skip(2)) : null);
+				break;
 			case "quit":
 				return false;
 			default:
-				Console.WriteLine("! commands: show, tap NAME, drag NAME DX DY, wait SECONDS, quit");
+				Console.WriteLine("! commands: show, tap NAME, drag NAME DX DY, wait SECONDS, option NAME [VALUE], quit");
 				break;
 		}
 		return true;
+	}
+
+	/// <summary>Sets or reads an SROptions property, or calls its method, as the SRDebugger panel does.</summary>
+	private static void Option(string name, string value)
+	{
+		PropertyInfo property = typeof(SROptions).GetProperty(name);
+		if (property != null)
+		{
+			if (value != null)
+			{
+				property.SetValue(SROptions.Current, Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture));
+				PlayerLoop.Step(Frame);
+			}
+			Console.WriteLine(name + " = " + property.GetValue(SROptions.Current));
+			return;
+		}
+		MethodInfo method = typeof(SROptions).GetMethod(name, Type.EmptyTypes);
+		if (method == null) throw new ArgumentException("no option named " + name);
+		method.Invoke(SROptions.Current, null);
+		PlayerLoop.Step(Frame);
 	}
 
 	private static float Number(string text)
