@@ -44,7 +44,7 @@ public static class Program
 				break;
 			case "drag":
 				HostScreen.Drag(Named(words[1]), new Vector2(Number(words[2]), Number(words[3])));
-				PlayerLoop.Step(Frame);
+				PlayerLoop.Run(4 * Frame, Frame);
 				break;
 			case "wait":
 				PlayerLoop.Run(Number(words[1]), Frame);

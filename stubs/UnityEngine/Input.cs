@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input, Touch and TouchPhase: a device with no finger on its screen (taps and drags come through NGUI's UICamera.Tap/Drag).
+// Stand-in for UnityEngine.Input, Touch and TouchPhase: the only finger on the screen is the one of NGUI's UICamera.Drag (taps come as NGUI messages only).
 namespace UnityEngine
 {
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
@@ -15,10 +15,13 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		private static readonly Touch[] _none = new Touch[0];
+		private static Touch[] _touches = new Touch[0];
 
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return _none; } }
-		public static Touch GetTouch(int index) { return _none[index]; }
+		public static int touchCount { get { return _touches.Length; } }
+		public static Touch[] touches { get { return _touches; } }
+		public static Touch GetTouch(int index) { return _touches[index]; }
+
+		/// <summary>Stand-in only: the touches the screen reports from now on (UICamera.Drag's finger).</summary>
+		internal static void SetTouches(params Touch[] touches) { _touches = touches; }
 	}
 }

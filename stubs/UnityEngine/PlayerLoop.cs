@@ -279,6 +279,7 @@ namespace UnityEngine
 			PlayerPrefs.Unload();
 			Resources.UnloadAll();
 			Lean.LeanTouch.Clear();
+			Input.SetTouches();
 			FrameEnded = null;
 		}
 	}

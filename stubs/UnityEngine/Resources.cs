@@ -2,7 +2,7 @@
 // A .prefab file is a placeholder prefab: each line names a component type for the root ("Type") or for a
 // child ("Child/Path: Type"); an empty file is a blank object. Null serialized Component or GameObject fields
 // of a prefab's components get a child named after the field carrying that type, wired the same way.
-// A null list of serializable records gets one record per child of the child named after the field.
+// A null list of serializable records gets one record per child of the child named after the field; a list of components, each such child's component.
 // .txt, .tsv, .json and .bytes load as TextAsset; any other file loads as a blank asset of the asked type.
 using System;
 using System.Collections.Generic;
@@ -112,7 +112,30 @@ namespace UnityEngine
 				added.Add(target.GetComponent(t) ?? target.AddComponentInternal(t));
 			}
 			foreach (Component c in added) Wire(c, new List<Type>());
+			foreach (Component c in root.GetComponentsInChildren<Component>(true)) WireLists(c);
 			return root;
+		}
+
+		/// <summary>
+		/// An empty list of components gets the component of each child of the child named after the field, in
+		/// order (lines such as "ShopContainerList/Food: ShopContainerViewPresenter").
+		/// </summary>
+		private static void WireLists(Component c)
+		{
+			foreach (FieldInfo f in Serialization.SerializedFields(c.GetType()))
+			{
+				Type ft = f.FieldType;
+				if (!ft.IsGenericType || ft.GetGenericTypeDefinition() != typeof(List<>)) continue;
+				Type et = ft.GetGenericArguments()[0];
+				var list = f.GetValue(c) as System.Collections.IList;
+				Transform holder = c.transform.Find(f.Name);
+				if (!typeof(Component).IsAssignableFrom(et) || list == null || list.Count > 0 || holder == null) continue;
+				foreach (Transform child in holder)
+				{
+					Component item = child.GetComponent(et);
+					if (item != null) list.Add(item);
+				}
+			}
 		}
 
 		private static GameObject Child(GameObject root, string path)
