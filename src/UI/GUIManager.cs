@@ -106,6 +106,92 @@ namespace UI
 			_viewControllers.Remove(viewController);
 		}
 
+		#region Shop and inventory
+
+		private PopupShopViewController _popupShopViewController;
+		private PopupInventoryViewController _popupInventoryViewController;
+
+		/// <summary>
+		/// The shop popup, made on first use.
+		/// </summary>
+		public PopupShopViewController PopupShopViewController
+		{
+			get
+			{
+				if (_popupShopViewController == null)
+				{
+					_popupShopViewController = PopupShopViewController.Create();
+				}
+				return _popupShopViewController;
+			}
+		}
+
+		/// <summary>
+		/// The inventory popup, made on first use.
+		/// </summary>
+		public PopupInventoryViewController PopupInventoryViewController
+		{
+			get
+			{
+				if (_popupInventoryViewController == null)
+				{
+					_popupInventoryViewController = PopupInventoryViewController.Create();
+				}
+				return _popupInventoryViewController;
+			}
+		}
+
+		public bool IsInventoryShown()
+		{
+			return _popupInventoryViewController != null && _popupInventoryViewController.IsShown;
+		}
+
+		/// <summary>
+		/// Opens the inventory on the tab, or closes it and brings back the room's HUD.
+		/// </summary>
+		public void ActivateInventory(bool show, EInventoryState state)
+		{
+			if (show)
+			{
+				if (!IsInventoryShown())
+				{
+					PopupInventoryViewController.ActivateShopState(state);
+					PopupInventoryViewController.ShowView();
+				}
+			}
+			else if (IsInventoryShown())
+			{
+				PopupInventoryViewController.CloseView(true);
+			}
+		}
+
+		/// <summary>
+		/// Opens the shop on the tab in place of the room's HUD (an open shop turns to the tab), or
+		/// closes it; its HideView brings the HUD back.
+		/// </summary>
+		public void ActivePopupShop(bool show, EShopState state)
+		{
+			if (show)
+			{
+				PopupShopViewController.ActivateShopState(state);
+				if (PopupShopViewController.IsShown)
+				{
+					PopupShopViewController.ChangeTab();
+				}
+				else
+				{
+					ActiveHUDGameStates(false, EGameState.Bedroom);
+					PopupShopViewController.ShowView();
+				}
+			}
+			else if (_popupShopViewController != null && _popupShopViewController.IsShown)
+			{
+				_popupShopViewController.HideView();
+			}
+		}
+
+		#endregion
+
 		/// <summary>
 		/// Covers the screen until HideProgressWindow; shown again while up, it only changes its text.
 		/// </summary>

@@ -1,9 +1,3 @@
-using Core;
-using DataModel;
-using Game.Events;
-using Game.Shop.Controllers;
-using Game.Tutorial.Manager;
-using Game.User;
 using SRF;
 using System;
 using System.Collections.Generic;
@@ -576,7 +570,7 @@ namespace UI.Popups.Controllers
             // With food full or infinite food active, nothing is spawned or removed. Pending
             // selections are cleared and the player plays the full reaction. InventoryActive is
             // reset so the other buttons work again.
-            if (MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(DataModel.StatDataModel.EnumStatsType.FOOD) || MonoBehaviourSingleton<PowerupItemsManager>.Instance.HasInfiniteFood)
+            if (MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(StatDataModel.EnumStatsType.FOOD) || MonoBehaviourSingleton<PowerupItemsManager>.Instance.HasInfiniteFood)
             {
                 _currentPowerup = null;
                 _currentShopFood = null;
@@ -651,7 +645,7 @@ namespace UI.Popups.Controllers
                 return;
             }
 
-            if (MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(DataModel.StatDataModel.EnumStatsType.FOOD) || MonoBehaviourSingleton<PowerupItemsManager>.Instance.HasInfiniteFood)
+            if (MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(StatDataModel.EnumStatsType.FOOD) || MonoBehaviourSingleton<PowerupItemsManager>.Instance.HasInfiniteFood)
             {
                 if (_foodObjDragged != null)
                 {
@@ -758,7 +752,7 @@ namespace UI.Popups.Controllers
 
             // A stamina refill is refused when stamina is full or infinite food is active. Then
             // nothing is consumed and the selection resets.
-            if ((shopPowerup.EPowerupType == PowerupDataModel.EnumPowerupType.StaminaRefill && (MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(DataModel.StatDataModel.EnumStatsType.STAMINA) || MonoBehaviourSingleton<PowerupItemsManager>.Instance.HasInfiniteFood)))
+            if ((shopPowerup.EPowerupType == PowerupDataModel.EnumPowerupType.StaminaRefill && (MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(StatDataModel.EnumStatsType.STAMINA) || MonoBehaviourSingleton<PowerupItemsManager>.Instance.HasInfiniteFood)))
             {
                 _currentPowerup = null;
                 _currentShopFood = null;
@@ -767,7 +761,7 @@ namespace UI.Popups.Controllers
                 InventoryActive = true;
                 return;
             }
-            else if (shopPowerup.EPowerupType == PowerupDataModel.EnumPowerupType.HungerRefill && (MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(DataModel.StatDataModel.EnumStatsType.FOOD) || MonoBehaviourSingleton<PowerupItemsManager>.Instance.HasInfiniteFood))
+            else if (shopPowerup.EPowerupType == PowerupDataModel.EnumPowerupType.HungerRefill && (MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(StatDataModel.EnumStatsType.FOOD) || MonoBehaviourSingleton<PowerupItemsManager>.Instance.HasInfiniteFood))
             {
                 _currentShopFood = null;
                 _currentPowerup = null;
@@ -810,8 +804,8 @@ namespace UI.Popups.Controllers
 
             // The drag path refuses a full stamina or hunger refill by the stat alone. Unlike the
             // click path, infinite food is not checked here.
-            if ((shopPowerup.EPowerupType == PowerupDataModel.EnumPowerupType.StaminaRefill && MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(DataModel.StatDataModel.EnumStatsType.STAMINA)) ||
-                (shopPowerup.EPowerupType == PowerupDataModel.EnumPowerupType.HungerRefill && MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(DataModel.StatDataModel.EnumStatsType.FOOD)))
+            if ((shopPowerup.EPowerupType == PowerupDataModel.EnumPowerupType.StaminaRefill && MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(StatDataModel.EnumStatsType.STAMINA)) ||
+                (shopPowerup.EPowerupType == PowerupDataModel.EnumPowerupType.HungerRefill && MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(StatDataModel.EnumStatsType.FOOD)))
             {
                 // The dragged prop was spawned on press-and-move, so a refused drop must destroy
                 // it. Otherwise it would stay floating over the panel.

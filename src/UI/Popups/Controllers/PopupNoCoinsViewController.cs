@@ -1,5 +1,4 @@
 using System;
-using UI.Popups.Models;
 using UI.Popups.Presenters;
 
 namespace UI.Popups.Controllers
@@ -35,7 +34,7 @@ namespace UI.Popups.Controllers
             PopupNoCoinsView.SetButtons(_rewardAmount);
             // The coin pack is looked up by the truncated amount.
             _coinDataModel = MonoBehaviourSingleton<CoinsItemsManager>.Instance.GetCoinsByAmount(_rewardAmount);
-            PopupNoCoinsView.SetButtons(_coinDataModel.ShopPrefabName, _coinDataModel.Price, _coinDataModel.CoinAward);
+            PopupNoCoinsView.SetButtons(_coinDataModel.ShopPrefabName, _coinDataModel.Price, (int)_coinDataModel.CoinAward);
             PopupNoCoinsView.WatchVideoButtonClicked += OnBuyMoreButtonClicked;
             // The handler names are crossed: the watch-video button opens the shop and the skip
             // button only closes.

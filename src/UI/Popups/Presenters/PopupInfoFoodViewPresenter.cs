@@ -1,4 +1,3 @@
-using ModelData;
 using UnityEngine;
 namespace UI.Popups.Presenters
 {

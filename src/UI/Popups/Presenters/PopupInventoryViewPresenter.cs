@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Game;
 using UI.Popups.Controllers;
-using UI.Popups.Presenters.Shop;
 using UI.Presenters;
 using UnityEngine;
 
@@ -278,7 +276,6 @@ namespace UI.Popups.Presenters
 				{
 					Touch finger = touches[0];
 
-					if (finger != null)
 					{
 						if (_objectActive)
 						{
