@@ -98,17 +98,19 @@ public class InventoryManager : MonoBehaviourSingleton<InventoryManager>, Manage
 		int balance;
 		playFab.VirtualCurrency.TryGetValue(CoinsCurrency, out balance);
 		uint coins = (uint)Mathf.Max(0, balance);
-		if (_loaded && coins != _coins)
+		// The listeners read Coins, so it holds the new balance before the event.
+		uint before = _coins;
+		_coins = coins;
+		if (_loaded && coins != before)
 		{
 			MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.ResourcesEvent {
 				ResourceType = Resource.ResourceType.COINS,
 				CurrentValue = coins,
-				Amount = (float)coins - _coins,
+				Amount = (float)coins - before,
 				HasAnimation = true,
 				Bought = boughtCoinItems > _boughtCoinItems
 			});
 		}
-		_coins = coins;
 		_boughtCoinItems = boughtCoinItems;
 		_loaded = true;
 	}
