@@ -147,6 +147,8 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>, ManagerInt
 		// Each title-data entry goes to the one that reads it: one line per manager.
 		HandOn(result.Data, "SettingsGlobals", MonoBehaviourSingleton<SettingsGlobalsManager>.Instance.SetData);
 		HandOn(result.Data, "DefaultCameraSettings", data => GameEngine.Instance.DefaultCameraSettings = new CameraSettingsDataModel(data));
+		HandOn(result.Data, "Challenges", MonoBehaviourSingleton<ChallengeManager>.Instance.SetData);
+		HandOn(result.Data, "Achievements", MonoBehaviourSingleton<ChallengeManager>.Instance.SetAchievementsData);
 		_titleDataLoaded = true;
 	}
 
