@@ -156,6 +156,8 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>, ManagerInt
 		HandOn(result.Data, "DefaultCameraSettings", data => GameEngine.Instance.DefaultCameraSettings = new CameraSettingsDataModel(data));
 		HandOn(result.Data, "Stats", MonoBehaviourSingleton<StatsManager>.Instance.SetData);
 		HandOn(result.Data, "PlayerLevels", MonoBehaviourSingleton<PlayerManager>.Instance.SetData);
+		HandOn(result.Data, "Challenges", MonoBehaviourSingleton<ChallengeManager>.Instance.SetData);
+		HandOn(result.Data, "Achievements", MonoBehaviourSingleton<ChallengeManager>.Instance.SetAchievementsData);
 		_titleDataLoaded = true;
 	}
 
