@@ -36,6 +36,9 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 		gameObject.AddComponent<PaymentManager>();
 		gameObject.AddComponent<AdsManager>();
 		gameObject.AddComponent<AnalyticsManager>();
+		gameObject.AddComponent<HealthDataManager>();
+		// Reads PlayerManager.Language in its Awake: after UserDataManager and PlayerManager.
+		gameObject.AddComponent<UI.LocalizationManager>();
 		gameObject.AddComponent<GameStateManager>();
 	}
 
@@ -72,5 +75,29 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 	public void SaveSettings()
 	{
 		MonoBehaviourSingleton<UserDataManager>.Instance.Save();
+	}
+
+	/// <summary>
+	/// The player's language, a column of the localization table: every text switches to it and the
+	/// player keeps it.
+	/// </summary>
+	public string Localization
+	{
+		set
+		{
+			MonoBehaviourSingleton<UI.LocalizationManager>.Instance.LanguageChanged(value);
+			MonoBehaviourSingleton<PlayerManager>.Instance.Language = value;
+		}
+	}
+
+	/// <summary>
+	/// The Play Games plugin's answer to the link account popup, sent to this object by name: the
+	/// account now linked is kept as the device's linked account.
+	/// </summary>
+	public void LinkPlayGamesID(string playGamesId)
+	{
+		Debug.LogFormat("[GameEngine] Play Games account {0} linked", playGamesId);
+		PlayerPrefs.SetString("LinkedAccount", playGamesId);
+		PlayerPrefs.Save();
 	}
 }

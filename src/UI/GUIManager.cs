@@ -166,5 +166,29 @@ namespace UI
 			popup.ShowView();
 			_errorViewControllers.Add(popup);
 		}
+
+		// Account linking
+		private const string KPopupLinkAccountView = "GUI/Popups/PopupLinkAccountView";
+		private PopupLinkAccountViewController _linkAccountViewController;
+
+		/// <summary>
+		/// The link account popup: with accountLinked it offers to switch to the account this sign-in is
+		/// already linked to, otherwise to link it. Each opening gets a fresh controller: its buttons close
+		/// it through the base HideView, which leaves their handlers attached.
+		/// </summary>
+		public void ShowLinkAccount(bool accountLinked, string description)
+		{
+			if (_linkAccountViewController != null)
+			{
+				if (_linkAccountViewController.IsShown)
+				{
+					return;
+				}
+				NGUITools.Destroy(_linkAccountViewController.PopupViewPresenter.gameObject);
+			}
+			_linkAccountViewController = PopupLinkAccountViewController.Create(KPopupLinkAccountView);
+			_linkAccountViewController.SetButtons(accountLinked, description);
+			_linkAccountViewController.ShowView();
+		}
 	}
 }
