@@ -48,6 +48,9 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 		gameObject.AddComponent<ActivityManager>();
 		gameObject.AddComponent<InventoryManager>();
 		gameObject.AddComponent<ChallengeManager>();
+		gameObject.AddComponent<HealthDataManager>();
+		// Reads PlayerManager.Language in its Awake: after UserDataManager and PlayerManager.
+		gameObject.AddComponent<UI.LocalizationManager>();
 		gameObject.AddComponent<GameStateManager>();
 	}
 
@@ -84,5 +87,29 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 	public void SaveSettings()
 	{
 		MonoBehaviourSingleton<UserDataManager>.Instance.Save();
+	}
+
+	/// <summary>
+	/// The player's language, a column of the localization table: every text switches to it and the
+	/// player keeps it.
+	/// </summary>
+	public string Localization
+	{
+		set
+		{
+			MonoBehaviourSingleton<UI.LocalizationManager>.Instance.LanguageChanged(value);
+			MonoBehaviourSingleton<PlayerManager>.Instance.Language = value;
+		}
+	}
+
+	/// <summary>
+	/// The Play Games plugin's answer to the link account popup, sent to this object by name: the
+	/// account now linked is kept as the device's linked account.
+	/// </summary>
+	public void LinkPlayGamesID(string playGamesId)
+	{
+		Debug.LogFormat("[GameEngine] Play Games account {0} linked", playGamesId);
+		PlayerPrefs.SetString("LinkedAccount", playGamesId);
+		PlayerPrefs.Save();
 	}
 }
