@@ -137,7 +137,7 @@ namespace UI.Popups.Controllers
                         string buttonRetryLabel = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$error.retry.text");
                         MonoBehaviourSingleton<GUIManager>.Instance.ShowError(false, text, null, buttonRetryLabel, () =>
                             {
-                                MonoBehaviourSingleton<GUIManager>.Instance.StartCoroutine("ClaimLevelUp");
+                                MonoBehaviourSingleton<GUIManager>.Instance.StartCoroutine(ClaimLevelUpDelay());
                             }
                         );
                         // On failure no gift follows, so the HUD is restored here even though

@@ -82,7 +82,7 @@ namespace UI.Popups.Presenters
 				DescriptionLabel.text = string.Format(LocalizationManager.Instance.GetLocalizedEntry("$" + description), rewardAmount);
 			}
             // An action type not listed here leaves the subtitle and button label unchanged.
-            if (actionType == PopupFreeGiftViewController.ActionType.SHARE_RESULTS)
+            if (actionType == PopupFreeGiftViewController.ActionType.SELFIE)
             {
                 SubtitleLabelLabel.text = LocalizationManager.Instance.GetLocalizedEntry("$freegiftmenu.shareselfie.text");
 
