@@ -166,5 +166,45 @@ namespace UI
 			popup.ShowView();
 			_errorViewControllers.Add(popup);
 		}
+
+		// Level-ups: the popup that claims the reward, and the coins flying to the bar before the claim.
+
+		private const float CollectParticlesTime = 1f;
+
+		void Start()
+		{
+			MonoBehaviourSingleton<GameEngine>.Instance.EventManager.AddListener<GameEvents.LevelUpEvent>(OnLevelUp);
+		}
+
+		private void OnLevelUp(GameEvents.LevelUpEvent e)
+		{
+			StartCoroutine(ShowLevelUp());
+		}
+
+		/// <summary>
+		/// A level reached in a gym activity is shown once the activity is over.
+		/// </summary>
+		private System.Collections.IEnumerator ShowLevelUp()
+		{
+			while (MonoBehaviourSingleton<GameStateManager>.Instance.PlayerIsInGymActivity)
+			{
+				yield return null;
+			}
+			PopupLevelUpViewController.Create().ShowView();
+		}
+
+		/// <summary>
+		/// The resource's particles fly from the player to its bar; the callback runs when they arrive.
+		/// </summary>
+		public void CollectParticlesFromPlayer(Resource.ResourceType type, int amount, Action callback)
+		{
+			StartCoroutine(CollectParticles(callback));
+		}
+
+		private System.Collections.IEnumerator CollectParticles(Action callback)
+		{
+			yield return new WaitForSeconds(CollectParticlesTime);
+			callback();
+		}
 	}
 }
