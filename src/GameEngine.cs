@@ -36,6 +36,7 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 		gameObject.AddComponent<PaymentManager>();
 		gameObject.AddComponent<AdsManager>();
 		gameObject.AddComponent<AnalyticsManager>();
+		gameObject.AddComponent<IncentivesManager>();
 		gameObject.AddComponent<GameStateManager>();
 	}
 

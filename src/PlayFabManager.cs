@@ -146,6 +146,7 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>, ManagerInt
 		Debug.LogFormat("[PlayFabManager] Title data loaded: {0}", string.Join(", ", result.Data.Keys.ToArray()));
 		// Each title-data entry goes to the one that reads it: one line per manager.
 		HandOn(result.Data, "SettingsGlobals", MonoBehaviourSingleton<SettingsGlobalsManager>.Instance.SetData);
+		HandOn(result.Data, "Incentives", MonoBehaviourSingleton<IncentivesManager>.Instance.SetData);
 		HandOn(result.Data, "DefaultCameraSettings", data => GameEngine.Instance.DefaultCameraSettings = new CameraSettingsDataModel(data));
 		_titleDataLoaded = true;
 	}
