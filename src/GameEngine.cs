@@ -51,6 +51,7 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 		gameObject.AddComponent<HealthDataManager>();
 		// Reads PlayerManager.Language in its Awake: after UserDataManager and PlayerManager.
 		gameObject.AddComponent<UI.LocalizationManager>();
+		gameObject.AddComponent<IncentivesManager>();
 		gameObject.AddComponent<GameStateManager>();
 	}
 
