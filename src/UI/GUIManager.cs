@@ -166,5 +166,102 @@ namespace UI
 			popup.ShowView();
 			_errorViewControllers.Add(popup);
 		}
+
+		#region Selfie and stats share
+
+		private const int ShareImageSize = 1024;
+
+		private PopupSelfieViewController _popupSelfieViewController;
+		private PopupSelfieShareViewController _popupSelfieShareViewController;
+
+		/// <summary>
+		/// Shows the selfie: the share card on the selfie camera and the selfie popup over it.
+		/// </summary>
+		public void TakeSelfie()
+		{
+			TakeSelfie(IncentivesDataModel.EnumIncentiveType.NONE, 0);
+		}
+
+		/// <summary>
+		/// As TakeSelfie, offering the gift that sharing it grants (none for an amount of 0).
+		/// </summary>
+		public void TakeSelfie(IncentivesDataModel.EnumIncentiveType incentiveType, int amount)
+		{
+			if (_popupSelfieViewController == null)
+			{
+				_popupSelfieShareViewController = PopupSelfieShareViewController.Create();
+				_popupSelfieViewController = PopupSelfieViewController.Create();
+			}
+			if (_popupSelfieViewController.IsShown)
+			{
+				return;
+			}
+			_popupSelfieViewController.SetCoinsReward(incentiveType, amount);
+			_popupSelfieShareViewController.ShowView();
+			// The card is only drawn to be shared: the selfie popup closes it.
+			_popupSelfieShareViewController.PopupViewPresenter.ExitButton.HideWithoutTransition();
+			_popupSelfieViewController.ShowView();
+		}
+
+		/// <summary>
+		/// Raises StatsScreenShotFinished once the stats share card shown this frame is drawn.
+		/// </summary>
+		public void TakeStatsScreenshot()
+		{
+			StartCoroutine(StatsScreenshot());
+		}
+
+		private System.Collections.IEnumerator StatsScreenshot()
+		{
+			yield return new WaitForEndOfFrame();
+			MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.StatsScreenShotFinished());
+		}
+
+		/// <summary>
+		/// Writes the selfie share card as a PNG in the persistent data folder; gives its path, or null
+		/// when it could not be written.
+		/// </summary>
+		public string WriteHighResolutionSelfie()
+		{
+			return WriteSelfieCamera("Selfie.png");
+		}
+
+		/// <summary>
+		/// As WriteHighResolutionSelfie, for the stats share card.
+		/// </summary>
+		public string WriteHighResolutionStats()
+		{
+			return WriteSelfieCamera("Stats.png");
+		}
+
+		private string WriteSelfieCamera(string fileName)
+		{
+			Camera camera = _cameras[CameraType.UISelfieCamera];
+			RenderTexture target = new RenderTexture(ShareImageSize, ShareImageSize, 24);
+			camera.targetTexture = target;
+			camera.Render();
+			RenderTexture.active = target;
+			Texture2D image = new Texture2D(ShareImageSize, ShareImageSize, TextureFormat.RGB24, false);
+			image.ReadPixels(new Rect(0, 0, ShareImageSize, ShareImageSize), 0, 0);
+			image.Apply();
+			RenderTexture.active = null;
+			camera.targetTexture = null;
+			Destroy(target);
+
+			string path = System.IO.Path.Combine(Application.persistentDataPath, fileName);
+			try
+			{
+				System.IO.File.WriteAllBytes(path, image.EncodeToPNG());
+			}
+			catch (System.IO.IOException e)
+			{
+				Debug.LogErrorFormat("[GUIManager] {0} not written: {1}", path, e.Message);
+				path = null;
+			}
+			Destroy(image);
+			return path;
+		}
+
+		#endregion
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using UI.Popups.Models;
 using UI.Popups.Presenters;
 
 namespace UI.Popups.Controllers

@@ -79,14 +79,15 @@ namespace UI.Popups.Controllers
 			// shown when captured.
 			PopupStatsShareViewController.ShowView(delegate {
 				MonoBehaviourSingleton<GUIManager>.Instance.TakeStatsScreenshot();
-				// The listener is added after the screenshot request and is not removed in the
-				// shown code, so each share adds another subscription.
+				// The listener is added after the screenshot request, which answers at the end of
+				// the frame; the handler removes it, so each share is written once.
 				MonoBehaviourSingleton<GameEngine>.Instance.EventManager.AddListener<GameEvents.StatsScreenShotFinished>(OnStatsScreenShotFinished);
 			});
 		}
 
 		void OnStatsScreenShotFinished (GameEvents.StatsScreenShotFinished e)
 		{
+			MonoBehaviourSingleton<GameEngine>.Instance.EventManager.RemoveListener<GameEvents.StatsScreenShotFinished>(OnStatsScreenShotFinished);
 			// An empty or null path skips sharing, but the popup still hides.
 			var file = MonoBehaviourSingleton<GUIManager>.Instance.WriteHighResolutionStats();
 			if(!string.IsNullOrEmpty(file))
