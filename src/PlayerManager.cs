@@ -164,21 +164,12 @@ public class PlayerManager : DataManagerSingleton<PlayerManager, PlayerLevelData
 		switch (type)
 		{
 			case IncentivesDataModel.EnumIncentiveType.COINS:
+				// The inventory's refresh after the server's answer raises the coins' ResourcesEvent.
 				MonoBehaviourSingleton<PlayFabManager>.Instance.AddCoins(amount, (success, errorMessage) => {
 					if (!success)
 					{
 						Debug.LogErrorFormat("[PlayerManager] {0} coins not added: {1}", amount, errorMessage);
-						return;
 					}
-					int coins;
-					MonoBehaviourSingleton<PlayFabManager>.Instance.VirtualCurrency.TryGetValue("CO", out coins);
-					GameEngine.Instance.EventManager.Raise(new GameEvents.ResourcesEvent {
-						ResourceType = Resource.ResourceType.COINS,
-						CurrentValue = (uint)coins,
-						Amount = amount,
-						HasAnimation = hasAnimation,
-						Source = "Reward"
-					});
 				});
 				break;
 			case IncentivesDataModel.EnumIncentiveType.NO_WEIGHT_GAIN:
