@@ -47,6 +47,7 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 		gameObject.AddComponent<SpecialPackItemsManager>();
 		gameObject.AddComponent<ActivityManager>();
 		gameObject.AddComponent<InventoryManager>();
+		gameObject.AddComponent<TutorialManager>();
 		gameObject.AddComponent<GameStateManager>();
 	}
 

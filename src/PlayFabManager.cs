@@ -156,6 +156,7 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>, ManagerInt
 		HandOn(result.Data, "DefaultCameraSettings", data => GameEngine.Instance.DefaultCameraSettings = new CameraSettingsDataModel(data));
 		HandOn(result.Data, "Stats", MonoBehaviourSingleton<StatsManager>.Instance.SetData);
 		HandOn(result.Data, "PlayerLevels", MonoBehaviourSingleton<PlayerManager>.Instance.SetData);
+		HandOn(result.Data, "Tutorials", MonoBehaviourSingleton<TutorialManager>.Instance.SetData);
 		_titleDataLoaded = true;
 	}
 

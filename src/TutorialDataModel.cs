@@ -4,7 +4,6 @@ using PlayFab;
 using PlayFab.Json;
 using Utils;
 using UnityEngine;
-using Role_Animals;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 

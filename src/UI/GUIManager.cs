@@ -107,6 +107,26 @@ namespace UI
 		}
 
 		/// <summary>
+		/// The element a tutorial step points at: asked of the shown view controllers of that class
+		/// name (the step's WidgetObject); null while none of them gives it.
+		/// </summary>
+		public GameObject GetButtonElement(string viewControllerName, UIButtonType type)
+		{
+			foreach (HUDBaseController viewController in _viewControllers.ToArray())
+			{
+				if (viewController.GetType().Name == viewControllerName)
+				{
+					GameObject element = viewController.GetButtonElement(type);
+					if (element != null)
+					{
+						return element;
+					}
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
 		/// Covers the screen until HideProgressWindow; shown again while up, it only changes its text.
 		/// </summary>
 		public void ShowProgressWindow(ProgressType type)

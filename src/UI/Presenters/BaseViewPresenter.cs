@@ -12,6 +12,14 @@ namespace UI.Presenters
 	{
 		public bool IsShown { get; private set; }
 
+		/// <summary>
+		/// True while a tutorial runs; TutorialManager.CurrentTutorial is then set.
+		/// </summary>
+		public bool HasTutorialActive
+		{
+			get { return MonoBehaviourSingleton<TutorialManager>.Instance != null && MonoBehaviourSingleton<TutorialManager>.Instance.CurrentTutorial != null; }
+		}
+
 		public virtual void Show(Action endAnimationCallback = null)
 		{
 			ShowWithoutTransition();
