@@ -271,13 +271,12 @@ public class TutorialManager : DataManagerSingleton<TutorialManager, TutorialDat
 				// finished the parent, the parent's type decides what follows.
 				if(CurrentTutorial.ETutorialType == TutorialDataModel.EnumTutorialType.FirstSession){
 					var tutorialsCompleted = this.FirstSessionTutorialsCompleted ();
-					// While first-session tutorials remain, both current fields are cleared before
-					// restarting the sequence, because the coroutine exits when CurrentTutorial is
-					// set.
+					// Both current fields are cleared, also after the last one: the coroutine that
+					// restarts the sequence and every later tutorial wait for CurrentTutorial to be null.
+					CurrentTutorial = null;
+					CurrentTutorialStep = null;
 					if( tutorialsCompleted == 0 || tutorialsCompleted < this.GetFirstSessionTutorialsNumber ()){
 						
-						CurrentTutorial = null;
-						CurrentTutorialStep = null;
 						// The short delay lets the finished tutorial's view close before the next
 						// one is created.
 						StartFirstSessionTutorials(0.1f);
