@@ -52,6 +52,7 @@ public class GameEngine : MonoBehaviourSingleton<GameEngine>
 		// Reads PlayerManager.Language in its Awake: after UserDataManager and PlayerManager.
 		gameObject.AddComponent<UI.LocalizationManager>();
 		gameObject.AddComponent<IncentivesManager>();
+		gameObject.AddComponent<TutorialManager>();
 		gameObject.AddComponent<GameStateManager>();
 	}
 

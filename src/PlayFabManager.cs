@@ -159,6 +159,7 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>, ManagerInt
 		HandOn(result.Data, "PlayerLevels", MonoBehaviourSingleton<PlayerManager>.Instance.SetData);
 		HandOn(result.Data, "Challenges", MonoBehaviourSingleton<ChallengeManager>.Instance.SetData);
 		HandOn(result.Data, "Achievements", MonoBehaviourSingleton<ChallengeManager>.Instance.SetAchievementsData);
+		HandOn(result.Data, "Tutorials", MonoBehaviourSingleton<TutorialManager>.Instance.SetData);
 		_titleDataLoaded = true;
 	}
 
