@@ -1,9 +1,12 @@
+using System;
 using System.Linq;
 using OnePF;
 using UI;
+using UI.Controllers;
 using UI.Popups.Controllers;
 using UI.Popups.Presenters;
 using UI.Presenters;
+using UI.Presenters.Tutorials;
 using UnityEngine;
 using Xunit;
 
@@ -14,10 +17,36 @@ using Xunit;
 /// </summary>
 public class ShopTests : GameTest
 {
-	private static PopupShopViewController OpenShop(EShopState tab)
+	/// <summary>
+	/// Boots and gets past the first-session tutorials as a player does: Next on the welcome, then Skip,
+	/// which ends them all; while a tutorial runs, the shop and the inventory take no taps.
+	/// </summary>
+	private static void BootPastTheTutorials()
 	{
 		Boot();
-		Wait(2f);
+		TapTutorial(view => view.NextButton);
+		TapTutorial(view => view.SkipButton);
+		Assert.Null(TutorialManager.Instance.CurrentTutorial);
+	}
+
+	private static void TapTutorial(Func<HUDTutorialViewPresenter, ButtonViewPresenter> button)
+	{
+		for (float waited = 0f; waited < 30f; waited += 0.1f)
+		{
+			HUDTutorialViewController tutorial = TutorialManager.Instance.HUDTutorialViewController;
+			if (tutorial != null && tutorial.TutorialView.TutorialShown && button(tutorial.TutorialView).gameObject.activeInHierarchy)
+			{
+				Tap(button(tutorial.TutorialView));
+				return;
+			}
+			Wait(0.1f);
+		}
+		Assert.Fail("no tutorial shown");
+	}
+
+	private static PopupShopViewController OpenShop(EShopState tab)
+	{
+		BootPastTheTutorials();
 		GUIManager.Instance.ActivePopupShop(true, tab);
 		return GUIManager.Instance.PopupShopViewController;
 	}
@@ -61,39 +90,42 @@ public class ShopTests : GameTest
 		PopupShopViewController shop = OpenShop(EShopState.Food);
 		FoodItemDataModel burger = FoodItemsManager.Instance.GetFoodDetails("food_burger");
 		ShopItemViewPresenter view = ShopView(shop, burger.LocalizedDisplayName);
+		uint coins = InventoryManager.Instance.Coins;
 		Assert.Equal("10", view.CoinsLabel.text);
-		Assert.Equal("100", shop.PopupShopView.CoinsLabel.text);
+		Assert.Equal(coins.ToString(), shop.PopupShopView.CoinsLabel.text);
 
 		Tap(view.ItemCoinsButton);
 		Tap(view.ItemCoinsButton);
 		Wait(1.2f);
 
 		// The label counts the cart down at once; the server is asked when the cart's timer ends.
-		Assert.Equal("80", shop.PopupShopView.CoinsLabel.text);
-		Assert.Equal(100u, InventoryManager.Instance.Coins);
+		Assert.Equal((coins - 20).ToString(), shop.PopupShopView.CoinsLabel.text);
+		Assert.Equal(coins, InventoryManager.Instance.Coins);
 		Wait(2f);
-		Assert.Equal(80u, InventoryManager.Instance.Coins);
+		Assert.Equal(coins - 20, InventoryManager.Instance.Coins);
 		Assert.Equal(2, InventoryManager.Instance.FoodItemsDictionary[burger].Amount);
-		Assert.Equal("80", shop.PopupShopView.CoinsLabel.text);
+		Assert.Equal((coins - 20).ToString(), shop.PopupShopView.CoinsLabel.text);
 	}
 
 	[Fact]
 	public void AnItemPastTheBalanceOpensTheNoCoinsPopupThatLeadsToTheCoinsTab()
 	{
 		PopupShopViewController shop = OpenShop(EShopState.Powerups);
-		PowerupDataModel noWeightGain = PowerupItemsManager.Instance.GetPowerupDetails("powerup_noweightgain");
-		ShopItemViewPresenter view = ShopView(shop, noWeightGain.LocalizedDisplayName);
+		PowerupDataModel doubleWeightLoss = PowerupItemsManager.Instance.GetPowerupDetails("powerup_doubleweightloss");
+		ShopItemViewPresenter view = ShopView(shop, doubleWeightLoss.LocalizedDisplayName);
+		uint coins = InventoryManager.Instance.Coins;
+		Assert.InRange(coins, 80u, 159u);
 
 		Tap(view.ItemCoinsButton);
 		Assert.Null(GameObject.Find("PopupNoCoinsView"));
-		// 60 of the 100 coins are in the cart: another 60 are past the balance.
+		// 80 coins are in the cart: another 80 are past the balance.
 		Tap(view.ItemCoinsButton);
 		GameObject noCoins = GameObject.Find("PopupNoCoinsView");
 		Assert.NotNull(noCoins);
 		PopupNoCoinsViewPresenter noCoinsView = noCoins.GetComponent<PopupNoCoinsViewPresenter>();
 		Wait(3f);
-		Assert.Equal(40u, InventoryManager.Instance.Coins);
-		Assert.Equal(1, InventoryManager.Instance.PowerupItemsDictionary[noWeightGain].Amount);
+		Assert.Equal(coins - 80, InventoryManager.Instance.Coins);
+		Assert.Equal(1, InventoryManager.Instance.PowerupItemsDictionary[doubleWeightLoss].Amount);
 
 		Tap(noCoinsView.WatchVideoButton);
 
@@ -111,6 +143,7 @@ public class ShopTests : GameTest
 		PopupShopViewController shop = OpenShop(EShopState.Food);
 		FoodItemDataModel smoothie = FoodItemsManager.Instance.GetFoodDetails("food_smoothie");
 		ShopItemViewPresenter view = ShopView(shop, smoothie.LocalizedDisplayName);
+		uint coins = InventoryManager.Instance.Coins;
 		Assert.True(view.IsLocked);
 		Assert.Equal("3", view.LockLevelLabel.text);
 
@@ -127,8 +160,8 @@ public class ShopTests : GameTest
 
 		Assert.True(smoothie.Unlocked());
 		Assert.False(view.IsLocked);
-		Assert.Equal(100u - smoothie.GetFoodCoins(), InventoryManager.Instance.Coins);
-		Assert.Equal((100u - smoothie.GetFoodCoins()).ToString(), shop.PopupShopView.CoinsLabel.text);
+		Assert.Equal(coins - smoothie.GetFoodCoins(), InventoryManager.Instance.Coins);
+		Assert.Equal((coins - smoothie.GetFoodCoins()).ToString(), shop.PopupShopView.CoinsLabel.text);
 		Assert.False(InventoryManager.Instance.FoodItemsDictionary.ContainsKey(smoothie));
 	}
 
@@ -171,7 +204,7 @@ public class ShopTests : GameTest
 		GameStateManager.Instance.ChangeGameState(new GameStateKitchen());
 		GUIManager.Instance.ActivePopupShop(false, EShopState.None);
 		Wait(0.5f);
-		StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.FOOD, 10f);
+		StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.FOOD, 40f);
 
 		// Closing the shop in the kitchen opens the food inventory.
 		PopupInventoryViewController inventory = GUIManager.Instance.PopupInventoryViewController;
@@ -184,7 +217,7 @@ public class ShopTests : GameTest
 		Assert.Equal("1", view.CoinsLabel.text);
 		Assert.False(inventory.InventoryActive);
 		Wait(3f);
-		Assert.True(StatsManager.Instance.GetCurrentResource(StatDataModel.EnumStatsType.FOOD) > 35f);
+		Assert.True(StatsManager.Instance.GetCurrentResource(StatDataModel.EnumStatsType.FOOD) > 65f);
 		Assert.Equal(1, InventoryManager.Instance.FoodItemsDictionary[burger].Amount);
 		Assert.True(inventory.InventoryActive);
 		Assert.Empty(GameObject.FindWithTag("FoodPlacer").transform.Cast<Transform>());
@@ -197,7 +230,7 @@ public class ShopTests : GameTest
 		PowerupDataModel stamina = PowerupItemsManager.Instance.GetPowerupDetails("powerup_stamina");
 		BuyWithCoins(shop, EShopState.Powerups, stamina);
 		GUIManager.Instance.ActivePopupShop(false, EShopState.None);
-		StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.STAMINA, 5f);
+		StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.STAMINA, 30f);
 
 		// In the bedroom the inventory opens on its powerups, and the pet drinks the refill there.
 		PopupInventoryViewController inventory = OpenInventory(EInventoryState.Powerups);
@@ -213,8 +246,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void TheInventoryHidesItselfAfterItsTimeWithoutInput()
 	{
-		Boot();
-		Wait(2f);
+		BootPastTheTutorials();
 		PopupInventoryViewController inventory = OpenInventory(EInventoryState.Powerups);
 		float hideTime = SettingsGlobalsManager.Instance.GetSettings("InventoryHideTime").GetProperty<float>("Time");
 
