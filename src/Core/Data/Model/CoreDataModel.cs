@@ -1,0 +1,4 @@
+// HUDTreadmillViewController imports this namespace; none of the game's types lives in it.
+namespace Core.Data.Model
+{
+}

@@ -1,0 +1,4 @@
+// The popup controllers import this namespace; none of the game's types lives in it.
+namespace UI.Popups.Models
+{
+}

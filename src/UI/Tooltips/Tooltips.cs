@@ -1,0 +1,4 @@
+// HUDActivitiesViewController imports this namespace; none of the game's types lives in it.
+namespace UI.Tooltips
+{
+}
