@@ -37,7 +37,7 @@ public class GameStateManager : MonoBehaviourSingleton<GameStateManager>
 
 	public bool PlayerIsInGymActivity
 	{
-		get { return false; }
+		get { return currentGameState is GameStateActivity; }
 	}
 
 	void Start()

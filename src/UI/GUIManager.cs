@@ -166,5 +166,42 @@ namespace UI
 			popup.ShowView();
 			_errorViewControllers.Add(popup);
 		}
+
+		// Gym activities: the bar of the four activities, and the way back to the gym after one.
+
+		private HUDActivitiesViewController _hudActivitiesViewController;
+
+		public void ActiveHUDActivities(bool show)
+		{
+			if (_hudActivitiesViewController == null)
+			{
+				if (!show)
+				{
+					return;
+				}
+				_hudActivitiesViewController = HUDActivitiesViewController.Create();
+			}
+			if (show)
+			{
+				_hudActivitiesViewController.ActiveButtons();
+				_hudActivitiesViewController.Show();
+			}
+			else
+			{
+				_hudActivitiesViewController.Hide();
+			}
+		}
+
+		/// <summary>
+		/// Once an activity and the popups after it are done: back to the gym, whose state shows its HUDs.
+		/// Called outside an activity, it leaves the game as it is.
+		/// </summary>
+		public void ActiveHUDAfterGymActivity()
+		{
+			if (MonoBehaviourSingleton<GameStateManager>.Instance.PlayerIsInGymActivity)
+			{
+				MonoBehaviourSingleton<GameStateManager>.Instance.ChangeGameState(new GameStateGym());
+			}
+		}
 	}
 }
