@@ -72,7 +72,9 @@ public class BaseInProgress
 
 	public bool OnActivityLevelEvent(GameEvents.ActivityLevel ev)
 	{
-		return SetValue(Rule.GetAttributeByName(ev.ItemId), ev.Level);
+		// The event carries the activity's catalog id; the rules know it by its catalog RuleName.
+		ActivityDataModel activity = MonoBehaviourSingleton<ActivityManager>.Instance.GetActivity(ev.ItemId);
+		return SetValue(Rule.GetAttributeByName(activity == null ? ev.ItemId : activity.GetProperty<string>("RuleName")), ev.Level);
 	}
 
 	public bool OnWeightUpdateEvent(GameEvents.WeightUpdateEvent ev)

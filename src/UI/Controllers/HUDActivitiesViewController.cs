@@ -220,6 +220,7 @@ namespace UI.Controllers
                         // A successful unlock always announces level 1, then refreshes the buttons
                         // and reshows this bar so the new button state appears.
                         MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.ActivityLevel() { ItemId = activityData.ItemId, Level = 1 });
+                        MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.ActivitiesUpdated());
                         ActiveButtons ();
                         Show();
                     }
@@ -307,9 +308,10 @@ namespace UI.Controllers
 
                     if( success )
 					{
-						// Announces the level stored on the prop bought, which is the current
-						// level plus one as chosen in UpgradeActivity.
-						MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.ActivityLevel() { ItemId = propDataModel.ItemId, Level = propDataModel.Level });
+						// Announces the activity at the level stored on the prop bought, which is the
+						// current level plus one as chosen in UpgradeActivity.
+						MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.ActivityLevel() { ItemId = activityData.ItemId, Level = propDataModel.Level });
+						MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.ActivitiesUpdated());
 						ActiveButtons();
                         Show();
 					}

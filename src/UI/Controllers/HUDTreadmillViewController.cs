@@ -36,6 +36,7 @@ namespace UI.Controllers
                     GameObject.Destroy(HudView.gameObject);
                     HudView = null;
                 });
+                MonoBehaviourSingleton<GUIManager>.Instance.UnregisterViewController(this);
             }
         }
 
