@@ -25,6 +25,7 @@ namespace UI.Popups.Controllers {
 		private string _currencyCode = "USD";
 
 		private float _purchaseTimeout = 1.5f;
+		private EventHandler<ButtonPresenterEventArgs> _unlockNowHandler;
 		private ShopItemViewPresenter _equippedWardrobeItem = null;
 		private WardrobeDataModel _equippedWardrobeItemDataModel = null;
 		/// <summary>
@@ -732,16 +733,16 @@ namespace UI.Popups.Controllers {
 
             PopupUpgradePropViewController.SetProp(shopItem);
             PopupUpgradePropViewController.ShowView();
-            // A new handler is added each time this popup opens for a locked item.
-            PopupUpgradePropViewController.PopupUpgradePropView.UnlockNowButton.ButtonClicked += delegate(System.Object sender, ButtonPresenterEventArgs e) {
+            // The popup unlocks only the item it was last opened for.
+            PopupUpgradePropViewController.PopupUpgradePropView.UnlockNowButton.ButtonClicked -= _unlockNowHandler;
+            _unlockNowHandler = delegate(System.Object sender, ButtonPresenterEventArgs e) {
                 OnUnlockNowFoodButtonClicked(itemView, shopItem);
             };
+            PopupUpgradePropViewController.PopupUpgradePropView.UnlockNowButton.ButtonClicked += _unlockNowHandler;
         }
 
         private void OnUnlockNowFoodButtonClicked(ShopItemViewPresenter itemView, FoodItemDataModel shopItem) {
-            PopupUpgradePropViewController.PopupUpgradePropView.UnlockNowButton.ButtonClicked -= delegate(System.Object sender, ButtonPresenterEventArgs e) {
-                OnUnlockNowFoodButtonClicked(itemView, shopItem);
-            };
+            PopupUpgradePropViewController.PopupUpgradePropView.UnlockNowButton.ButtonClicked -= _unlockNowHandler;
 
             // Unlocking with coins compares GetFoodCoins against the raw inventory balance, not
             // AvailableCoins.
