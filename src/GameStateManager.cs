@@ -69,4 +69,26 @@ public class GameStateManager : MonoBehaviourSingleton<GameStateManager>
 	{
 		return currentGameState is T;
 	}
+
+	private GameObject _room;
+
+	/// <summary>
+	/// Loads the room (Resources/Rooms/&lt;name&gt;) in place of the one before, as loading its scene did,
+	/// and raises SceneLoadedEvent. A room already loaded stays as it is.
+	/// </summary>
+	public GameObject LoadRoom(string roomName)
+	{
+		if (_room != null && _room.name == roomName)
+		{
+			return _room;
+		}
+		if (_room != null)
+		{
+			Destroy(_room);
+		}
+		_room = (GameObject)Instantiate(Resources.Load<GameObject>("Rooms/" + roomName));
+		_room.name = roomName;
+		MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.SceneLoadedEvent());
+		return _room;
+	}
 }
