@@ -75,11 +75,26 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>, ManagerInt
 	private void Login()
 	{
 		Debug.Log("[PlayFabManager] Signing in");
+		UI.GUIManager.Instance.HUDSplashScreenViewController.ShowStartConnection();
 		LoginWithAndroidDeviceIDRequest request = new LoginWithAndroidDeviceIDRequest {
 			AndroidDeviceId = PlayFabSettings.DeviceUniqueIdentifier,
 			CreateAccount = true
 		};
-		PlayFabClientAPI.LoginWithAndroidDeviceID(request, OnLoginSuccess, OnCallbackError);
+		PlayFabClientAPI.LoginWithAndroidDeviceID(request, OnLoginSuccess, OnLoginError);
+	}
+
+	private void OnLoginError(PlayFabError error)
+	{
+		OnCallbackError(error);
+		// No answer from the server is a connection error; an answer refusing the sign-in is a login error.
+		if (error.HttpCode == 0)
+		{
+			UI.GUIManager.Instance.HUDSplashScreenViewController.ShowConnectionErrorPopup();
+		}
+		else
+		{
+			UI.GUIManager.Instance.HUDSplashScreenViewController.ShowLoginErrorPopup();
+		}
 	}
 
 	private void OnLoginSuccess(LoginResult result)
@@ -87,6 +102,7 @@ public class PlayFabManager : MonoBehaviourSingleton<PlayFabManager>, ManagerInt
 		PlayFabID = result.PlayFabId;
 		_signedIn = true;
 		Debug.LogFormat("[PlayFabManager] Signed in as {0}{1}", result.PlayFabId, result.NewlyCreated ? " (new account)" : string.Empty);
+		UI.GUIManager.Instance.HUDSplashScreenViewController.NotifySuccessfulLogin();
 
 		// Calls that waited go first, so the fetches below see what they sent.
 		foreach (Action call in _afterSignIn)

@@ -470,5 +470,95 @@ namespace UI
 				MonoBehaviourSingleton<GameStateManager>.Instance.ChangeGameState(new GameStateGym());
 			}
 		}
+
+		#region Main HUDs
+
+		private HUDStatsBarsViewController _hudStatsBarsViewController;
+		private HUDConfigSocialViewController _hudConfigSocialViewController;
+		private HUDSelfieTutorialViewController _hudSelfieTutorialViewController;
+		private HUDPowerupEffectsViewController _hudPowerupEffectsViewController;
+		private HUDBubblesViewController _hudBubblesViewController;
+		private HUDThinkingBubblesViewController _hudThinkingBubblesViewController;
+
+		public HUDGameStatesViewController HUDGameStatesViewController { get; private set; }
+
+		/// <summary>
+		/// The main screen, once the managers are ready: the stat bars, the social, selfie and settings
+		/// buttons and the powerup timers stay up; the room HUDs wait for the game states to show them.
+		/// </summary>
+		public void CreateMainGUI()
+		{
+			_hudStatsBarsViewController = HUDStatsBarsViewController.Create();
+			_hudStatsBarsViewController.Show();
+			_hudConfigSocialViewController = HUDConfigSocialViewController.Create();
+			_hudConfigSocialViewController.Show();
+			_hudSelfieTutorialViewController = HUDSelfieTutorialViewController.Create();
+			_hudSelfieTutorialViewController.Show();
+			_hudPowerupEffectsViewController = HUDPowerupEffectsViewController.Create();
+			// Both timers start hidden; showing the view brings up those of the active powerups.
+			_hudPowerupEffectsViewController.HudView.HideWithoutTransition();
+			_hudPowerupEffectsViewController.Show();
+
+			_hudBubblesViewController = HUDBubblesViewController.Create();
+			_hudBubblesViewController.Hide();
+			HUDGameStatesViewController = HUDGameStatesViewController.Create();
+			HUDGameStatesViewController.Hide();
+			_hudThinkingBubblesViewController = HUDThinkingBubblesViewController.Create();
+			_hudThinkingBubblesViewController.Hide();
+
+			// A tap on a HUD button restarts the HUDs' timers.
+			MonoBehaviourSingleton<GameEngine>.Instance.EventManager.AddListener<GameEvents.ResetGameStateHUDTimes>(e => MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.ResetHUDTimes()));
+		}
+
+		/// <summary>
+		/// Shows the room buttons with the room's own off, with the bedroom's side buttons in the bedroom and
+		/// the activities in the gym; or hides the room buttons.
+		/// </summary>
+		public void ActiveHUDGameStates(bool show, EGameState state)
+		{
+			if (show)
+			{
+				HUDGameStatesViewController.ActivateGameState(state);
+				HUDGameStatesViewController.Show();
+				ActiveHUDBubbles(state == EGameState.Bedroom);
+				ActiveHUDActivities(state == EGameState.Gym);
+			}
+			else if (HUDGameStatesViewController.HudView.gameObject.activeSelf)
+			{
+				HUDGameStatesViewController.Hide();
+			}
+		}
+
+		public void ActiveHUDBubbles(bool show)
+		{
+			Active(_hudBubblesViewController, show);
+		}
+
+		public void ActiveHUDThinkingBubbles(bool show)
+		{
+			Active(_hudThinkingBubblesViewController, show);
+		}
+
+		public void ActiveHUDThinkingBubblesForceState(EBubbleType bubbleType)
+		{
+			_hudThinkingBubblesViewController.ForceBubbleState(bubbleType);
+		}
+
+		private static void Active(HUDBaseController hud, bool show)
+		{
+			if (hud.HudView.gameObject.activeSelf != show)
+			{
+				if (show)
+				{
+					hud.Show();
+				}
+				else
+				{
+					hud.Hide();
+				}
+			}
+		}
+
+		#endregion
 	}
 }
