@@ -14,6 +14,8 @@ namespace UI.Controllers
 
         PopupNoCoinsViewController PopupNoCoinsViewController { get; set; }
         PopupUpgradePropViewController PopupUpgradePropViewController { get; set; }
+        EventHandler<ButtonPresenterEventArgs> _upgradeClicked;
+        EventHandler<ButtonPresenterEventArgs> _retryUpgradeClicked;
 
         public HUDGameStatesViewController()
         {
@@ -150,16 +152,15 @@ namespace UI.Controllers
 
             PopupUpgradePropViewController.SetActivity(activityData, nextLevelActivity);
             PopupUpgradePropViewController.ShowView();
-            // A new lambda is attached on every click, so repeated opens stack handlers and one
-            // press can start several purchases.
-            PopupUpgradePropViewController.PopupUpgradePropView.UnlockNowButton.ButtonClicked += (s, e) => OnUpgradeActivityButtonClicked(activityData, nextLevelActivity);
+            // The handler of the last open replaces the one before, so one press starts one purchase.
+            PopupUpgradePropViewController.PopupUpgradePropView.UnlockNowButton.ButtonClicked -= _upgradeClicked;
+            _upgradeClicked = (s, e) => OnUpgradeActivityButtonClicked(activityData, nextLevelActivity);
+            PopupUpgradePropViewController.PopupUpgradePropView.UnlockNowButton.ButtonClicked += _upgradeClicked;
         }
 
         private void OnUpgradeActivityButtonClicked(ActivityDataModel activityData, PropDataModel nextLevelActivity)
         {
-            // This removal builds a fresh lambda instance, so it matches nothing and detaches no
-            // handler.
-            PopupUpgradePropViewController.PopupUpgradePropView.UnlockNowButton.ButtonClicked -= (s, e) => OnUpgradeActivityButtonClicked(activityData, nextLevelActivity);
+            PopupUpgradePropViewController.PopupUpgradePropView.UnlockNowButton.ButtonClicked -= _upgradeClicked;
             uint cpl = MonoBehaviourSingleton<ActivityManager>.Instance.GetCoinsActivityCPL(activityData.ItemId, nextLevelActivity);
 
             // Price is compared against coins held; an equal amount is enough.
@@ -200,8 +201,9 @@ namespace UI.Controllers
                 // reruns this purchase attempt.
                 PopupNoCoinsViewController.Init(cpl);
                 PopupNoCoinsViewController.ShowView();
-                PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked -= (s, e) => OnUpgradeActivityButtonClicked(activityData, nextLevelActivity);
-                PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked += (s, e) => OnUpgradeActivityButtonClicked(activityData, nextLevelActivity);
+                PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked -= _retryUpgradeClicked;
+                _retryUpgradeClicked = (s, e) => OnUpgradeActivityButtonClicked(activityData, nextLevelActivity);
+                PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked += _retryUpgradeClicked;
             }
         }
 

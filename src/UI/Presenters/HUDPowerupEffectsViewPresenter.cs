@@ -43,6 +43,12 @@ namespace UI.Presenters
         private bool _isNoWeightGainActivate;
         private bool _isDoubleWeightLossView;
 
+        void Awake()
+        {
+            // The icons' taps, as the prefab wired them.
+            NoWeightGainView.ButtonClicked += (sender, args) => ONoWeightGainTooltipClicked();
+            DoubleWeightLossView.ButtonClicked += (sender, args) => OnDoubleWeightTooltipClicked();
+        }
     
         public void InitButtons(bool isNoWeightGainActivate, bool isDoubleWeightLossView)
         {

@@ -66,14 +66,15 @@ namespace UI.Presenters
 		public override void Show(Action endAnimationCallback)
 		{
 			base.Show(endAnimationCallback);
+			BubbleButton.Show();
 			// The reset listener is held only while the view is visible; Hide removes it.
 			GameEngine.Instance.EventManager.AddListener<GameEvents.ResetHUDTimes>(OnResetHUDTimes);
 		}
 
 		public override void Hide(Action endAnimationCallback)
 		{
-			base.Hide(endAnimationCallback);
-			BubbleButton.Hide(null);
+			// Only the bubble hides: the view stays active, so Update keeps timing the next bubble.
+			BubbleButton.Hide(endAnimationCallback);
 			GameEngine.Instance.EventManager.RemoveListener<GameEvents.ResetHUDTimes>(OnResetHUDTimes);
 		}
 
