@@ -20,16 +20,50 @@ public class SettingsTests : GameTest
 		}
 	}
 
-	/// <summary>Boots and waits for the title data (the settings the popups read).</summary>
+	/// <summary>
+	/// Boots as a player does: waits for the game to load (the settings button comes with the main
+	/// HUD), then ends the first-session tutorials, Next on the welcome, then Skip.
+	/// </summary>
 	private static void BootLoaded()
 	{
 		Boot();
-		for (int i = 0; i < 300 && !SettingsGlobalsManager.Instance.Ready(); i++)
+		WaitForTheBedroom();
+		TapTutorial(TutorialManager.TutorialWelcome, view => view.NextButton);
+		TapTutorial(TutorialManager.TutorialGameState, view => view.SkipButton);
+		Assert.Null(TutorialManager.Instance.CurrentTutorial);
+		GameEngine.Instance.Localization = LocalizationManager.en_GB;
+	}
+
+	/// <summary>Quits, boots again and waits for the game to load, as a player waits for the main HUD.</summary>
+	private static void RestartLoaded()
+	{
+		Restart();
+		WaitForTheBedroom();
+	}
+
+	private static void WaitForTheBedroom()
+	{
+		for (int i = 0; i < 300 && !GameStateManager.Instance.IsInState<GameStateBedroom>(); i++)
 		{
 			Wait(0.1f);
 		}
-		Assert.True(SettingsGlobalsManager.Instance.Ready());
-		GameEngine.Instance.Localization = LocalizationManager.en_GB;
+		Assert.True(GameStateManager.Instance.IsInState<GameStateBedroom>());
+	}
+
+	private static void TapTutorial(int tutorialId, Func<UI.Presenters.Tutorials.HUDTutorialViewPresenter, UI.Presenters.ButtonViewPresenter> button)
+	{
+		for (int i = 0; i < 300; i++)
+		{
+			UI.Controllers.HUDTutorialViewController tutorial = TutorialManager.Instance.HUDTutorialViewController;
+			if (tutorial != null && tutorial._currentTutorialDataModel != null && tutorial._currentTutorialDataModel.TutorialId == tutorialId
+				&& tutorial.TutorialView.TutorialShown && button(tutorial.TutorialView).gameObject.activeInHierarchy)
+			{
+				Tap(button(tutorial.TutorialView));
+				return;
+			}
+			Wait(0.1f);
+		}
+		Assert.Fail("tutorial " + tutorialId + " not shown");
 	}
 
 	private static PopupSettingsViewController OpenSettings()
@@ -71,7 +105,7 @@ public class SettingsTests : GameTest
 		Assert.Equal(!music, view.MusicOnButton.gameObject.activeSelf);
 		Assert.Equal(music, view.MusicOffButton.gameObject.activeSelf);
 
-		Restart();
+		RestartLoaded();
 		player = PlayerManager.Instance;
 		Assert.Equal(!music, player.MusicEnabled);
 		Assert.Equal(!sound, player.AudioEnabled);
@@ -102,7 +136,7 @@ public class SettingsTests : GameTest
 		var hiddenMusic = view.MusicOnButton.gameObject.activeSelf ? view.MusicOffButton : view.MusicOnButton;
 		Assert.StartsWith("Música", hiddenMusic.ButtonLabel.text);
 
-		Restart();
+		RestartLoaded();
 		Assert.Equal("esES", PlayerManager.Instance.Language);
 		Assert.Equal("Reiniciar", LocalizationManager.Instance.GetLocalizedEntry("$accounts.restart"));
 		view = OpenSettings().PopupSettingsView;
@@ -149,6 +183,9 @@ public class SettingsTests : GameTest
 			{
 				Wait(0.1f);
 			}
+			// Fat also ticks with time (its rate formula); the game's own pause of the stats' ticking
+			// leaves the bonus as the only change.
+			StatsManager.Instance.SetAutoUpdate(false);
 			float fat = StatsManager.Instance.GetCurrentResource(StatDataModel.EnumStatsType.FAT);
 			Assert.True(fat > 0f);
 			var settings = OpenSettings();
