@@ -136,8 +136,12 @@ public class ActivitiesTests : GameTest
 	[Fact]
 	public void AJumpRopeRunCountsDownCountsTheTapsAndEndsWithItsReward()
 	{
-		BootToTheGym();
+		// Else the welcome tutorial shows during the run and a tap on the pet ends it (its 20 coins).
+		BootAndEndTheTutorials();
+		GameStateManager.Instance.ChangeGameState(new GameStateGym());
+		Wait(0.1f);
 		Unlock("JumpRopeButtonLocked");
+		uint coins = InventoryManager.Instance.Coins;
 		var begins = Listen<GameEvents.ActivityBegins>();
 		var ends = Listen<GameEvents.ActivityEnds>();
 		StatsManager stats = StatsManager.Instance;
@@ -171,11 +175,11 @@ public class ActivitiesTests : GameTest
 		Assert.Equal("WELL_DONE", Find("PopupRewardActivityView").transform.Find("RatingSprite").GetComponent<UISprite>().spriteName);
 		Wait(1f);
 		Assert.Equal("6", Label("PopupRewardActivityView", "CoinsLabel"));
-		Assert.Equal(50u, InventoryManager.Instance.Coins);
+		Assert.Equal(coins, InventoryManager.Instance.Coins);
 
 		Wait(3f);
 		Assert.Null(GameObject.Find("PopupRewardActivityView"));
-		Assert.Equal(56u, InventoryManager.Instance.Coins);
+		Assert.Equal(coins + 6, InventoryManager.Instance.Coins);
 		Assert.True(GameStateManager.Instance.IsInState<GameStateGym>());
 		Assert.NotNull(GameObject.Find("JumpRopeButtonUnlocked"));
 	}

@@ -25,6 +25,32 @@ public abstract class GameTest : IDisposable
 		PlayerLoop.Step(1f / 30f);
 	}
 
+	/// <summary>
+	/// Boots and ends the first-session tutorials as a player does: Next on the welcome (its 20 coins), then
+	/// Skip, which ends them all.
+	/// </summary>
+	protected static void BootAndEndTheTutorials()
+	{
+		Boot();
+		foreach (bool next in new[] { true, false })
+		{
+			float waited = 0f;
+			for (; waited < 30f; waited += 0.1f)
+			{
+				UI.Controllers.HUDTutorialViewController tutorial = TutorialManager.Instance.HUDTutorialViewController;
+				GameObject button = tutorial == null ? null : (next ? tutorial.TutorialView.NextButton : tutorial.TutorialView.SkipButton).gameObject;
+				if (tutorial != null && tutorial.TutorialView.TutorialShown && button.activeInHierarchy)
+				{
+					Assert.True(UICamera.Tap(button));
+					break;
+				}
+				Wait(0.1f);
+			}
+			Assert.True(waited < 30f, "no tutorial shown");
+		}
+		Assert.Null(TutorialManager.Instance.CurrentTutorial);
+	}
+
 	/// <summary>Quits and boots again on the same data folder.</summary>
 	protected static void Restart()
 	{

@@ -110,14 +110,15 @@ public class LevelUpTests : GameTest
 	[Fact]
 	public void AGiftWaitsEverySecondsNextFreeGiftSkipGivesNothingAndItsVideoGivesTheReward()
 	{
-		Boot();
-		Wait(2f);
+		// Else the welcome tutorial waits under the popups and their taps end it (its 20 coins).
+		BootAndEndTheTutorials();
 		IncentivesManager incentives = IncentivesManager.Instance;
 		float seconds = SettingsGlobalsManager.Instance.GetSecondsForNextGift().GetProperty<float>("Seconds");
 		// What the thinking bubble raises when its gift is tapped (HUDThinkingBubblesViewController).
 		var tapGift = new GameEvents.GiftGlowing { IsShow = true };
 
-		PlayerLoop.Run(seconds - 5f, 4f);
+		// The first gift is timed from the boot.
+		PlayerLoop.Run(seconds - 5f - Time.time, 4f);
 		Assert.False(incentives.HasFreeGiftOnScreen);
 		GameEngine.Instance.EventManager.Raise(tapGift);
 		Assert.Null(GameObject.Find("PopupFreeGiftView"));

@@ -26,8 +26,8 @@ public class SelfieTests : GameTest
 	[Fact]
 	public void SelfieButtonShowsTheWeightTheWeightLostAndTheDaysOverTheRoomsShareCard()
 	{
-		Boot();
-		Wait(2f);
+		// The HUD's buttons take no taps while a tutorial runs.
+		BootAndEndTheTutorials();
 
 		Assert.True(UICamera.Tap(GameObject.Find("SelfieButton")));
 
@@ -51,8 +51,7 @@ public class SelfieTests : GameTest
 	[Fact]
 	public void ASelfieForAGiftIsWrittenAndSharedAndGrantsTheRewardOnlyWhenShared()
 	{
-		Boot();
-		Wait(2f);
+		BootAndEndTheTutorials();
 		uint coins = InventoryManager.Instance.Coins;
 		var shares = Listen<GameEvents.ShareMedia>();
 		string file = Path.Combine(DataDir, "Selfie.png");

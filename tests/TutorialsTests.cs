@@ -59,13 +59,18 @@ public class TutorialsTests : GameTest
 		Assert.True(gameStates.gameObject.activeInHierarchy);
 		Assert.True(UICamera.Tap(gameStates.HighlightedElement));
 
-		// Its steps: the gym button, then the jump rope.
+		// Its steps: the gym button, then the jump rope, which a new player first unlocks with coins; the step
+		// waits until the jump rope is started.
 		HUDTutorialViewPresenter gym = Shown(TutorialManager.TutorialStepGymGameState);
 		Assert.Equal(TutorialManager.TutorialGameState, Tutorials.CurrentTutorial.TutorialId);
 		Assert.True(UICamera.Tap(gym.HighlightedElement));
-		HUDTutorialViewPresenter jumpRope = Shown(TutorialManager.TutorialStepJumpRopeGameState);
+		Shown(TutorialManager.TutorialStepJumpRopeGameState);
 		Assert.Equal(TutorialManager.TutorialStepJumpRopeGameState, Tutorials.CurrentTutorialStep.TutorialId);
-		Assert.True(UICamera.Tap(jumpRope.HighlightedElement));
+		Assert.True(UICamera.Tap(GameObject.Find("JumpRopeButtonLocked")));
+		Assert.True(UICamera.Tap(GameObject.Find("BuyButton")));
+		Wait(1f);
+		Assert.False(Saved(TutorialManager.TutorialGameState));
+		Assert.True(UICamera.Tap(GameObject.Find("JumpRopeButtonUnlocked")));
 		Assert.True(Saved(TutorialManager.TutorialGameState));
 
 		// The last one ends by Next; then no tutorial holds the way for later ones.
