@@ -27,28 +27,34 @@ public abstract class GameTest : IDisposable
 
 	/// <summary>
 	/// Boots and ends the first-session tutorials as a player does: Next on the welcome (its 20 coins), then
-	/// Skip, which ends them all.
+	/// Skip on the next one, which ends them all.
 	/// </summary>
 	protected static void BootAndEndTheTutorials()
 	{
 		Boot();
-		foreach (bool next in new[] { true, false })
+		TapTutorial(TutorialManager.TutorialWelcome, true);
+		TapTutorial(TutorialManager.TutorialGameState, false);
+		Assert.Null(TutorialManager.Instance.CurrentTutorial);
+	}
+
+	private static void TapTutorial(int tutorialId, bool next)
+	{
+		for (float waited = 0f; waited < 30f; waited += 0.1f)
 		{
-			float waited = 0f;
-			for (; waited < 30f; waited += 0.1f)
+			UI.Controllers.HUDTutorialViewController tutorial = TutorialManager.Instance.HUDTutorialViewController;
+			if (tutorial != null && tutorial._currentTutorialDataModel != null && tutorial._currentTutorialDataModel.TutorialId == tutorialId
+				&& tutorial.TutorialView.TutorialShown)
 			{
-				UI.Controllers.HUDTutorialViewController tutorial = TutorialManager.Instance.HUDTutorialViewController;
-				GameObject button = tutorial == null ? null : (next ? tutorial.TutorialView.NextButton : tutorial.TutorialView.SkipButton).gameObject;
-				if (tutorial != null && tutorial.TutorialView.TutorialShown && button.activeInHierarchy)
+				GameObject button = (next ? tutorial.TutorialView.NextButton : tutorial.TutorialView.SkipButton).gameObject;
+				if (button.activeInHierarchy)
 				{
 					Assert.True(UICamera.Tap(button));
-					break;
+					return;
 				}
-				Wait(0.1f);
 			}
-			Assert.True(waited < 30f, "no tutorial shown");
+			Wait(0.1f);
 		}
-		Assert.Null(TutorialManager.Instance.CurrentTutorial);
+		Assert.Fail("tutorial " + tutorialId + " not shown");
 	}
 
 	/// <summary>Quits and boots again on the same data folder.</summary>

@@ -17,26 +17,12 @@ public class RoomsTests : GameTest
 	/// </summary>
 	private static void BootToTheBedroom()
 	{
-		Boot();
-		WaitUntil(() => GameStateManager.Instance.IsInState<GameStateBedroom>());
-		Assert.True(UICamera.Tap(ShownTutorial(TutorialManager.TutorialWelcome).NextButton.gameObject));
-		Assert.True(UICamera.Tap(ShownTutorial(TutorialManager.TutorialGameState).SkipButton.gameObject));
+		BootAndEndTheTutorials();
+		Assert.True(GameStateManager.Instance.IsInState<GameStateBedroom>());
 		Wait(0.1f);
-		Assert.Null(TutorialManager.Instance.CurrentTutorial);
 		// That tutorial pointed at the show/hide button, which folded the room buttons.
 		Assert.Null(GameObject.Find("GymButton"));
 		Tap("ShowHideGameStatesButton");
-	}
-
-	private static UI.Presenters.Tutorials.HUDTutorialViewPresenter ShownTutorial(int tutorialId)
-	{
-		WaitUntil(() =>
-		{
-			HUDTutorialViewController tutorial = TutorialManager.Instance.HUDTutorialViewController;
-			return tutorial != null && tutorial._currentTutorialDataModel != null
-				&& tutorial._currentTutorialDataModel.TutorialId == tutorialId && tutorial.TutorialView.TutorialShown;
-		});
-		return TutorialManager.Instance.HUDTutorialViewController.TutorialView;
 	}
 
 	private static void WaitUntil(Func<bool> condition, float seconds = 30f)

@@ -21,16 +21,12 @@ public class SettingsTests : GameTest
 	}
 
 	/// <summary>
-	/// Boots as a player does: waits for the game to load (the settings button comes with the main
-	/// HUD), then ends the first-session tutorials, Next on the welcome, then Skip.
+	/// Boots as a player does: the settings button comes with the main HUD, after the game has loaded and
+	/// the first-session tutorials have ended.
 	/// </summary>
 	private static void BootLoaded()
 	{
-		Boot();
-		WaitForTheBedroom();
-		TapTutorial(TutorialManager.TutorialWelcome, view => view.NextButton);
-		TapTutorial(TutorialManager.TutorialGameState, view => view.SkipButton);
-		Assert.Null(TutorialManager.Instance.CurrentTutorial);
+		BootAndEndTheTutorials();
 		GameEngine.Instance.Localization = LocalizationManager.en_GB;
 	}
 
@@ -38,32 +34,11 @@ public class SettingsTests : GameTest
 	private static void RestartLoaded()
 	{
 		Restart();
-		WaitForTheBedroom();
-	}
-
-	private static void WaitForTheBedroom()
-	{
 		for (int i = 0; i < 300 && !GameStateManager.Instance.IsInState<GameStateBedroom>(); i++)
 		{
 			Wait(0.1f);
 		}
 		Assert.True(GameStateManager.Instance.IsInState<GameStateBedroom>());
-	}
-
-	private static void TapTutorial(int tutorialId, Func<UI.Presenters.Tutorials.HUDTutorialViewPresenter, UI.Presenters.ButtonViewPresenter> button)
-	{
-		for (int i = 0; i < 300; i++)
-		{
-			UI.Controllers.HUDTutorialViewController tutorial = TutorialManager.Instance.HUDTutorialViewController;
-			if (tutorial != null && tutorial._currentTutorialDataModel != null && tutorial._currentTutorialDataModel.TutorialId == tutorialId
-				&& tutorial.TutorialView.TutorialShown && button(tutorial.TutorialView).gameObject.activeInHierarchy)
-			{
-				Tap(button(tutorial.TutorialView));
-				return;
-			}
-			Wait(0.1f);
-		}
-		Assert.Fail("tutorial " + tutorialId + " not shown");
 	}
 
 	private static PopupSettingsViewController OpenSettings()

@@ -17,36 +17,9 @@ using Xunit;
 /// </summary>
 public class ShopTests : GameTest
 {
-	/// <summary>
-	/// Boots and gets past the first-session tutorials as a player does: Next on the welcome, then Skip,
-	/// which ends them all; while a tutorial runs, the shop and the inventory take no taps.
-	/// </summary>
-	private static void BootPastTheTutorials()
-	{
-		Boot();
-		TapTutorial(view => view.NextButton);
-		TapTutorial(view => view.SkipButton);
-		Assert.Null(TutorialManager.Instance.CurrentTutorial);
-	}
-
-	private static void TapTutorial(Func<HUDTutorialViewPresenter, ButtonViewPresenter> button)
-	{
-		for (float waited = 0f; waited < 30f; waited += 0.1f)
-		{
-			HUDTutorialViewController tutorial = TutorialManager.Instance.HUDTutorialViewController;
-			if (tutorial != null && tutorial.TutorialView.TutorialShown && button(tutorial.TutorialView).gameObject.activeInHierarchy)
-			{
-				Tap(button(tutorial.TutorialView));
-				return;
-			}
-			Wait(0.1f);
-		}
-		Assert.Fail("no tutorial shown");
-	}
-
 	private static PopupShopViewController OpenShop(EShopState tab)
 	{
-		BootPastTheTutorials();
+		BootAndEndTheTutorials();
 		GUIManager.Instance.ActivePopupShop(true, tab);
 		return GUIManager.Instance.PopupShopViewController;
 	}
@@ -246,7 +219,7 @@ public class ShopTests : GameTest
 	[Fact]
 	public void TheInventoryHidesItselfAfterItsTimeWithoutInput()
 	{
-		BootPastTheTutorials();
+		BootAndEndTheTutorials();
 		PopupInventoryViewController inventory = OpenInventory(EInventoryState.Powerups);
 		float hideTime = SettingsGlobalsManager.Instance.GetSettings("InventoryHideTime").GetProperty<float>("Time");
 
