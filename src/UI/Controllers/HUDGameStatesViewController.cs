@@ -132,8 +132,22 @@ namespace UI.Controllers
         private void OnBedroomButtonClicked(object sender, EventArgs args)
         {
             MonoBehaviourSingleton<SoundManager>.Instance.PlayUI("FX/Botones 1");
-            ChangeGameSate("GameStateBedroom");
-            LaunchTransitionAnimation();
+            // In the bedroom this is the sleep button: the pet goes to bed as from the bed bubble.
+            var bedroom = MonoBehaviourSingleton<GameStateManager>.Instance.currentGameState as GameStateBedroom;
+            if (bedroom == null)
+            {
+                ChangeGameSate("GameStateBedroom");
+                LaunchTransitionAnimation();
+            }
+            else if (MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(StatDataModel.EnumStatsType.STAMINA))
+            {
+                bedroom.PlayFullOfStamina();
+            }
+            else
+            {
+                MonoBehaviourSingleton<Player>.Instance.ResetPatrol();
+                bedroom.StartSleepActivity();
+            }
         }
         
         private void OnShopButtonClicked(object sender, EventArgs args)
