@@ -2,12 +2,22 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The pet asleep in the bedroom: stamina restores by StaminaPerSecond and the time slept is told by
+/// The pet asleep in the bedroom: stamina restores by the bed's StaminaPerSecond and the time slept is told by
 /// SleepTimeUpdate. Waking up takes WakeUpTime, then the pet is back in the bedroom.
 /// </summary>
 public class GameStateSleep : GameStateManager.GameState
 {
-	public const float StaminaPerSecond = 1f;
+	/// <summary>The bed the player owns (the sleep activity's level), the first one before any is bought.</summary>
+	public static PropDataModel Bed
+	{
+		get
+		{
+			ActivityDataModel sleep = MonoBehaviourSingleton<ActivityManager>.Instance.GetActivity("com.fitthefat2.activity_sleep");
+			return sleep.GetPropData(Math.Max(1u, MonoBehaviourSingleton<ActivityManager>.Instance.GetActivityLevel(sleep.ItemId)));
+		}
+	}
+
+	public static float StaminaPerSecond { get { return Bed.GetProperty<float>("StaminaPerSecond"); } }
 	private const float WakeUpTime = 1f;
 
 	private float _wakeUpTimeLeft = -1f;

@@ -130,7 +130,7 @@ public class RoomsTests : GameTest
 	}
 
 	[Fact]
-	public void TheBedUpgradeSpendsCoinsOrOpensTheNoCoinsPopup()
+	public void TheBedUpgradeSpendsCoinsOrOpensTheNoCoinsPopupAndTheBoughtBedSleepsFaster()
 	{
 		BootToTheBedroom();
 		uint coins = InventoryManager.Instance.Coins - 50;
@@ -153,5 +153,20 @@ public class RoomsTests : GameTest
 		Assert.NotNull(GameObject.Find("PopupNoCoinsView"));
 		Assert.Equal(1u, ActivityManager.Instance.GetActivityLevel(SleepActivity));
 		Assert.Equal(coins, InventoryManager.Instance.Coins);
+
+		// With the coins, the popup's retry buys the big bed: it replaces the bed and sleep restores faster.
+		PlayFabManager.Instance.AddCoins(100, (success, error) => { });
+		Wait(2f);
+		Tap("SkipVideoButton");
+		Wait(2f);
+		Assert.Equal(2u, ActivityManager.Instance.GetActivityLevel(SleepActivity));
+		Assert.Null(GameObject.Find("Sleep1"));
+		Assert.NotNull(GameObject.Find("Sleep2"));
+		StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.STAMINA, 20f);
+		// In the bedroom the room button is the sleep button.
+		Tap("BedroomButton");
+		Assert.True(GameStateManager.Instance.IsInState<GameStateSleep>());
+		Wait(10f);
+		Assert.InRange(StatsManager.Instance.GetCurrentResource(StatDataModel.EnumStatsType.STAMINA), 38f, 41f);
 	}
 }
