@@ -111,6 +111,8 @@ public class ItemsTests : GameTest
 		burger.Purchase((success, error) => { });
 		Wait(1f);
 		StatsManager stats = StatsManager.Instance;
+		// Below its max, where a new pet's fat starts.
+		stats.SetResource(StatDataModel.EnumStatsType.FAT, 60f);
 		float food = stats.GetCurrentResource(StatDataModel.EnumStatsType.FOOD);
 		float fat = stats.GetCurrentResource(StatDataModel.EnumStatsType.FAT);
 

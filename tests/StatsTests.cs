@@ -27,6 +27,8 @@ public class StatsTests : GameTest
 		BaseStat stamina = Stats.GetStat(StatDataModel.EnumStatsType.STAMINA);
 		BaseStat food = Stats.GetStat("Food");
 		BaseStat fat = Stats.GetStat(StatDataModel.EnumStatsType.FAT);
+		// A new pet's fat is at its max; below it, it ticks.
+		fat.Value = 60f;
 		float staminaBefore = stamina.Value, foodBefore = food.Value, fatBefore = fat.Value;
 		List<GameEvents.ResourcesEvent> resources = Listen<GameEvents.ResourcesEvent>();
 
@@ -92,6 +94,7 @@ public class StatsTests : GameTest
 		FitnessManager fitness = FitnessManager.Instance;
 		List<GameEvents.WeightUpdateEvent> weights = Listen<GameEvents.WeightUpdateEvent>();
 		List<GameEvents.MetricSystemChanged> unitChanges = Listen<GameEvents.MetricSystemChanged>();
+		Assert.Equal(0f, fitness.WeightLost, 1);
 
 		// UnitConversion: fat 0.5, thin 0.3, muscle 0.2 kg a point, from 70 kg.
 		Stats.SetResource(StatDataModel.EnumStatsType.FAT, 60f);
