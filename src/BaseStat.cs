@@ -137,9 +137,12 @@ public class BaseStat
 			}
 		}
 		float old = Value;
+		bool fitness = StatType == StatDataModel.EnumStatsType.FAT || StatType == StatDataModel.EnumStatsType.THIN || StatType == StatDataModel.EnumStatsType.MUSCLE;
+		string oldWeight = fitness ? ShownWeight() : null;
 		Value = Mathf.Clamp(Value + delta, Min, Max);
-		// A tick is told only when the whole value changes; a change the game makes always is.
-		if (Value == old || (!byGame && (int)Value == _lastRaisedValue))
+		// A tick is told only when what is shown changes: the whole value, or for fat, thin and muscle the
+		// weight to one decimal; a change the game makes always is.
+		if (Value == old || (!byGame && (fitness ? ShownWeight() == oldWeight : (int)Value == _lastRaisedValue)))
 		{
 			return;
 		}
@@ -155,10 +158,16 @@ public class BaseStat
 				Source = Name
 			});
 		}
-		if (StatType == StatDataModel.EnumStatsType.FAT || StatType == StatDataModel.EnumStatsType.THIN || StatType == StatDataModel.EnumStatsType.MUSCLE)
+		if (fitness)
 		{
 			events.Raise(new GameEvents.FitnessStatChanged { Name = Name, Type = StatType });
 		}
+	}
+
+	// The weight as the stat bars show it.
+	private static string ShownWeight()
+	{
+		return MonoBehaviourSingleton<FitnessManager>.Instance.UnitAdaptedWeight.ToString("0.0");
 	}
 
 	/// <summary>

@@ -23,6 +23,10 @@ public class DebugOptionsTests : GameTest
 		Assert.Equal(30f, stamina, 0);
 		Assert.NotEqual(weight, Label("WeightLabel"));
 		Assert.Equal((int)stamina + "/100", Label("StaminaLabel"));
+
+		// Fat ticks about 0.17 points in 30 s: the weight shown moves by its first decimal.
+		Wait(30f);
+		Assert.Equal(FitnessManager.Instance.UnitAdaptedWeight.ToString("0.0") + " kg", Label("WeightLabel"));
 	}
 
 	[Fact]
