@@ -143,6 +143,8 @@ public class StatsTests : GameTest
 		Assert.Equal(50u, player.GetCoinsReward(2));
 		Assert.Equal(2, xpUpdates.Count);
 		Assert.Equal(105f, Stats.GetMaxResourceStorage(StatDataModel.EnumStatsType.STAMINA));
+		Assert.EndsWith("/105", GameObject.Find("HUDStatsBarsView/StaminaLabel").GetComponent<UILabel>().text);
+		Assert.EndsWith("/105", GameObject.Find("HUDStatsBarsView/FoodLabel").GetComponent<UILabel>().text);
 		Stats.AddResource(StatDataModel.EnumStatsType.XP, 200f);
 		Assert.Equal(3u, player.Level);
 		Assert.Equal(110f, Stats.GetMaxResourceStorage(StatDataModel.EnumStatsType.FOOD));

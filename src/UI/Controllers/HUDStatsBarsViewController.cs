@@ -271,6 +271,10 @@ namespace UI.Controllers
         {
 
             HUDBarsPresenter.SetLevel (e.Level);
+            // The new level's maximums are in place: both bars show them now.
+            StatsManager stats = MonoBehaviourSingleton<StatsManager>.Instance;
+            HUDBarsPresenter.SetStamina ((int)stats.GetCurrentResource (StatDataModel.EnumStatsType.STAMINA), (int)stats.GetMaxResourceStorage (StatDataModel.EnumStatsType.STAMINA), false, 0f);
+            HUDBarsPresenter.SetFood ((int)stats.GetCurrentResource (StatDataModel.EnumStatsType.FOOD), (int)stats.GetMaxResourceStorage (StatDataModel.EnumStatsType.FOOD), false, 0f);
 
         }
 
