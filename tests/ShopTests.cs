@@ -66,6 +66,8 @@ public class ShopTests : GameTest
 		uint coins = InventoryManager.Instance.Coins;
 		Assert.Equal("10", view.CoinsLabel.text);
 		Assert.Equal(coins.ToString(), shop.PopupShopView.CoinsLabel.text);
+		var checkouts = new System.Collections.Generic.List<GameEvents.ShopCartPurchase>();
+		GameEngine.Instance.EventManager.AddListener<GameEvents.ShopCartPurchase>(checkouts.Add);
 
 		Tap(view.ItemCoinsButton);
 		Tap(view.ItemCoinsButton);
@@ -78,6 +80,10 @@ public class ShopTests : GameTest
 		Assert.Equal(coins - 20, InventoryManager.Instance.Coins);
 		Assert.Equal(2, InventoryManager.Instance.FoodItemsDictionary[burger].Amount);
 		Assert.Equal((coins - 20).ToString(), shop.PopupShopView.CoinsLabel.text);
+		// The checkout carries what the cart held.
+		GameEvents.ShopCartPurchase checkout = Assert.Single(checkouts);
+		Assert.Equal(new[] { "food_burger" }, checkout.ItemIds);
+		Assert.Equal(20d, checkout.Price);
 	}
 
 	[Fact]

@@ -1092,13 +1092,15 @@ namespace UI.Popups.Controllers {
 			// PlayFab purchase when the timer fires.
 			MonoBehaviourSingleton<GameEngine>.Instance.StartTimer(purchaseId, _purchaseTimeout, delegate() {
 				MonoBehaviourSingleton<GUIManager>.Instance.ShowProgressWindow(GUIManager.ProgressType.AddToInventory);
+				List<string> itemIds = _itemsToPurchase.Keys.ToList();
+				uint price = _itemsToPurchasePrice;
 				MonoBehaviourSingleton<PlayFabManager>.Instance.StartPurchase(_itemsToPurchase.Values.ToList(), delegate(bool success, string errorMessage) {
 					MonoBehaviourSingleton<GUIManager>.Instance.HideProgressWindow();
 					if (success) {
-						MonoBehaviourSingleton<AnalyticsManager>.Instance.TrackCheckout(_itemsToPurchasePrice, "Virtual", _itemsToPurchase.Count);
+						MonoBehaviourSingleton<AnalyticsManager>.Instance.TrackCheckout(price, "Virtual", itemIds.Count);
 						MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise<GameEvents.ShopCartPurchase>(new GameEvents.ShopCartPurchase() {
-							ItemIds = _itemsToPurchase.Keys.ToList(),
-							Price = _itemsToPurchasePrice
+							ItemIds = itemIds,
+							Price = price
 						});
 					} else {
 						MonoBehaviourSingleton<GUIManager>.Instance.ShowError(false, MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$shop.purchase.error.text"));
@@ -1109,10 +1111,6 @@ namespace UI.Popups.Controllers {
 					}
 				});
 
-				// The cart is cleared right after StartPurchase is called, not inside its
-				// callback, so the callback reads _itemsToPurchase and _itemsToPurchasePrice after
-				// they may already be empty or refilled; moving this line changes what is tracked
-				// and raised.
 				ResetCart();
 			});
 		}
