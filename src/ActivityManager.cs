@@ -77,11 +77,13 @@ public class ActivityManager : DataManagerSingleton<ActivityManager, ActivityDat
 	}
 
 	/// <summary>
-	/// The coins that buy the prop for the activity: the prop's price.
+	/// The coins that buy the prop for the activity: the prop's catalog price when costs are fixed, else the
+	/// activity's CPL record (settings named after the activity) times the prop's level.
 	/// </summary>
 	public uint GetCoinsActivityCPL(string activityId, PropDataModel prop)
 	{
-		return prop.Coins;
+		SettingsGlobalsManager settings = MonoBehaviourSingleton<SettingsGlobalsManager>.Instance;
+		return settings.IsCostFixed() ? prop.Coins : settings.GetCPLByName(activityId).GetProperty<uint>("CoinsPerLevel") * prop.Level;
 	}
 
 	/// <summary>

@@ -75,7 +75,7 @@ public class SettingsGlobalsManager :
 
 	public bool IsCostFixed()
 	{
-		// Always false, so callers never take the fixed-cost path.
-		return false;
+		// GameSettings' CostFixed: prices are the catalog's rather than the activities' CPL records.
+		return GetGameSettings().GetProperty<bool>("CostFixed");
 	}
 }

@@ -96,12 +96,14 @@ public class ActivitiesTests : GameTest
 		Assert.Equal(1u, ActivityManager.Instance.GetActivityLevel(Treadmill));
 		var levels = Listen<GameEvents.ActivityLevel>();
 
+		// The price is the treadmill's CPL record (40 coins a level), not the catalog's 100.
 		Tap("TreadmillUpgradeButton");
+		Assert.Equal("80", Label("PopupUpgradePropView", "CoinsLabel"));
 		Tap("UnlockNowButton");
 		Wait(1f);
 
 		Assert.Equal(2u, ActivityManager.Instance.GetActivityLevel(Treadmill));
-		Assert.Equal(0u, InventoryManager.Instance.Coins);
+		Assert.Equal(20u, InventoryManager.Instance.Coins);
 		GameEvents.ActivityLevel level = Assert.Single(levels);
 		Assert.Equal(2u, level.Level);
 		// The challenges' rules know the activity by name: "treadmill level at least 2" is met.

@@ -47,7 +47,7 @@ public class ItemsTests : GameTest
 		Assert.True(coinEvents[1].Bought);
 		Assert.Equal(100f, coinEvents[1].Amount);
 
-		// A free activity is bought at level 1; its next prop, bought for its price, raises the level.
+		// A free activity is bought at level 1; its next prop, bought for its CPL price, raises the level.
 		ActivityDataModel treadmill = ActivityManager.Instance.GetActivity("com.fitthefat2.activity_treadmill");
 		treadmill.Purchase((success, error) => answers.Add(success));
 		Wait(1f);
@@ -57,7 +57,10 @@ public class ItemsTests : GameTest
 		Wait(1f);
 		Assert.Equal(new List<bool> { true, false, true, true, true }, answers);
 		Assert.Equal(ActivityManager.Instance.MaxActivityLevel, ActivityManager.Instance.GetActivityLevel(treadmill.ItemId));
-		Assert.Equal(90u, InventoryManager.Instance.Coins);
+		Assert.Equal(110u, InventoryManager.Instance.Coins);
+		// With fixed costs the price is the catalog's.
+		SettingsGlobalsManager.Instance.GetGameSettings().SetProperty(true, "CostFixed");
+		Assert.Equal(next.Coins, ActivityManager.Instance.GetCoinsActivityCPL(treadmill.ItemId, next));
 	}
 
 	[Fact]
