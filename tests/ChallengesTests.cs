@@ -82,7 +82,7 @@ public class ChallengesTests : GameTest
 		var completed = new List<string>();
 		GameEngine.Instance.EventManager.AddListener<GameEvents.ChallengeComplete>(e => completed.Add(e.ChallengeInfo.Id));
 		Challenge.InProgress food = Challenge("challenge_food"), rope = Challenge("challenge_rope"), sleep = Challenge("challenge_sleep");
-		Assert.Equal(3, ChallengeManager.Instance.Challenges.Count);
+		Assert.Equal(4, ChallengeManager.Instance.Challenges.Count);
 		Assert.InRange(food.TargetValue, 3, 5);
 		Assert.InRange(food.Reward, 10, 20);
 		Assert.Equal(0, ChallengeManager.Instance.TotalPendingClaims);

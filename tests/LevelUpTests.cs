@@ -142,5 +142,7 @@ public class LevelUpTests : GameTest
 		Wait(3f);
 		Assert.False(incentives.HasFreeGiftOnScreen);
 		Assert.Equal(coins + GiftVideoCoins, Coins);
+		// The gift taken, not the one skipped, moves the challenge on gifts.
+		Assert.Equal(1f, ChallengeManager.Instance.Challenges.Find(c => c.Id == "challenge_gifts").CurrentValue);
 	}
 }

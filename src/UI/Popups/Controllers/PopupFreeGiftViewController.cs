@@ -51,6 +51,9 @@ namespace UI.Popups.Controllers
             if (_incentiveType == IncentivesDataModel.EnumIncentiveType.NONE)
                 return;
 
+            // A gift taken counts for the challenges on gifts.
+            MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.IncentiveGiftUpdate() { Quantity = 1 });
+
             if (_actionType == ActionType.SELFIE)
             {
                 MonoBehaviourSingleton<GUIManager>.Instance.TakeSelfie(_incentiveType, _rewardAmount);
