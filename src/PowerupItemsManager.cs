@@ -4,10 +4,19 @@ using UnityEngine;
 
 /// <summary>
 /// The catalog's powerups, and the timed effects running: no weight gain and double weight loss. Times are
-/// in seconds: a remaining time of 0 is no effect, -1 an effect for ever.
+/// in seconds: a remaining time of 0 is no effect, -1 an effect for ever. While an effect runs its modifiers
+/// are on the stats; its end time is kept with the player's data when the game is left.
 /// </summary>
 public class PowerupItemsManager : DataManagerSingleton<PowerupItemsManager, PowerupDataModel>, ManagerInterface
 {
+	private static readonly Dictionary<string, List<BaseStat.Modifier>> NoWeightGainModifiers = new Dictionary<string, List<BaseStat.Modifier>> {
+		{ "fat", new List<BaseStat.Modifier> { new BaseStat.Modifier { id = "NoWeightGain", property = "Gain", value = 0f } } },
+		{ "food", new List<BaseStat.Modifier> { new BaseStat.Modifier { id = "NoWeightGain", property = "Loss", value = 0f } } }
+	};
+	private static readonly Dictionary<string, List<BaseStat.Modifier>> DoubleWeightLossModifiers = new Dictionary<string, List<BaseStat.Modifier>> {
+		{ "fat", new List<BaseStat.Modifier> { new BaseStat.Modifier { id = "DoubleWeightLoss", property = "Loss", value = 2f } } }
+	};
+
 	private float _remainingNoWeightGain = 0f;
 	private float _remainingDoubleWeightLoss = 0f;
 
@@ -28,8 +37,20 @@ public class PowerupItemsManager : DataManagerSingleton<PowerupItemsManager, Pow
 		base.Awake();
 	}
 
+	/// <summary>
+	/// After the stats' Initialize, before their time away is applied: the effects running when the game was
+	/// left go on.
+	/// </summary>
 	public void Initialize()
 	{
+		foreach (PowerupDataModel.EnumPowerupType type in new[] { PowerupDataModel.EnumPowerupType.NoWeightGain, PowerupDataModel.EnumPowerupType.DoubleWeightLoss })
+		{
+			double end = MonoBehaviourSingleton<UserDataManager>.Instance.GetUserData("PowerupEnd_" + type, 0.0);
+			if (end == -1.0 || end > Now)
+			{
+				StartEffect(type, end == -1.0 ? -1 : (int)Math.Round(end - Now));
+			}
+		}
 	}
 
 	public void PostInitialize()
@@ -69,24 +90,63 @@ public class PowerupItemsManager : DataManagerSingleton<PowerupItemsManager, Pow
 		{
 			TimeNoWeightGain = seconds;
 			_remainingNoWeightGain = seconds;
+			MonoBehaviourSingleton<StatsManager>.Instance.AddModifiers(NoWeightGainModifiers);
 		}
 		else if (type == PowerupDataModel.EnumPowerupType.DoubleWeightLoss)
 		{
 			TimeDoubleWeightLoss = seconds;
 			_remainingDoubleWeightLoss = seconds;
+			MonoBehaviourSingleton<StatsManager>.Instance.AddModifiers(DoubleWeightLossModifiers);
 		}
 		MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.PowerupTemporaryConsumed());
 	}
 
 	private void Update()
 	{
-		_remainingNoWeightGain = CountDown(_remainingNoWeightGain);
-		_remainingDoubleWeightLoss = CountDown(_remainingDoubleWeightLoss);
+		_remainingNoWeightGain = CountDown(_remainingNoWeightGain, NoWeightGainModifiers);
+		_remainingDoubleWeightLoss = CountDown(_remainingDoubleWeightLoss, DoubleWeightLossModifiers);
 	}
 
-	private static float CountDown(float remaining)
+	/// <summary>Counts an effect down; at its end its modifiers come off the stats.</summary>
+	private static float CountDown(float remaining, Dictionary<string, List<BaseStat.Modifier>> modifiers)
 	{
+		if (remaining > 0f && remaining <= Time.deltaTime)
+		{
+			MonoBehaviourSingleton<StatsManager>.Instance.RemoveModifiers(modifiers);
+		}
 		return remaining > 0f ? Mathf.Max(0f, remaining - Time.deltaTime) : remaining;
+	}
+
+	public override void OnApplicationPause(bool paused)
+	{
+		if (paused)
+		{
+			SaveEndTimes();
+		}
+	}
+
+	public override void OnApplicationQuit()
+	{
+		SaveEndTimes();
+	}
+
+	/// <summary>Each effect's end time in seconds since 1970 (-1 for ever, 0 none), saved with the player's data.</summary>
+	private void SaveEndTimes()
+	{
+		UserDataManager saved = MonoBehaviourSingleton<UserDataManager>.Instance;
+		saved.SetUserData("PowerupEnd_" + PowerupDataModel.EnumPowerupType.NoWeightGain, EndTime(_remainingNoWeightGain));
+		saved.SetUserData("PowerupEnd_" + PowerupDataModel.EnumPowerupType.DoubleWeightLoss, EndTime(_remainingDoubleWeightLoss));
+		saved.Save();
+	}
+
+	private static double EndTime(float remaining)
+	{
+		return remaining <= 0f ? remaining : Now + remaining;
+	}
+
+	private static double Now
+	{
+		get { return (DateTime.UtcNow - DateTime.UnixEpoch).TotalSeconds; }
 	}
 
 	private static long Remaining(float remaining)

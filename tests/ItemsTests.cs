@@ -143,11 +143,49 @@ public class ItemsTests : GameTest
 		Assert.Equal(3600L, PowerupItemsManager.Instance.TimeNoWeightGain);
 		Assert.Equal(3600L, PowerupItemsManager.Instance.RemainingTimeNoWeightGain);
 		Assert.True(PowerupItemsManager.Instance.HasInfiniteFood);
+		// Meanwhile the food does not fall, so the fat (rising at this food) stays.
+		float fat = Stat(StatDataModel.EnumStatsType.FAT), food = Stat(StatDataModel.EnumStatsType.FOOD);
 		PlayerLoop.Run(1800f, 1f);
 		Assert.InRange(PowerupItemsManager.Instance.RemainingTimeNoWeightGain, 1799L, 1801L);
-		PlayerLoop.Run(1801f, 1f);
+		Assert.Equal(fat, Stat(StatDataModel.EnumStatsType.FAT));
+		Assert.Equal(food, Stat(StatDataModel.EnumStatsType.FOOD));
+		PlayerLoop.Run(1810f, 1f);
 		Assert.Equal(0L, PowerupItemsManager.Instance.RemainingTimeNoWeightGain);
 		Assert.False(PowerupItemsManager.Instance.HasInfiniteFood);
 		Assert.Equal(0, InventoryManager.Instance.GetPowerupItemAmount(PowerupDataModel.EnumPowerupType.NoWeightGain));
+		Assert.True(Stat(StatDataModel.EnumStatsType.FAT) > fat);
+		Assert.True(Stat(StatDataModel.EnumStatsType.FOOD) < food);
+	}
+
+	[Fact]
+	public void DoubleWeightLossDoublesTheFatLostUntilItEndsThoughTheGameRestarts()
+	{
+		Boot();
+		Wait(2f);
+		StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.FOOD, 0f);
+		float fat = Stat(StatDataModel.EnumStatsType.FAT);
+		PlayerLoop.Run(100f, 1f);
+		float normalLoss = fat - Stat(StatDataModel.EnumStatsType.FAT);
+		Assert.True(normalLoss > 0f);
+
+		PowerupItemsManager.Instance.GetPowerupDetails("powerup_doubleweightloss").ApplyEffects(1f);
+		PlayerLoop.Run(100f, 1f);
+		Restart();
+		Wait(2f);
+		Assert.InRange(PowerupItemsManager.Instance.RemainingTimeDoubleWeightLoss, 3480L, 3500L);
+		fat = Stat(StatDataModel.EnumStatsType.FAT);
+		PlayerLoop.Run(100f, 1f);
+		Assert.Equal(2f * normalLoss, fat - Stat(StatDataModel.EnumStatsType.FAT), 2);
+
+		PlayerLoop.Run(3400f, 1f);
+		Assert.Equal(0L, PowerupItemsManager.Instance.RemainingTimeDoubleWeightLoss);
+		StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.FAT, fat);
+		PlayerLoop.Run(100f, 1f);
+		Assert.Equal(normalLoss, fat - Stat(StatDataModel.EnumStatsType.FAT), 2);
+	}
+
+	private static float Stat(StatDataModel.EnumStatsType type)
+	{
+		return StatsManager.Instance.GetCurrentResource(type);
 	}
 }
