@@ -86,10 +86,24 @@ public static class Program
 		return float.Parse(text, CultureInfo.InvariantCulture);
 	}
 
+	/// <summary>The active object of that name or path (A/B); NAME#N the Nth of them in the order show prints.</summary>
 	private static GameObject Named(string name)
 	{
-		GameObject go = GameObject.Find(name);
+		string[] parts = name.Split('#');
+		string[] path = parts[0].Trim('/').Split('/');
+		int nth = parts.Length > 1 ? int.Parse(parts[1], CultureInfo.InvariantCulture) : 1;
+		GameObject go = PlayerLoop.RootObjects().SelectMany(r => r.GetComponentsInChildren<Transform>())
+			.Where(t => Ends(t, path, parts[0].StartsWith("/"))).Skip(nth - 1).Select(t => t.gameObject).FirstOrDefault();
 		if (go == null) throw new ArgumentException("no active object named " + name);
 		return go;
+	}
+
+	private static bool Ends(Transform t, string[] path, bool fromRoot)
+	{
+		for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
+		{
+			if (t == null || t.name != path[i]) return false;
+		}
+		return !fromRoot || t == null;
 	}
 }
