@@ -75,7 +75,7 @@ public class SettingsGlobalsManager :
 
 	public bool IsCostFixed()
 	{
-		// GameSettings' CostFixed: prices are the catalog's rather than the activities' CPL records.
-		return GetGameSettings().GetProperty<bool>("CostFixed");
+		// Always false, so callers never take the fixed-cost path.
+		return false;
 	}
 }

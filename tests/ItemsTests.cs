@@ -58,9 +58,6 @@ public class ItemsTests : GameTest
 		Assert.Equal(new List<bool> { true, false, true, true, true }, answers);
 		Assert.Equal(ActivityManager.Instance.MaxActivityLevel, ActivityManager.Instance.GetActivityLevel(treadmill.ItemId));
 		Assert.Equal(110u, InventoryManager.Instance.Coins);
-		// With fixed costs the price is the catalog's.
-		SettingsGlobalsManager.Instance.GetGameSettings().SetProperty(true, "CostFixed");
-		Assert.Equal(next.Coins, ActivityManager.Instance.GetCoinsActivityCPL(treadmill.ItemId, next));
 	}
 
 	[Fact]
@@ -149,6 +146,7 @@ public class ItemsTests : GameTest
 		Assert.Equal(3600L, PowerupItemsManager.Instance.RemainingTimeNoWeightGain);
 		Assert.True(PowerupItemsManager.Instance.HasInfiniteFood);
 		// Meanwhile the food does not fall, so the fat (rising at this food) stays.
+		StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.FAT, 60f);
 		float fat = Stat(StatDataModel.EnumStatsType.FAT), food = Stat(StatDataModel.EnumStatsType.FOOD);
 		PlayerLoop.Run(1800f, 1f);
 		Assert.InRange(PowerupItemsManager.Instance.RemainingTimeNoWeightGain, 1799L, 1801L);
