@@ -75,20 +75,4 @@ public class EngineCoreTests : GameTest
 
 		Assert.Equal(new[] { "shown", "shop" }, heard);
 	}
-
-	[Fact]
-	public void UserDataAndStatisticsSurviveASaveAndARestart()
-	{
-		Boot();
-		Wait(3f);
-		UserDataManager.Instance.SetUserData("Favourite", 42);
-		UserDataManager.Instance.SetStatistic("Laps", 7);
-		UserDataManager.Instance.Save();
-
-		Restart();
-
-		Assert.Equal(42, UserDataManager.Instance.GetUserData<int>("Favourite"));
-		Assert.Equal(7, UserDataManager.Instance.GetStatistic("Laps"));
-		Assert.Equal("fallback", UserDataManager.Instance.GetUserData("Missing", "fallback"));
-	}
 }

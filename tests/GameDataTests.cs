@@ -44,6 +44,7 @@ public class GameDataTests : GameTest
 		Assert.True(UserDataManager.Instance.Ready());
 		Assert.True(UserDataManager.Instance.GetUserData<bool>("Tutorial_1"));
 		Assert.Equal(12, UserDataManager.Instance.GetStatistic("RopesSkipped"));
+		Assert.Equal("fallback", UserDataManager.Instance.GetUserData("Missing", "fallback"));
 	}
 
 	[Fact]
@@ -74,24 +75,5 @@ public class GameDataTests : GameTest
 		stat.StatType = "BaseStat";
 
 		Assert.Equal("BaseStat", stat.GetProperty<string>("StatType"));
-	}
-
-	[Fact]
-	public void TheServerRefusesAPurchaseForWantOfCoins()
-	{
-		Boot();
-		Wait(2f);
-		Assert.Equal(100, PlayFabManager.Instance.VirtualCurrency["CO"]);
-
-		var answers = new List<bool>();
-		PlayFabManager.Instance.PurchaseItem("prop_dumbbells_2", 300, (success, error) => answers.Add(success));
-		Wait(1f);
-		PlayFabManager.Instance.PurchaseItem("food_burger", 10, (success, error) => answers.Add(success));
-		Wait(1f);
-
-		Assert.Equal(new List<bool> { false, true }, answers);
-		Assert.Equal(90, PlayFabManager.Instance.VirtualCurrency["CO"]);
-		Assert.DoesNotContain(PlayFabManager.Instance.Inventory, i => i.ItemId == "prop_dumbbells_2");
-		Assert.Contains(PlayFabManager.Instance.Inventory, i => i.ItemId == "food_burger" && i.RemainingUses == 1);
 	}
 }

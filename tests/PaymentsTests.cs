@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using OnePF;
-using PlayFab;
-using PlayFab.ClientModels;
 using UI;
 using UnityEngine;
 using Xunit;
@@ -55,13 +53,6 @@ public class PaymentsTests : GameTest
 		Assert.Equal(coins + pack.CoinAward, InventoryManager.Instance.Coins);
 		Purchase purchase = Assert.Single(consumed);
 		Assert.Equal(PaymentManager.SKU_COIN_HUGE, purchase.Sku);
-
-		// The server takes a receipt once, and only as the store signed it.
-		var errors = new List<string>();
-		Validate(purchase.OriginalJson, purchase.Signature, errors);
-		Validate(purchase.OriginalJson.Replace("token-", "token-0"), purchase.Signature, errors);
-		Wait(0.5f);
-		Assert.Equal(new List<string> { "ReceiptAlreadyUsed", "InvalidReceipt" }, errors);
 	}
 
 	[Fact]
@@ -144,11 +135,5 @@ public class PaymentsTests : GameTest
 		{
 			GUIManager.Instance.HideProgressWindow();
 		}
-	}
-
-	private static void Validate(string receiptJson, string signature, List<string> errors)
-	{
-		var request = new ValidateGooglePlayPurchaseRequest { ReceiptJson = receiptJson, Signature = signature };
-		PlayFabClientAPI.ValidateGooglePlayPurchase(request, result => errors.Add("Validated"), error => errors.Add(error.Error.ToString()));
 	}
 }

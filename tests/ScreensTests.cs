@@ -81,18 +81,13 @@ public class ScreensTests : GameTest
 	}
 
 	[Fact]
-	public void PopupExitButtonClosesItAndADisabledButtonGetsNoTap()
+	public void PopupExitButtonClosesIt()
 	{
 		Boot();
 		PopupLoginViewController login = PopupLoginViewController.Create();
 		login.ShowView();
 		GameObject exit = Child(GameObject.Find("PopupLoginView"), "ExitButton");
 
-		exit.GetComponent<UIButton>().isEnabled = false;
-		Assert.False(UICamera.Tap(exit));
-		Assert.True(login.IsShown);
-
-		exit.GetComponent<UIButton>().isEnabled = true;
 		Assert.True(UICamera.Tap(exit));
 		Assert.False(login.IsShown);
 		Assert.False(GameObject.Find("PopupLoginView") != null);

@@ -7,8 +7,6 @@ namespace PlayFab.ClientModels
 	public class LoginWithAndroidDeviceIDRequest
 	{
 		public string AndroidDeviceId;
-		public string AndroidDevice;
-		public string OS;
 		public bool? CreateAccount;
 	}
 
@@ -21,7 +19,6 @@ namespace PlayFab.ClientModels
 
 	public class GetCatalogItemsRequest
 	{
-		public string CatalogVersion;
 	}
 
 	public class GetCatalogItemsResult
@@ -37,7 +34,6 @@ namespace PlayFab.ClientModels
 		public string DisplayName;
 		public string Description;
 		public Dictionary<string, uint> VirtualCurrencyPrices;
-		public List<string> Tags;
 		/// <summary>The item's own fields, as JSON text.</summary>
 		public string CustomData;
 		public CatalogItemConsumableInfo Consumable;
@@ -216,7 +212,6 @@ namespace PlayFab.ClientModels
 	public class ExecuteCloudScriptResult
 	{
 		public string FunctionName;
-		public object FunctionResult;
 		/// <summary>Set when the function failed.</summary>
 		public ScriptExecutionError Error;
 	}
@@ -249,7 +244,6 @@ namespace PlayFab.ClientModels
 
 	public class GameCenterPlayFabIdPair
 	{
-		public string GameCenterId;
 		public string PlayFabId;
 	}
 

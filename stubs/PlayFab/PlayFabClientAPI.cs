@@ -9,11 +9,6 @@ namespace PlayFab
 {
 	public static class PlayFabClientAPI
 	{
-		public static bool IsClientLoggedIn()
-		{
-			return PlayFabHttp.Current.PlayFabId != null;
-		}
-
 		public static void LoginWithAndroidDeviceID(LoginWithAndroidDeviceIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
 		{
 			PlayFabHttp.Send(false, http =>

@@ -7,7 +7,6 @@ namespace PlayFab
 {
 	public enum PlayFabErrorCode
 	{
-		Unknown = 1,
 		InvalidParams = 1000,
 		AccountNotFound = 1001,
 		InsufficientFunds = 1059,

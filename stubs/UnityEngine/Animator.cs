@@ -19,12 +19,8 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { _floats[name] = value; }
 		public float GetFloat(string name) { return _floats.TryGetValue(name, out float v) ? v : 0f; }
 		public void SetInteger(string name, int value) { _ints[name] = value; }
-		public int GetInteger(string name) { return _ints.TryGetValue(name, out int v) ? v : 0; }
 		public void SetBool(string name, bool value) { _bools[name] = value; }
-		/// <summary>A trigger reads as a bool, true from SetTrigger until ResetTrigger (no state machine consumes it).</summary>
-		public bool GetBool(string name) { return _bools.TryGetValue(name, out bool v) && v; }
 		public void SetTrigger(string name) { _bools[name] = true; }
-		public void ResetTrigger(string name) { _bools[name] = false; }
 
 		public int GetLayerIndex(string layerName)
 		{

@@ -13,35 +13,22 @@ namespace UnityEngine
 	public class AudioSource : Behaviour, IEngineState
 	{
 		private bool _playing;
-		private bool _paused;
 		private float _startedAt;
-		private float _pausedAt;
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool mute { get; set; }
 
-		private float Elapsed { get { return (_paused ? _pausedAt : Time.unscaledTime) - _startedAt; } }
+		private float Elapsed { get { return Time.unscaledTime - _startedAt; } }
 
 		public bool isPlaying
 		{
 			get
 			{
-				if (!_playing || _paused || clip == null) return false;
+				if (!_playing || clip == null) return false;
 				if (!loop && Elapsed >= clip.length) _playing = false;
 				return _playing;
-			}
-		}
-
-		/// <summary>Seconds into the clip.</summary>
-		public float time
-		{
-			get
-			{
-				if (!_playing || clip == null || clip.length <= 0f) return 0f;
-				float t = Elapsed;
-				return loop ? t % clip.length : Mathf.Min(t, clip.length);
 			}
 		}
 
@@ -49,22 +36,9 @@ namespace UnityEngine
 		{
 			if (clip == null) return;
 			_playing = true;
-			_paused = false;
 			_startedAt = Time.unscaledTime;
 		}
-		public void Stop() { _playing = false; _paused = false; }
-		public void Pause()
-		{
-			if (!_playing || _paused) return;
-			_paused = true;
-			_pausedAt = Time.unscaledTime;
-		}
-		public void UnPause()
-		{
-			if (!_paused) return;
-			_startedAt += Time.unscaledTime - _pausedAt;
-			_paused = false;
-		}
+		public void Stop() { _playing = false; }
 
 		public void CopyStateFrom(Component source, Dictionary<Object, Object> map)
 		{

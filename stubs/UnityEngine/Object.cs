@@ -17,8 +17,6 @@ namespace UnityEngine
 		private readonly int _instanceId = _nextId++;
 
 		public virtual string name { get { return _name; } set { _name = value ?? ""; } }
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() { return _instanceId; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static bool operator ==(Object a, Object b)
@@ -39,14 +37,11 @@ namespace UnityEngine
 			if (obj == null) return;
 			PlayerLoop.ScheduleDestroy(obj, delay);
 		}
-		public static void DestroyImmediate(Object obj) { if (obj != null) PlayerLoop.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			if (obj is Component c) c.gameObject.dontDestroyOnLoad = true;
 			else if (obj != null) obj.dontDestroyOnLoad = true;
 		}
-
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] FindObjectsOfType(Type type)
@@ -97,8 +92,6 @@ namespace UnityEngine
 			return Cloner.CloneAsset(original);
 		}
 	}
-
-	public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
 
 	/// <summary>Copies a hierarchy as Unity does: the same components, serialized fields copied, references into the clone remapped.</summary>
 	internal static class Cloner

@@ -14,10 +14,7 @@ namespace UnityEngine
 		private static readonly HashSet<MonoBehaviour> _awake = new HashSet<MonoBehaviour>();
 		private static readonly HashSet<MonoBehaviour> _started = new HashSet<MonoBehaviour>();
 		private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-		private static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
 		private static readonly List<(Object obj, float at)> _destroys = new List<(Object, float)>();
-
-		private class InvokeEntry { public MonoBehaviour owner; public string method; public float at; public float repeat; }
 
 		/// <summary>Raised after each frame; the host and the tests may hook it.</summary>
 		public static event Action FrameEnded;
@@ -135,19 +132,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-		{
-			_invokes.Add(new InvokeEntry { owner = owner, method = method, at = Time.time + time - 0.0001f, repeat = repeat });
-		}
-		internal static void CancelInvokes(MonoBehaviour owner, string method)
-		{
-			_invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return _invokes.Any(i => i.owner == (object)owner && i.method == method);
-		}
-
 		internal static void ScheduleDestroy(Object obj, float delay)
 		{
 			obj.destroyPending = true;
@@ -185,7 +169,6 @@ namespace UnityEngine
 				if (wasActive && mb.enabled) Lifecycle.Call(mb, "OnDisable");
 				Lifecycle.Call(mb, "OnDestroy");
 				StopCoroutines(mb, x => true);
-				CancelInvokes(mb, null);
 				_awake.Remove(mb);
 				_started.Remove(mb);
 				_behaviours.Remove(mb);
@@ -198,7 +181,7 @@ namespace UnityEngine
 			return _behaviours.Where(b => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy).ToList();
 		}
 
-		/// <summary>One frame: Start, Update, Invoke, coroutines, LateUpdate, end of frame, destroys.</summary>
+		/// <summary>One frame: Start, Update, coroutines, LateUpdate, end of frame, destroys.</summary>
 		public static void Step(float seconds)
 		{
 			Time.Advance(seconds);
@@ -212,12 +195,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in Running())
 			{
 				if (_started.Contains(mb) && mb.isActiveAndEnabled) Lifecycle.Call(mb, "Update");
-			}
-			foreach (InvokeEntry i in _invokes.ToList())
-			{
-				if (i.at > Time.time || !_invokes.Contains(i)) continue;
-				if (i.repeat > 0f) i.at += i.repeat; else _invokes.Remove(i);
-				if (!i.owner.destroyed) Lifecycle.Call(i.owner, i.method);
 			}
 			RunCoroutines(false);
 			foreach (MonoBehaviour mb in Running())
@@ -273,7 +250,6 @@ namespace UnityEngine
 			_awake.Clear();
 			_started.Clear();
 			_coroutines.Clear();
-			_invokes.Clear();
 			_destroys.Clear();
 			Time.ResetClock();
 			PlayerPrefs.Unload();

@@ -98,7 +98,6 @@ namespace UnityEngine
 
 		public int blendShapeCount { get { return _blendShapes.Count; } }
 		public int GetBlendShapeIndex(string blendShapeName) { return _blendShapes.IndexOf(blendShapeName); }
-		public string GetBlendShapeName(int shapeIndex) { return _blendShapes[shapeIndex]; }
 		/// <summary>Adds the shape by name; the stand-in keeps no vertices, so the deltas are not read.</summary>
 		public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)
 		{
@@ -126,7 +125,6 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public bool HasProperty(string propertyName) { return shader != null && !string.IsNullOrEmpty(propertyName); }
 		public void SetFloat(string propertyName, float value) { _floats[propertyName] = value; }
-		public float GetFloat(string propertyName) { return _floats.TryGetValue(propertyName, out float v) ? v : 0f; }
 		public void SetColor(string propertyName, Color value) { _colors[propertyName] = value; }
 		public Color GetColor(string propertyName) { return _colors.TryGetValue(propertyName, out Color c) ? c : Color.white; }
 	}

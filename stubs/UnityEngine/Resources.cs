@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
 		internal static void UnloadAll() { _cache.Clear(); }
-		public static void UnloadUnusedAssets() { }
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
@@ -38,8 +37,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static Object[] LoadAll(string path, Type type)
 		{

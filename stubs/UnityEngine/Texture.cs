@@ -5,7 +5,7 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
 	public class Texture : Object
 	{
@@ -29,8 +29,6 @@ namespace UnityEngine
 			_height = height;
 			this.depth = depth;
 		}
-
-		public void Release() { }
 	}
 
 	public class Texture2D : Texture
@@ -38,7 +36,6 @@ namespace UnityEngine
 		public TextureFormat format = TextureFormat.RGBA32;
 
 		private Texture2D() { }
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 			_width = width;
