@@ -110,6 +110,8 @@ namespace PlayFab
 				string startingCoins;
 				_titleData.TryGetValue("StartingCoins", out startingCoins);
 				_player.VirtualCurrency[Coins] = string.IsNullOrEmpty(startingCoins) ? 0 : int.Parse(startingCoins);
+				string startingItems;
+				if (_titleData.TryGetValue("StartingItems", out startingItems)) GrantAll(JArray.Parse(startingItems));
 				created = true;
 				Save();
 			}
