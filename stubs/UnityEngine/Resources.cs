@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Resources: reads the Resources/ folder beside the program.
 // A .prefab file is a placeholder prefab: each line names a component type for the root ("Type") or for a
 // child ("Child/Path: Type"); an empty file is a blank object. Null serialized Component or GameObject fields
-// of a prefab's components get a child named after the field carrying that type, wired the same way.
+// of a prefab's components get a child named after the field carrying that type, wired the same way; a line
+// "Field = Child/Path" names that child otherwise.
 // A null list of serializable records gets one record per child of the child named after the field; a list of components, each such child's component.
 // .txt, .tsv, .json and .bytes load as TextAsset; any other file loads as a blank asset of the asked type.
 using System;
@@ -94,10 +95,13 @@ namespace UnityEngine
 		{
 			var root = new GameObject(Path.GetFileNameWithoutExtension(file), false) { isAsset = true };
 			var added = new List<Component>();
+			var childNames = new Dictionary<string, string>();
 			foreach (string raw in File.ReadAllLines(file))
 			{
 				string line = raw.Trim();
 				if (line.Length == 0 || line.StartsWith("#")) continue;
+				string[] binding = line.Split('=');
+				if (binding.Length == 2) { childNames[binding[0].Trim()] = binding[1].Trim(); continue; }
 				GameObject target = root;
 				string typeName = line;
 				int colon = line.IndexOf(':');
@@ -111,7 +115,7 @@ namespace UnityEngine
 				if (t == null) { Debug.LogError("Prefab " + file + ": no component type " + typeName); continue; }
 				added.Add(target.GetComponent(t) ?? target.AddComponentInternal(t));
 			}
-			foreach (Component c in added) Wire(c, new List<Type>());
+			foreach (Component c in added) Wire(c, new List<Type>(), childNames);
 			foreach (Component c in root.GetComponentsInChildren<Component>(true)) WireLists(c);
 			return root;
 		}
@@ -155,7 +159,7 @@ namespace UnityEngine
 			return current;
 		}
 
-		private static void Wire(Component c, List<Type> chain)
+		private static void Wire(Component c, List<Type> chain, Dictionary<string, string> childNames)
 		{
 			if (chain.Count > 6 || chain.Contains(c.GetType())) return;
 			chain.Add(c.GetType());
@@ -169,7 +173,7 @@ namespace UnityEngine
 				if (Serialization.IsSerializableClass(ft)) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
 				if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
 				if (chain.Contains(ft)) continue;
-				GameObject child = Child(c.gameObject, f.Name);
+				GameObject child = Child(c.gameObject, childNames.TryGetValue(f.Name, out string childName) ? childName : f.Name);
 				if (ft == typeof(GameObject)) f.SetValue(c, child);
 				else if (ft == typeof(Transform)) f.SetValue(c, child.transform);
 				else
@@ -177,7 +181,7 @@ namespace UnityEngine
 					Component existing = child.GetComponent(ft);
 					Component made = existing ?? child.AddComponentInternal(ft);
 					f.SetValue(c, made);
-					if (existing == null) Wire(made, chain);
+					if (existing == null) Wire(made, chain, childNames);
 				}
 			}
 			chain.RemoveAt(chain.Count - 1);
