@@ -10,13 +10,15 @@ using Utils;
 /// A gym activity, played with the prop of the level the player has. The prop's custom data holds its
 /// numbers: Length (seconds), Stats (the stat changes of one repetition, as stat name and formula pairs),
 /// TargetReps (the repetitions of a perfect run) and RewardCoins (the coins of a perfect run).
-/// Begin shows the countdown; then each tap is a repetition, until stamina runs out, the length is over or
-/// the player stops. The end shows the reward popup, whose end grants the coins and brings the gym back.
+/// The activity's own tutorial shows the first time it is played, then the countdown; then each tap is a
+/// repetition, until stamina runs out, the length is over or the player stops. The end shows the reward
+/// popup, whose end grants the coins and brings the gym back.
 /// </summary>
 public abstract class GameStateActivity : GameStateManager.GameState
 {
 	protected readonly ActivityDataModel _activity;
 	protected readonly PropDataModel _prop;
+	private readonly int _tutorialId;
 
 	private PopupCountdownViewController _countdown;
 	private PopupRewardActivityViewController _reward;
@@ -25,9 +27,10 @@ public abstract class GameStateActivity : GameStateManager.GameState
 	// From the countdown's end to the activity's end.
 	private bool _running;
 
-	protected GameStateActivity(ActivityDataModel activity) : base()
+	protected GameStateActivity(ActivityDataModel activity, int tutorialId) : base()
 	{
 		_activity = activity;
+		_tutorialId = tutorialId;
 		_prop = activity.GetPropData(MonoBehaviourSingleton<ActivityManager>.Instance.GetActivityLevel(activity.ItemId));
 	}
 
@@ -39,9 +42,6 @@ public abstract class GameStateActivity : GameStateManager.GameState
 		MonoBehaviourSingleton<GUIManager>.Instance.ActiveHUDActivities(false);
 		MonoBehaviourSingleton<GUIManager>.Instance.ActiveHUDGameStates(false, EGameState.Gym);
 		_startLevel = MonoBehaviourSingleton<PlayerManager>.Instance.Level;
-		_countdown = PopupCountdownViewController.Create();
-		_countdown.OnCountdownFinishedEvent += OnCountdownFinished;
-		_countdown.ShowView();
 		MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.ActivityBegins {
 			ItemId = _activity.ItemId, Stamina = Stat(StatDataModel.EnumStatsType.STAMINA), Fat = Stat(StatDataModel.EnumStatsType.FAT),
 			Muscle = Stat(StatDataModel.EnumStatsType.MUSCLE), Thin = Stat(StatDataModel.EnumStatsType.THIN), XP = Stat(StatDataModel.EnumStatsType.XP),
@@ -51,6 +51,18 @@ public abstract class GameStateActivity : GameStateManager.GameState
 
 	public override void Update()
 	{
+		if (_countdown == null)
+		{
+			// From the first frame, once the tutorial step that started the activity has ended: the countdown
+			// waits for the activity's own tutorial.
+			TutorialDataModel tutorial = MonoBehaviourSingleton<TutorialManager>.Instance.CurrentTutorial;
+			if (!StartTutorial(_tutorialId) && (tutorial == null || tutorial.TutorialId != _tutorialId))
+			{
+				_countdown = PopupCountdownViewController.Create();
+				_countdown.OnCountdownFinishedEvent += OnCountdownFinished;
+				_countdown.ShowView();
+			}
+		}
 		if (!_running)
 		{
 			return;
@@ -60,6 +72,7 @@ public abstract class GameStateActivity : GameStateManager.GameState
 		if (Stat(StatDataModel.EnumStatsType.STAMINA) <= 0f)
 		{
 			StopActivity(true);
+			StartTutorial(TutorialManager.TutorialNoStaminaInActivity);
 		}
 		else if (RunTime >= _prop.GetProperty<float>("Length"))
 		{
@@ -160,5 +173,22 @@ public abstract class GameStateActivity : GameStateManager.GameState
 			MonoBehaviourSingleton<PlayerManager>.Instance.AddReward(IncentivesDataModel.EnumIncentiveType.COINS, coinAmount);
 		}
 		MonoBehaviourSingleton<GUIManager>.Instance.ActiveHUDAfterGymActivity();
+		// Good Luck follows the run that the activity's tutorial taught; its end starts the shop tutorial.
+		if (MonoBehaviourSingleton<TutorialManager>.Instance.IsTutorialCompleted(_tutorialId))
+		{
+			StartTutorial(TutorialManager.TutorialGoodLuck);
+		}
+	}
+
+	/// <summary>Starts the tutorial unless it is completed or another one runs.</summary>
+	private static bool StartTutorial(int tutorialId)
+	{
+		TutorialManager tutorials = MonoBehaviourSingleton<TutorialManager>.Instance;
+		if (tutorials.CurrentTutorial != null || tutorials.IsTutorialCompleted(tutorialId))
+		{
+			return false;
+		}
+		tutorials.StartTutorial(tutorialId);
+		return true;
 	}
 }

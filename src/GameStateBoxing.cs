@@ -7,7 +7,7 @@ public class GameStateBoxing : GameStateActivity
 	private float _lastPunchTime = float.NegativeInfinity;
 	private int _streak;
 
-	public GameStateBoxing(ActivityDataModel activity) : base(activity)
+	public GameStateBoxing(ActivityDataModel activity) : base(activity, TutorialManager.TutorialGymBoxing)
 	{
 	}
 

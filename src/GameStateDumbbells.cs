@@ -3,7 +3,7 @@
 /// </summary>
 public class GameStateDumbbells : GameStateActivity
 {
-	public GameStateDumbbells(ActivityDataModel activity) : base(activity)
+	public GameStateDumbbells(ActivityDataModel activity) : base(activity, TutorialManager.TutorialGymDumbbells)
 	{
 	}
 

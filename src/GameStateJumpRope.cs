@@ -3,7 +3,7 @@
 /// </summary>
 public class GameStateJumpRope : GameStateActivity
 {
-	public GameStateJumpRope(ActivityDataModel activity) : base(activity)
+	public GameStateJumpRope(ActivityDataModel activity) : base(activity, TutorialManager.TutorialGymJumpRope)
 	{
 	}
 

@@ -14,7 +14,7 @@ public class GameStateTreadmill : GameStateActivity
 	private float _startStamina;
 	private int _stumbles;
 
-	public GameStateTreadmill(ActivityDataModel activity) : base(activity)
+	public GameStateTreadmill(ActivityDataModel activity) : base(activity, TutorialManager.TutorialGymTreadmill)
 	{
 	}
 

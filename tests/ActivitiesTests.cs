@@ -10,6 +10,7 @@ using Xunit;
 public class ActivitiesTests : GameTest
 {
 	private const string JumpRope = "com.fitthefat2.activity_jump_rope";
+	private const string Boxing = "com.fitthefat2.activity_boxing";
 	private const string Treadmill = "com.fitthefat2.activity_treadmill";
 
 	private static List<T> Listen<T>()
@@ -62,29 +63,31 @@ public class ActivitiesTests : GameTest
 		var levels = Listen<GameEvents.ActivityLevel>();
 		var updates = Listen<GameEvents.ActivitiesUpdated>();
 		Assert.Equal(100u, InventoryManager.Instance.Coins);
-		Assert.Equal("50", Label("JumpRopeButtonLocked", "ButtonLabel"));
-		Assert.Equal("1", Label("JumpRopeButtonLocked", "LevelLabel"));
-		Assert.Null(GameObject.Find("JumpRopeButtonUnlocked"));
+		// A new player owns the jump rope.
+		Assert.Null(GameObject.Find("JumpRopeButtonLocked"));
+		Assert.Equal("100", Label("BoxingButtonLocked", "ButtonLabel"));
+		Assert.Equal("2", Label("BoxingButtonLocked", "LevelLabel"));
+		Assert.Null(GameObject.Find("BoxingButtonUnlocked"));
 
-		Tap("JumpRopeButtonLocked");
-		Assert.Equal(LocalizationManager.Instance.GetLocalizedEntry("$activity.jump_rope.name"), Label("PopupUnlockActivityView", "NameLabel"));
-		Assert.Equal("50", Label("PopupUnlockActivityView", "CoinsLabel"));
+		Tap("BoxingButtonLocked");
+		Assert.Equal(LocalizationManager.Instance.GetLocalizedEntry("$activity.boxing.name"), Label("PopupUnlockActivityView", "NameLabel"));
+		Assert.Equal("100", Label("PopupUnlockActivityView", "CoinsLabel"));
 		Tap("BuyButton");
 		Wait(1f);
 
-		Assert.Equal(50u, InventoryManager.Instance.Coins);
-		Assert.Equal(1u, ActivityManager.Instance.GetActivityLevel(JumpRope));
-		Assert.NotNull(GameObject.Find("JumpRopeButtonUnlocked"));
+		Assert.Equal(0u, InventoryManager.Instance.Coins);
+		Assert.Equal(1u, ActivityManager.Instance.GetActivityLevel(Boxing));
+		Assert.NotNull(GameObject.Find("BoxingButtonUnlocked"));
 		Assert.Null(GameObject.Find("PopupUnlockActivityView"));
 		GameEvents.ActivityLevel level = Assert.Single(levels);
-		Assert.Equal(JumpRope, level.ItemId);
+		Assert.Equal(Boxing, level.ItemId);
 		Assert.Equal(1u, level.Level);
 		Assert.Single(updates);
 
 		// The dumbbells cost 150: the no-coins popup opens and nothing is spent.
 		Unlock("DumbbellsButtonLocked");
 		Assert.NotNull(GameObject.Find("PopupNoCoinsView"));
-		Assert.Equal(50u, InventoryManager.Instance.Coins);
+		Assert.Equal(0u, InventoryManager.Instance.Coins);
 		Assert.Equal(0u, ActivityManager.Instance.GetActivityLevel("com.fitthefat2.activity_dumbbells"));
 	}
 
@@ -116,7 +119,6 @@ public class ActivitiesTests : GameTest
 	public void AnActivityDoesNotStartWhenThePetIsTiredOrHungry()
 	{
 		BootToTheGym();
-		Unlock("JumpRopeButtonLocked");
 		StatsManager stats = StatsManager.Instance;
 
 		stats.SetResource(StatDataModel.EnumStatsType.STAMINA, 5f);
@@ -140,7 +142,6 @@ public class ActivitiesTests : GameTest
 		BootAndEndTheTutorials();
 		GameStateManager.Instance.ChangeGameState(new GameStateGym());
 		Wait(0.1f);
-		Unlock("JumpRopeButtonLocked");
 		uint coins = InventoryManager.Instance.Coins;
 		var begins = Listen<GameEvents.ActivityBegins>();
 		var ends = Listen<GameEvents.ActivityEnds>();
@@ -151,6 +152,9 @@ public class ActivitiesTests : GameTest
 		Assert.True(GameStateManager.Instance.IsInState<GameStateJumpRope>());
 		Assert.True(GameStateManager.Instance.PlayerIsInGymActivity);
 		Assert.Null(GameObject.Find("HUDActivitiesView"));
+		// The first time, the jump rope's tutorial comes before the countdown.
+		TapTutorial(TutorialManager.TutorialGymJumpRope, true);
+		Wait(0.1f);
 		Assert.Equal("3", Label("PopupCountdownView", "CountdownLabel"));
 		Assert.Equal(JumpRope, Assert.Single(begins).ItemId);
 		// Taps during the countdown do not count.
@@ -197,6 +201,7 @@ public class ActivitiesTests : GameTest
 		Tap("TreadmillButtonUnlocked");
 		Assert.NotNull(GameObject.Find("HUDTreadmillView"));
 		Assert.Null(GameObject.Find("StopActivityButton"));
+		TapTutorial(TutorialManager.TutorialGymTreadmill, true);
 		Wait(3.1f);
 		Assert.NotNull(GameObject.Find("StopActivityButton"));
 

@@ -37,7 +37,7 @@ public abstract class GameTest : IDisposable
 		Assert.Null(TutorialManager.Instance.CurrentTutorial);
 	}
 
-	private static void TapTutorial(int tutorialId, bool next)
+	protected static void TapTutorial(int tutorialId, bool next)
 	{
 		for (float waited = 0f; waited < 30f; waited += 0.1f)
 		{

@@ -59,27 +59,55 @@ public class TutorialsTests : GameTest
 		Assert.True(gameStates.gameObject.activeInHierarchy);
 		Assert.True(UICamera.Tap(gameStates.HighlightedElement));
 
-		// Its steps: the gym button, then the jump rope, which a new player first unlocks with coins; the step
-		// waits until the jump rope is started.
+		// Its steps: the gym button, then the jump rope, which a new player owns; the jump rope's own tutorial
+		// comes before the run.
 		HUDTutorialViewPresenter gym = Shown(TutorialManager.TutorialStepGymGameState);
 		Assert.Equal(TutorialManager.TutorialGameState, Tutorials.CurrentTutorial.TutorialId);
 		Assert.True(UICamera.Tap(gym.HighlightedElement));
-		Shown(TutorialManager.TutorialStepJumpRopeGameState);
+		HUDTutorialViewPresenter jumpRope = Shown(TutorialManager.TutorialStepJumpRopeGameState);
 		Assert.Equal(TutorialManager.TutorialStepJumpRopeGameState, Tutorials.CurrentTutorialStep.TutorialId);
-		Assert.True(UICamera.Tap(GameObject.Find("JumpRopeButtonLocked")));
-		Assert.True(UICamera.Tap(GameObject.Find("BuyButton")));
-		Wait(1f);
-		Assert.False(Saved(TutorialManager.TutorialGameState));
-		Assert.True(UICamera.Tap(GameObject.Find("JumpRopeButtonUnlocked")));
+		Assert.True(jumpRope.Arrow.gameObject.activeInHierarchy);
+		Assert.True(UICamera.Tap(jumpRope.HighlightedElement));
 		Assert.True(Saved(TutorialManager.TutorialGameState));
-
-		// The last one ends by Next; then no tutorial holds the way for later ones.
-		HUDTutorialViewPresenter goodLuck = Shown(TutorialManager.TutorialGoodLuck);
-		Assert.True(UICamera.Tap(goodLuck.NextButton.gameObject));
-		Assert.True(Saved(TutorialManager.TutorialGoodLuck));
 		Assert.True(Tutorials.IsMainTutorialFinished());
-		Assert.Null(Tutorials.CurrentTutorial);
+		Assert.True(UICamera.Tap(Shown(TutorialManager.TutorialGymJumpRope).NextButton.gameObject));
+
+		// Back in the gym after the run, Good Luck; its end starts the shop tutorial, whose steps each point at
+		// their button (the food to eat is in the inventory), and the shop tutorial's end the sleep tutorial.
+		Assert.True(UICamera.Tap(Shown(TutorialManager.TutorialGoodLuck).NextButton.gameObject));
+		Assert.True(Saved(TutorialManager.TutorialGoodLuck));
+		foreach (int step in new[] { TutorialManager.TutorialShop, TutorialManager.TutorialStepShopButton, TutorialManager.TutorialStepShopInfoFoodButton,
+			TutorialManager.TutorialStepShopBuyFoodButton, TutorialManager.TutorialStepShopExitButton, TutorialManager.TutorialStepKitchenGameState })
+		{
+			Assert.True(UICamera.Tap(Shown(step).HighlightedElement));
+		}
+		Assert.True(UICamera.Tap(GameObject.Find("InventoryButton")));
+		Assert.True(UICamera.Tap(Shown(TutorialManager.TutorialStepInventoryFoodButton).HighlightedElement));
+		Assert.True(Saved(TutorialManager.TutorialShop));
+		Assert.True(UICamera.Tap(Shown(TutorialManager.TutorialSleep).NextButton.gameObject));
+		Shown(TutorialManager.TutorialStepSleepGameState);
+	}
+
+	[Fact]
+	public void AGymTutorialShowsOnTheFirstPlayOnlyAndTheNoStaminaOneWhenStaminaRunsOut()
+	{
+		BootAndEndTheTutorials();
+		GameStateManager.Instance.ChangeGameState(new GameStateGym());
+		Wait(0.1f);
+		Assert.True(UICamera.Tap(GameObject.Find("JumpRopeButtonUnlocked")));
+		Assert.True(UICamera.Tap(Shown(TutorialManager.TutorialGymJumpRope).NextButton.gameObject));
+		Wait(3.5f);
+		StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.STAMINA, 1f);
+		UICamera.Tap(Player.Instance.gameObject);
+		HUDTutorialViewPresenter noStamina = Shown(TutorialManager.TutorialNoStaminaInActivity);
 		Wait(5f);
+		Assert.True(GameStateManager.Instance.IsInState<GameStateGym>());
+		Assert.True(UICamera.Tap(noStamina.NextButton.gameObject));
+
+		StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.STAMINA, 100f);
+		Assert.True(UICamera.Tap(GameObject.Find("JumpRopeButtonUnlocked")));
+		Wait(0.1f);
+		Assert.NotNull(GameObject.Find("PopupCountdownView"));
 		Assert.Null(Tutorials.CurrentTutorial);
 	}
 
@@ -97,7 +125,8 @@ public class TutorialsTests : GameTest
 		Assert.True(UICamera.Tap(gameStates.SkipButton.gameObject));
 		Assert.False(gameStates.gameObject.activeInHierarchy);
 		Assert.Null(Tutorials.CurrentTutorial);
-		Assert.True(Saved(TutorialManager.TutorialGoodLuck));
+		// Good Luck is not first-session: it waits for the first gym run.
+		Assert.False(Saved(TutorialManager.TutorialGoodLuck));
 
 		Restart();
 		Wait(10f);
