@@ -290,6 +290,9 @@ public class TutorialManager : DataManagerSingleton<TutorialManager, TutorialDat
 						CheckAndApplyShopTutorial(true);
 					}else if(tutorialDataModel.TutorialId == TutorialShop){
 						CheckAndApplySleepTutorial(true);
+					}else if(tutorialDataModel.TutorialId == TutorialNoStaminaInActivity && !GameStateManager.Instance.PlayerIsInGymActivity && !IsTutorialCompleted(TutorialGoodLuck)){
+						// Closed after the run's reward ended, which could not start Good Luck while it ran.
+						StartTutorial(TutorialGoodLuck);
 					}else if (tutorialDataModel.TutorialId == TutorialSleep){
 						StatsManager.Instance.SetAutoUpdate(true,"Tutorial");
 						

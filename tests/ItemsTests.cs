@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -182,6 +183,14 @@ public class ItemsTests : GameTest
 
 		PlayerLoop.Run(3400f, 1f);
 		Assert.Equal(0L, PowerupItemsManager.Instance.RemainingTimeDoubleWeightLoss);
+		StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.FAT, fat);
+		PlayerLoop.Run(100f, 1f);
+		Assert.Equal(normalLoss, fat - Stat(StatDataModel.EnumStatsType.FAT), 2);
+
+		// Left with less than a second of it, the effect does not start again.
+		typeof(PowerupItemsManager).GetField("_remainingDoubleWeightLoss", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(PowerupItemsManager.Instance, 0.3f);
+		Restart();
+		Wait(2f);
 		StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.FAT, fat);
 		PlayerLoop.Run(100f, 1f);
 		Assert.Equal(normalLoss, fat - Stat(StatDataModel.EnumStatsType.FAT), 2);

@@ -70,9 +70,14 @@ public class LevelUpTests : GameTest
 		Assert.Equal("3", Child(view, "LevelLabel").GetComponent<UILabel>().text);
 		Assert.Equal(Level3Coins.ToString(), Child(view, "CoinsLabel").GetComponent<UILabel>().text);
 		Assert.False(Unlocked(Level3Food));
+		// In the gym, the jump rope's upgrade is on the bar until the claim grants its last prop.
+		GameStateManager.Instance.ChangeGameState(new GameStateGym());
+		Wait(0.1f);
+		Assert.NotNull(GameObject.Find("JumpRopeUpgradeButton"));
 
 		Assert.True(Tap("PopupLevelUpView", "ClaimButton"));
 		Wait(3f);
+		Assert.Null(GameObject.Find("JumpRopeUpgradeButton"));
 
 		Assert.False(view.activeInHierarchy);
 		Assert.Equal(coins + Level3Coins, Coins);

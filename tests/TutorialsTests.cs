@@ -103,6 +103,12 @@ public class TutorialsTests : GameTest
 		Wait(5f);
 		Assert.True(GameStateManager.Instance.IsInState<GameStateGym>());
 		Assert.True(UICamera.Tap(noStamina.NextButton.gameObject));
+		// Closed after the run, it is followed by Good Luck, then the shop tutorial.
+		Assert.True(UICamera.Tap(Shown(TutorialManager.TutorialGoodLuck).NextButton.gameObject));
+		Shown(TutorialManager.TutorialShop);
+		Tutorials.SkipTutorial();
+		GameStateManager.Instance.ChangeGameState(new GameStateGym());
+		Wait(0.1f);
 
 		StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.STAMINA, 100f);
 		Assert.True(UICamera.Tap(GameObject.Find("JumpRopeButtonUnlocked")));

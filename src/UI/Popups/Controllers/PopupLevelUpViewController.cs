@@ -122,6 +122,8 @@ namespace UI.Popups.Controllers
                         // Only food ids go into ItemsUnlocked; prop ids go into the grant list and
                         // are not raised here.
                         MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.ItemsUnlocked {ItemIds = itemsToUnlock});
+                        // The props granted raise their activities' levels: the activities bar shows it.
+                        MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.ActivitiesUpdated());
                         MonoBehaviourSingleton<AdsManager>.Instance.ShowInterstitial("LevelUp");
                         MonoBehaviourSingleton<UserDataManager>.Instance.SyncToServer();
                         IncentivesDataModel incentive = MonoBehaviourSingleton<IncentivesManager>.Instance.GetRandomIncentiveByCategory(IncentivesDataModel.EnumIncentiveType.LEVELUP);
