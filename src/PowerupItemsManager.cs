@@ -46,9 +46,10 @@ public class PowerupItemsManager : DataManagerSingleton<PowerupItemsManager, Pow
 		foreach (PowerupDataModel.EnumPowerupType type in new[] { PowerupDataModel.EnumPowerupType.NoWeightGain, PowerupDataModel.EnumPowerupType.DoubleWeightLoss })
 		{
 			double end = MonoBehaviourSingleton<UserDataManager>.Instance.GetUserData("PowerupEnd_" + type, 0.0);
-			if (end == -1.0 || end - Now >= 1.0)
+			double remaining = end - Now;
+			if (end == -1.0 || remaining >= 1.0)
 			{
-				StartEffect(type, end == -1.0 ? -1 : (int)Math.Round(end - Now));
+				StartEffect(type, end == -1.0 ? -1 : (int)Math.Round(remaining));
 			}
 		}
 	}
