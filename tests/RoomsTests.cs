@@ -104,6 +104,17 @@ public class RoomsTests : GameTest
 		Tap("BubbleButton");
 		Assert.True(GameStateManager.Instance.IsInState<GameStateKitchen>());
 		Assert.Null(GameObject.Find("BubbleButton"));
+
+		// Tired outside the bedroom: the bed bubble comes up, drawn as its siblings are.
+		StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.STAMINA, 10f);
+		WaitUntil(() => GameObject.Find("BubbleButton") != null, 60f);
+		Assert.Equal("ic-bubble_bedroom", Sprite("BubbleButton"));
+
+		// Hidden without its transition and shown again, the room buttons still answer.
+		GUIManager.Instance.HUDGameStatesViewController.HideWithoutTransition();
+		GUIManager.Instance.HUDGameStatesViewController.ShowWithoutTransition();
+		Tap("GymButton");
+		Assert.True(GameStateManager.Instance.IsInState<GameStateGym>());
 	}
 
 	[Fact]

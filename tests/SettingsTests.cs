@@ -146,6 +146,24 @@ public class SettingsTests : GameTest
 	}
 
 	[Fact]
+	public void ARowRepeatingAKeyWithSpacesAroundItIsSkipped()
+	{
+		string path = Path.Combine(Resources.Root, "FitTheFat_Localization.tsv"), table = File.ReadAllText(path);
+		try
+		{
+			string[] lines = table.Split('\n');
+			File.WriteAllText(path, lines[0] + "\n" + lines[1] + "\n " + lines[1].Replace("\t", " \tOther") + "\n" + string.Join("\n", lines.Skip(2)));
+			BootLoaded();
+			Assert.Equal(lines[1].Split('\t')[1], LocalizationManager.Instance.GetLocalizedEntry("$" + lines[1].Split('\t')[0]));
+			Assert.Equal("Info", LocalizationManager.Instance.GetLocalizedEntry("$Buttons.Info.Text"));
+		}
+		finally
+		{
+			File.WriteAllText(path, table);
+		}
+	}
+
+	[Fact]
 	public void HealthDataGivesTheWeightBonusOnlyOnceTheDailyLimitIsReached()
 	{
 		try

@@ -111,7 +111,7 @@ namespace UI
                 // Keys are stored lower-cased and trimmed. Rows with an empty key are skipped
                 // without a warning. A row shorter than the header adds nothing for the missing
                 // languages, so those lookups fall back later.
-                if(!TagLanguages[defaultTagLanguage].ContainsKey(tags[0].ToLower()) && !string.IsNullOrEmpty(tags[0]))
+                if(!TagLanguages[defaultTagLanguage].ContainsKey(tags[0].ToLower().Trim()) && !string.IsNullOrEmpty(tags[0]))
                 {
                     for(int i=0; i<tags.Length;i++)
                     {

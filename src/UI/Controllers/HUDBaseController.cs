@@ -51,11 +51,9 @@ namespace UI.Controllers
 
         public virtual void HideWithoutTransition()
         {
-            // Unlike Hide, this path also calls Uninitialize, so subclasses lose their event
-            // hookups. Showing again later will not restore them.
+            // As Hide, this keeps the subclasses' event hookups, so showing again finds them.
             HudView.HideWithoutTransition();
             HudView.gameObject.SetActive(false);
-            Uninitialize();
             MonoBehaviourSingleton<GUIManager>.Instance.UnregisterViewController( this );
         }
 

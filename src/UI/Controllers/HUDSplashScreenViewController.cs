@@ -88,9 +88,8 @@ namespace UI.Controllers
         
         private void OnSceneLoadedEvent(GameEvents.SceneLoadedEvent e)
         {
-
-            // The scene loaded listener is never removed here, since this class never calls
-            // UnregisterEvents.
+            // The splash hides once, so its listener goes with the first loaded scene.
+            UnregisterEvents();
             Hide();
         }
 

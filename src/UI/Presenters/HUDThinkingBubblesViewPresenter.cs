@@ -147,7 +147,7 @@ namespace UI.Presenters
 			switch (bubbleType)
 			{
 				case EBubbleType.BEDROOM:
-					BubbleButton.Button.normalSprite = "oc-bubble_bedroom";
+					BubbleButton.Button.normalSprite = "ic-bubble_bedroom";
 				break;
 
 				case EBubbleType.FOOD:
