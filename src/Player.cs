@@ -188,9 +188,8 @@ public class Player : MonoBehaviourSingleton<Player>, PlayerSkeletonInterface
             effectColor += Time.deltaTime * fadeInSpeed;
             if(effectColor >= 2.0f)
             {
-                // effectTime is set to 2, already past the STAY threshold of 1, so STAY hands over
-                // to HIDE on the very next frame and there is no hold.
-                effectTime = 2.0f;
+                // STAY holds the peak for one second before HIDE.
+                effectTime = 0.0f;
                 powerupEffectState = PowerupEffectState.STAY;
             }
             

@@ -334,29 +334,21 @@ public class SROptions
 	public void DisableGUICameras()
 	{
 		// Each call re-enables the camera disabled last time and disables the next one, cycling by
-		// index. If the number of UICameras changes between calls, the stored index can go out of
-		// range.
+		// the count of calls, so the last camera is enabled again when the cycle wraps.
 		UICamera[] _cameras = MonoBehaviour.FindObjectsOfType<UICamera>();
 
 		if(_camerasCount > 0)
 		{
-			_cameras[_camerasCount - 1].GetComponent<Camera>().enabled = true;
+			_cameras[(_camerasCount - 1) % _cameras.Length].GetComponent<Camera>().enabled = true;
 		}
 
-		_cameras[_camerasCount].GetComponent<Camera>().enabled = false;
+		_cameras[_camerasCount % _cameras.Length].GetComponent<Camera>().enabled = false;
 
-		if( _camerasCount < _cameras.Length - 1)
-		{
-			_camerasCount ++;
-		}
-		else
-		{
-			_camerasCount = 0;
-		}
+		_camerasCount ++;
 
-		// The index is advanced before logging, so the name logged is the next camera in the
+		// The count is advanced before logging, so the name logged is the next camera in the
 		// cycle, not the one just disabled.
-		Debug.Log("DISABLE CAMERA " + _cameras[_camerasCount].transform.name);
+		Debug.Log("DISABLE CAMERA " + _cameras[_camerasCount % _cameras.Length].transform.name);
 	}
 
 	[Category("Health Data")]

@@ -246,6 +246,10 @@ public class ShopItemViewPresenter : BaseViewPresenter
                         CoinsLabel.pivot = UIWidget.Pivot.Center;
                         CoinsLabel.transform.localPosition = Vector3.zero;
                     }
+                    if (LockLevelLabel != null) 
+                    {
+                        LockLevelLabel.gameObject.SetActive(false);
+                    }
                 }
                 else
                 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 //-----------------------------------------------------------------------------------------------------------
 public class CameraSettingsDataModel : BaseDataModel
@@ -20,9 +21,10 @@ public class CameraSettingsDataModel : BaseDataModel
   //-----------------------------------------------------------------------------------------------------------
   public Vector3 TargetOffset
   {
-    // Stored as Vector3.ToString text and parsed back; the default is the zero vector.
-    get { return Utils.MathUtils.Parse(GetProperty<string>(Vector3.zero.ToString(), "TargetOffset")); }
-    set { SetProperty<string>(value.ToString(), "TargetOffset"); }
+    // Stored as "(x, y, z)" text in full precision and the invariant culture, and parsed back; the
+    // default is the zero vector.
+    get { return Utils.MathUtils.Parse(GetProperty<string>("(0, 0, 0)", "TargetOffset")); }
+    set { SetProperty<string>(string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2})", value.x, value.y, value.z), "TargetOffset"); }
   }
 
   //-----------------------------------------------------------------------------------------------------------
@@ -106,9 +108,12 @@ public class SmoothFollowCamera : MonoBehaviour
     {
       currentDistance = defaultSettings.Distance;
 
-      // Clones the whole target object as the offset child, so the clone also carries the target's
-      // components and children.
-      GameObject go = Instantiate(target.gameObject) as GameObject;
+      // An empty object as the offset child; the one made for an earlier target goes.
+      if(offsetTarget != null)
+      {
+        Destroy(offsetTarget.gameObject);
+      }
+      GameObject go = new GameObject("CameraOffsetTarget");
       go.transform.parent = target;
       go.transform.localPosition = defaultSettings.TargetOffset;
       go.transform.localRotation = Quaternion.identity;

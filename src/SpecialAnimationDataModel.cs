@@ -123,9 +123,9 @@ public class SpecialAnimationDataModel : BaseDataModel
             // Range with ints excludes the upper bound; an empty list makes the index read throw.
             int index = UnityEngine.Random.Range(0, Animations.Count);
 
-			// Pushups are rerolled while the player has fat; a list holding only pushups then
-			// loops forever.
-			while (Animations[index].Equals("pushups") && MonoBehaviourSingleton<Player>.Instance.Fat > 0)
+			// Pushups are rerolled while the player has fat, unless the list holds nothing else.
+			while (Animations[index].Equals("pushups") && MonoBehaviourSingleton<Player>.Instance.Fat > 0
+				&& Animations.Exists(a => !a.Equals("pushups")))
 			{
                 index = UnityEngine.Random.Range(0, Animations.Count);
             }

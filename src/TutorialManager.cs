@@ -130,9 +130,7 @@ public class TutorialManager : DataManagerSingleton<TutorialManager, TutorialDat
 	}
 	
 	public bool IsMainTutorialFinished(){
-		// Counts every completed id, including optional ones, so this can report true before every
-		// first-session tutorial is done.
-		return tutorialsCompleted.Count >= this.GetFirstSessionTutorialsNumber ();
+		return this.FirstSessionTutorialsCompleted () >= this.GetFirstSessionTutorialsNumber ();
 	}
 
 	public bool IsShopTutorialFinished(){
@@ -184,9 +182,9 @@ public class TutorialManager : DataManagerSingleton<TutorialManager, TutorialDat
 		if(tutorial != null){
 			// CurrentTutorial is claimed before the delay so that other triggers see a tutorial in
 			// progress and stay away.
+			CurrentTutorial = tutorial;
 			yield return new WaitForEndOfFrame();
 			
-			CurrentTutorial = tutorial;
 			yield return new WaitForSeconds (waitTime);
 			this.CreateTutorial(tutorial);
 		}

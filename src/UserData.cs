@@ -52,10 +52,10 @@ internal class UserData<T>
 				T val = (T)System.Convert.ChangeType(value, typeof(T));
 				SetValue(val);
 			}
-			catch (InvalidCastException exception)
+			catch (Exception exception) when (exception is InvalidCastException || exception is FormatException)
 			{
 				string message = string.Format("[{0}] error converting object {1} to type {2}", GetType().Name, value, typeof(T));
-				Fabric.Crashlytics.Crashlytics.RecordCustomException("InvalidCastException", message, exception.StackTrace);
+				Fabric.Crashlytics.Crashlytics.RecordCustomException(exception.GetType().Name, message, exception.StackTrace);
 				Debug.LogError(message);
 			}
 		}
@@ -67,10 +67,10 @@ internal class UserData<T>
 		{
 			return (N)System.Convert.ChangeType(_value, typeof(N));
 		}
-		catch (InvalidCastException exception)
+		catch (Exception exception) when (exception is InvalidCastException || exception is FormatException)
 		{
 			string message = string.Format("[{0}] error converting object {1} to type {2}", GetType().Name, _value, typeof(N));
-			Fabric.Crashlytics.Crashlytics.RecordCustomException("InvalidCastException", message, exception.StackTrace);
+			Fabric.Crashlytics.Crashlytics.RecordCustomException(exception.GetType().Name, message, exception.StackTrace);
 			Debug.LogError(message);
 		}
 		// Returns the default of N when conversion fails.

@@ -45,8 +45,11 @@ public class iOSPlatform : ISocialPlatform
 
 					foreach (IScore score in scoreList)
 					{
-						// When several scores return, the last one in the list wins.
-						scores[id] = score.value;
+						// Of the scores listed, only the local user's own is kept.
+						if (score.userID == Social.localUser.id)
+						{
+							scores[id] = score.value;
+						}
 					}
 				});
 			}
@@ -62,8 +65,7 @@ public class iOSPlatform : ISocialPlatform
 			// Unknown ids, or any before achievements finish loading, are silently dropped.
 			if (achievementList.TryGetValue(id, out achievement))
 			{
-				// The progress argument is never applied, so the achievement's own stored progress
-				// is reported.
+				achievement.percentCompleted = progress;
 				achievement.ReportProgress(success => {
 				});
 			}

@@ -42,5 +42,10 @@ public class DebugOptionsTests : GameTest
 
 		Assert.Equal(1.5f, camera.currentSettings.TargetOffset.x);
 		Assert.True(camera.transform.position.y > before.y + 2f, camera.transform.position.ToString());
+
+		// Following the pet's body adds an empty offset point to it, not a second pet.
+		camera.SetSettings(Player.Instance.transform, camera.defaultSettings);
+		Wait(0.1f);
+		Assert.Single(Object.FindObjectsOfType<Player>());
 	}
 }

@@ -23,6 +23,7 @@ namespace UnityEngine
 		{
 			public bool authenticated { get { return false; } }
 			public string userName { get { return ""; } }
+			public string id { get { return ""; } }
 			public void Authenticate(Action<bool> callback)
 			{
 				Debug.Log("[Social] Authenticate: no account");
@@ -38,18 +39,21 @@ namespace UnityEngine.SocialPlatforms
 	{
 		bool authenticated { get; }
 		string userName { get; }
+		string id { get; }
 		void Authenticate(Action<bool> callback);
 	}
 
 	public interface IAchievement
 	{
 		string id { get; }
+		double percentCompleted { get; set; }
 		void ReportProgress(Action<bool> callback);
 	}
 
 	public interface IScore
 	{
 		long value { get; }
+		string userID { get; }
 	}
 }
 
