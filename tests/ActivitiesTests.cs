@@ -89,6 +89,16 @@ public class ActivitiesTests : GameTest
 		Assert.NotNull(GameObject.Find("PopupNoCoinsView"));
 		Assert.Equal(0u, InventoryManager.Instance.Coins);
 		Assert.Equal(0u, ActivityManager.Instance.GetActivityLevel("com.fitthefat2.activity_dumbbells"));
+
+		// Closed and opened again, its exit shows one interstitial.
+		Tap("PopupNoCoinsView/ExitButton");
+		Unlock("DumbbellsButtonLocked");
+		var ads = new List<string>();
+		Application.LogCallback onLog = (text, stack, type) => { if (text.EndsWith("NoEnoughCoins shown")) ads.Add(text); };
+		Application.logMessageReceived += onLog;
+		Tap("PopupNoCoinsView/ExitButton");
+		Application.logMessageReceived -= onLog;
+		Assert.Single(ads);
 	}
 
 	[Fact]

@@ -139,6 +139,7 @@ public class RoomsTests : GameTest
 
 		Tap("BedroomUpgradeButton");
 		Assert.Equal("50", Label("PopupUpgradePropView/CoinsLabel"));
+		Vector3 propScale = GameObject.Find("PopupUpgradePropView/PropDummy").transform.localScale;
 		Tap("UnlockNowButton");
 		Wait(2f);
 		Assert.Equal(1u, ActivityManager.Instance.GetActivityLevel(SleepActivity));
@@ -148,6 +149,7 @@ public class RoomsTests : GameTest
 
 		// Too few coins: the purchase is not tried and the no-coins popup offers more coins.
 		Tap("BedroomUpgradeButton");
+		Assert.Equal(propScale, GameObject.Find("PopupUpgradePropView/PropDummy").transform.localScale);
 		Tap("UnlockNowButton");
 		Wait(2f);
 		Assert.NotNull(GameObject.Find("PopupNoCoinsView"));

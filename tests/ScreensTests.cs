@@ -81,6 +81,28 @@ public class ScreensTests : GameTest
 	}
 
 	[Fact]
+	public void AShopItemsInfoRunsTheCallbackOfItsHideAndTheDailySaleShownAgainRaisesBuyOnce()
+	{
+		Boot();
+		Wait(2f);
+		var info = PopupInfoFoodViewController.Create();
+		info.SetProp(FoodItemsManager.Instance.GetFoodDetails("food_burger"), false, true);
+		info.ShowView();
+		bool hidden = false;
+		info.HideView(() => hidden = true);
+		Assert.True(hidden);
+
+		var sale = PopupDailySaleViewController.Create();
+		sale.ShowView();
+		sale.HideView();
+		sale.ShowView();
+		int buys = 0;
+		sale.PopupDailySaleView.BuyButtonButtonClicked += (sender, e) => buys++;
+		Assert.True(UICamera.Tap(sale.PopupDailySaleView.BuyButton.gameObject));
+		Assert.Equal(1, buys);
+	}
+
+	[Fact]
 	public void PopupExitButtonClosesIt()
 	{
 		Boot();

@@ -218,6 +218,17 @@ public class SettingsTests : GameTest
 		Assert.Equal("g-42", PlayerPrefs.GetString("LinkedAccount"));
 		Tap(OpenSettings().PopupSettingsView.ConnectPlaystoreButton);
 		Assert.Equal("This device is already linked to a Play Games account.", GameObject.Find("PopupAlertView").transform.Find("DescriptionLabel").GetComponent<UILabel>().text);
+		// The same popup shown again after Cancel links once a tap.
+		var starts = new List<string>();
+		Application.LogCallback onLog = (text, stack, type) => { if (text.EndsWith("no answer")) starts.Add(text); };
+		Application.logMessageReceived += onLog;
+		var again = PopupLinkAccountViewController.Create("GUI/Popups/PopupLinkAccountView");
+		again.ShowView();
+		Tap(again.PopupLinkAccountView.CancelButton);
+		again.ShowView();
+		Tap(again.PopupLinkAccountView.LinkButton);
+		Application.logMessageReceived -= onLog;
+		Assert.Single(starts);
 
 		// Switching to the account already linked.
 		GUIManager.Instance.ShowLinkAccount(true, "Switch?");
@@ -255,6 +266,10 @@ public class SettingsTests : GameTest
 		skipped.ShowView();
 		Tap(skipped.PopupRateUsView.SkipButton);
 		Assert.Equal(new[] { true, false }, answers);
+		// Shown again, it answers once a tap.
+		rateUs.ShowView();
+		Tap(rateUs.PopupRateUsView.RateUsButton);
+		Assert.Equal(new[] { true, false, true }, answers);
 
 		var login = PopupLoginViewController.Create();
 		login.ShowView();

@@ -44,9 +44,7 @@ namespace UI.Popups.Controllers
 
         private void OnBuyButtonButtonClicked(object sender, EventArgs e)
         {
-            // This calls the base HideView, so the override above, which unsubscribes the buy
-            // handler, does not run here.
-            base.HideView();
+            HideView();
         }
     }
 }

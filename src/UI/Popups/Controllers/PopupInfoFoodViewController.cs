@@ -49,7 +49,7 @@ namespace UI.Popups.Controllers
         }
         public override void HideView(System.Action endAnimationCallback = null)
         {
-            base.HideView();
+            base.HideView(endAnimationCallback);
             // Food and powerup data are cleared on hide, but the shop item is kept, so the next
             // show reuses it unless SetProp is called again.
             _foodItemDataModel = null;

@@ -88,10 +88,9 @@ namespace UI.Popups.Controllers
 
         private void OnClaimButtonClicked(object sender, EventArgs e)
         {
-            // Must be set before base.HideView, because HideView reads it to decide whether to
-            // restore the HUD.
+            // Must be set before HideView, which reads it to decide whether to restore the HUD.
             showFreeGift = true;
-            base.HideView();
+            HideView();
             // The server claim starts only after the coin particle animation calls back.
             MonoBehaviourSingleton<GUIManager>.Instance.CollectParticlesFromPlayer(Resource.ResourceType.COINS, (int)coins, () => 
                 {

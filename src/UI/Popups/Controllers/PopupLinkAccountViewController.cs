@@ -75,7 +75,7 @@ namespace UI.Popups.Controllers
                     // the cleared preferences.
                     Application.Quit();
                 });
-            base.HideView();
+            HideView();
         }
 
         void OnLinkButtonClick(object sender, EventArgs e)
@@ -92,12 +92,12 @@ namespace UI.Popups.Controllers
                 activity.SetStatic<string>("OnTokenReceivedCallback", "LinkPlayGamesID");
                 activity.CallStatic("Start", playGamesClientState);
             }
-            base.HideView();
+            HideView();
         }
 
         void OnCancelButtonClicked(object sender, EventArgs e)
         {
-            base.HideView();
+            HideView();
         }
     }
 }

@@ -47,22 +47,23 @@ namespace UI.Popups.Controllers
             base.HideView(endAnimationCallback);
             PopupNoCoinsView.WatchVideoButtonClicked -= OnBuyMoreButtonClicked;
             PopupNoCoinsView.SkipVideoButtonClicked -= OnBuyNowButtonClicked;
+            PopupNoCoinsView.ExitButtonClicked -= OnExitButtonClicked;
         }
 
         void OnBuyMoreButtonClicked(object sender, EventArgs e)
         {
-            base.HideView();
+            HideView();
             MonoBehaviourSingleton<GUIManager>.Instance.ActivePopupShop(true, EShopState.Coins);
         }
 
         void OnBuyNowButtonClicked(object sender, EventArgs e)
         {
-            base.HideView();
+            HideView();
         }
 
         void OnExitButtonClicked(object sender, EventArgs e)
         {
-            // Exiting only shows an interstitial; this handler is never removed in HideView.
+            // Exiting only shows an interstitial.
             MonoBehaviourSingleton<AdsManager>.Instance.ShowInterstitial("NoEnoughCoins");
         }
     }

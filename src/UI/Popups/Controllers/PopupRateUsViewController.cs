@@ -48,7 +48,7 @@ namespace UI.Popups.Controllers
         {
             // The event is raised before hiding, as on the skip path.
             MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.RateUsEvent {Rated = true});
-            base.HideView();
+            HideView();
             RateUs();
         }
 

@@ -42,9 +42,8 @@ namespace UI.Popups.Controllers
               	// price and the texts come from it.
               	var coins = MonoBehaviourSingleton<ActivityManager>.Instance.GetCoinsActivityCPL(_activityDataModel.ItemId, _propDataModel);
               	PopupUpgradePropView.SetButtons("Shop/Activities/" + _propDataModel.PrefabName, _propDataModel.DescriptionStats, _propDataModel.Description, _propDataModel.PlayerLevel, coins);
-              	// This halves the dummy's current scale, so each show of the same presenter
-              	// shrinks it again, for example 1 to 0.5 to 0.25.
-              	PopupUpgradePropView.PropDummy.transform.localScale *= 0.5f;
+              	// The dummy is shown at half scale, the same on every show of the same presenter.
+              	PopupUpgradePropView.PropDummy.transform.localScale = UnityEngine.Vector3.one * 0.5f;
 
               	// A prop at level 1 is shown as an unlock; any other level is shown as an upgrade.
               	if(_propDataModel.Level == 1)

@@ -61,7 +61,7 @@ namespace UI.Popups.Presenters
             base.Show(endAnimationCallback);
 
             BuyButton.Show();
-            BuyButton.ButtonClicked += (sender, e) => OnBuyButtonButtonClicked();
+            BuyButton.ButtonClicked += OnBuyButtonPressed;
         }
 
         public override void Hide(System.Action endAnimationCallback)
@@ -69,7 +69,12 @@ namespace UI.Popups.Presenters
             base.Hide(endAnimationCallback);
 
             BuyButton.Hide();
-            BuyButton.ButtonClicked -= (sender, e) => OnBuyButtonButtonClicked();
+            BuyButton.ButtonClicked -= OnBuyButtonPressed;
+        }
+
+        void OnBuyButtonPressed(object sender, ButtonPresenterEventArgs e)
+        {
+            OnBuyButtonButtonClicked();
         }
     }
 }

@@ -109,13 +109,13 @@ namespace UI.Popups.Presenters
 			if (SkipVideoButton.gameObject.activeSelf)
 			{
 				SkipVideoButton.Show();
-				SkipVideoButton.ButtonClicked += (sender, e) => OnSkipVideoButtonClicked();
+				SkipVideoButton.ButtonClicked += OnSkipVideoButtonPressed;
 			}
 
 			if (WatchVideoButton.gameObject.activeSelf)
 			{
                 WatchVideoButton.Show();
-                WatchVideoButton.ButtonClicked += (sender, e) => OnWatchVideoButtonClicked();
+                WatchVideoButton.ButtonClicked += OnWatchVideoButtonPressed;
 			}
 		}
 
@@ -126,13 +126,13 @@ namespace UI.Popups.Presenters
 			if (SkipVideoButton != null && SkipVideoButton.gameObject.activeSelf)
 			{
 				SkipVideoButton.Hide();
-				SkipVideoButton.ButtonClicked -= (sender, e) => OnSkipVideoButtonClicked();
+				SkipVideoButton.ButtonClicked -= OnSkipVideoButtonPressed;
 			}
 
 			if (WatchVideoButton != null && WatchVideoButton.gameObject.activeSelf)
 			{
 				WatchVideoButton.Hide();
-				WatchVideoButton.ButtonClicked -= (sender, e) => OnWatchVideoButtonClicked();
+				WatchVideoButton.ButtonClicked -= OnWatchVideoButtonPressed;
 			}
 
 			// The model is released on hide, so the next SetButtons starts with no prop.
@@ -141,6 +141,16 @@ namespace UI.Popups.Presenters
 				HideObject(_modelObject);
 				_modelObject = null;
 			}
+		}
+
+		void OnSkipVideoButtonPressed(object sender, ButtonPresenterEventArgs e)
+		{
+			OnSkipVideoButtonClicked();
+		}
+
+		void OnWatchVideoButtonPressed(object sender, ButtonPresenterEventArgs e)
+		{
+			OnWatchVideoButtonClicked();
 		}
 	}
 }
