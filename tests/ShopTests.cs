@@ -132,6 +132,9 @@ public class ShopTests : GameTest
 		PopupUpgradePropViewPresenter upgradeView = upgrade.GetComponent<PopupUpgradePropViewPresenter>();
 		Assert.Equal(smoothie.GetFoodCoins().ToString(), upgradeView.CoinsLabel.text);
 		Assert.Equal("3", upgradeView.LevelLabel.text);
+		// Opened twice, the popup unlocks it once.
+		Tap(upgradeView.ExitButton);
+		Tap(view.ItemCoinsButton);
 
 		Tap(upgradeView.UnlockNowButton);
 		Assert.False(upgrade.activeInHierarchy);
@@ -142,6 +145,12 @@ public class ShopTests : GameTest
 		Assert.Equal(coins - smoothie.GetFoodCoins(), InventoryManager.Instance.Coins);
 		Assert.Equal((coins - smoothie.GetFoodCoins()).ToString(), shop.PopupShopView.CoinsLabel.text);
 		Assert.False(InventoryManager.Instance.FoodItemsDictionary.ContainsKey(smoothie));
+
+		// Unlocked, a tap buys it once.
+		Tap(view.ItemCoinsButton);
+		Wait(3f);
+		Assert.Equal(1, InventoryManager.Instance.FoodItemsDictionary[smoothie].Amount);
+		Assert.Equal(coins - smoothie.GetFoodCoins() - smoothie.Coins, InventoryManager.Instance.Coins);
 	}
 
 	[Fact]
@@ -220,6 +229,28 @@ public class ShopTests : GameTest
 		Assert.True(StatsManager.Instance.GetPercentResource(StatDataModel.EnumStatsType.STAMINA) > 0.9f);
 		Assert.False(InventoryManager.Instance.PowerupItemsDictionary.ContainsKey(stamina));
 		Assert.Null(InventoryView(inventory, stamina.ItemId));
+	}
+
+	[Fact]
+	public void APowerupTappedOrDraggedAsleepIsUsedOnceThePetWakes()
+	{
+		PopupShopViewController shop = OpenShop(EShopState.Powerups);
+		PowerupDataModel hunger = PowerupItemsManager.Instance.GetPowerupDetails("powerup_hunger");
+		for (int i = 0; i < 3; i++) BuyWithCoins(shop, EShopState.Powerups, hunger);
+		GUIManager.Instance.ActivePopupShop(false, EShopState.None);
+		foreach (bool drag in new[] { false, true })
+		{
+			StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.FOOD, 40f);
+			StatsManager.Instance.SetResource(StatDataModel.EnumStatsType.STAMINA, 50f);
+			Assert.True(UICamera.Tap(GameObject.Find("BedButton")));
+			Wait(1f);
+			Assert.True(GameStateManager.Instance.IsInState<GameStateSleep>());
+			GameObject item = InventoryView(OpenInventory(EInventoryState.Powerups), hunger.ItemId).ItemCoinsButton.gameObject;
+			Assert.True(drag ? UICamera.Drag(item, new Vector2(0f, 200f)) : UICamera.Tap(item));
+			Wait(10f);
+			Assert.True(StatsManager.Instance.GetCurrentResource(StatDataModel.EnumStatsType.FOOD) > 60f);
+			Assert.Equal(drag ? 1 : 2, InventoryManager.Instance.PowerupItemsDictionary[hunger].Amount);
+		}
 	}
 
 	[Fact]

@@ -725,15 +725,16 @@ namespace UI.Popups.Controllers
                 GameStateSleep state = MonoBehaviourSingleton<GameStateManager>.Instance.currentGameState as GameStateSleep;
                 // While asleep, the player is woken first. The powerup is re-sent through this
                 // method with no item view once the wake-up ends, so it lands in whichever state
-                // the wake-up leads to. The stock is removed now, not when the callback runs.
+                // the wake-up leads to. The stock is removed then, not now.
                 state.PlayerWakeUp(() =>
                 {
                     // The itemView is null here, so RemovePowerupFromInventory decrements the
-                    // stock again but touches no view.
+                    // stock but touches no view.
                     MonoBehaviourSingleton<GUIManager>.Instance.PopupInventoryViewController.SetPowerupItem(null, shopPowerup);
                 });
 
                 HideView();
+                return;
             }
             else
             {
@@ -766,7 +767,7 @@ namespace UI.Popups.Controllers
                 _currentShopFood = null;
                 _currentPowerup = null;
                 _currentItemView = null;
-                MonoBehaviourSingleton<Player>.Instance.SetTriggerAnimation(AnimationConstants.Triggers.IsStaminaFull);
+                MonoBehaviourSingleton<Player>.Instance.SetTriggerAnimation(AnimationConstants.Triggers.IsFoodFull);
                 InventoryActive = true;
                 return;
             }
@@ -818,7 +819,7 @@ namespace UI.Popups.Controllers
                 _currentPowerup = null;
                 _currentShopFood = null;
                 _currentItemView = null;
-                MonoBehaviourSingleton<Player>.Instance.SetTriggerAnimation(AnimationConstants.Triggers.IsStaminaFull);
+                MonoBehaviourSingleton<Player>.Instance.SetTriggerAnimation(shopPowerup.EPowerupType == PowerupDataModel.EnumPowerupType.HungerRefill ? AnimationConstants.Triggers.IsFoodFull : AnimationConstants.Triggers.IsStaminaFull);
 
                 InventoryActive = true;
                 return;
@@ -853,8 +854,8 @@ namespace UI.Popups.Controllers
             {
                 InventoryActive = false;
                 GameStateSleep state = MonoBehaviourSingleton<GameStateManager>.Instance.currentGameState as GameStateSleep;
-                // Same wake-up path as in SetPowerupItem. The dragged prop is destroyed because
-                // the callback creates a fresh instance.
+                // Same wake-up path as in SetPowerupItem, which removes the stock. The dragged prop
+                // is destroyed because the callback creates a fresh instance.
                 state.PlayerWakeUp(() =>
                 {
                     MonoBehaviourSingleton<GUIManager>.Instance.PopupInventoryViewController.SetPowerupItem(null, shopPowerup);
@@ -863,6 +864,7 @@ namespace UI.Popups.Controllers
                 _foodObjDragged = null;
 
                 HideView();
+                return;
             }
             else
             {

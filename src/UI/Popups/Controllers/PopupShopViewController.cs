@@ -26,6 +26,7 @@ namespace UI.Popups.Controllers {
 
 		private float _purchaseTimeout = 1.5f;
 		private EventHandler<ButtonPresenterEventArgs> _unlockNowHandler;
+		private EventHandler<ButtonPresenterEventArgs> _skipVideoHandler;
 		private ShopItemViewPresenter _equippedWardrobeItem = null;
 		private WardrobeDataModel _equippedWardrobeItemDataModel = null;
 		/// <summary>
@@ -754,12 +755,8 @@ namespace UI.Popups.Controllers {
                         itemView.IsLocked = false;
                         itemView.SetFoodLocked(false, shopItem.Coins <= MonoBehaviourSingleton<InventoryManager>.Instance.Coins, shopItem.PlayerLevel);
                         PopupShopView.SetCoinsIncreaser(MonoBehaviourSingleton<InventoryManager>.Instance.Coins);
-                        // After unlocking, the buy handler is added alongside the unlock handler
-                        // bound during setup; OnUnlockFoodItemButtonClicked then routes to buying
-                        // because the item is now unlocked.
-                        itemView.ItemCoinsButton.ButtonClicked += delegate(System.Object sender, ButtonPresenterEventArgs e) {
-                            OnBuyFoodButtonClicked(itemView, shopItem);
-                        };
+                        // The unlock handler bound during setup now routes to buying, as the item
+                        // is unlocked.
                         MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise<GameEvents.ShopItemBougth>(new GameEvents.ShopItemBougth() {
                             Currency = "Virtual",
                             Price = shopItem.Coins,
@@ -776,9 +773,11 @@ namespace UI.Popups.Controllers {
             } else {
                 PopupNoCoinsViewController.Init(shopItem.GetFoodCoins());
                 PopupNoCoinsViewController.ShowView();
-                PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked += delegate(System.Object sender, ButtonPresenterEventArgs e) {
+                PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked -= _skipVideoHandler;
+                _skipVideoHandler = delegate(System.Object sender, ButtonPresenterEventArgs e) {
                     OnUnlockNowFoodButtonClicked(itemView, shopItem);
                 };
+                PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked += _skipVideoHandler;
             }
 
         }
@@ -804,17 +803,13 @@ namespace UI.Popups.Controllers {
 
         private void OnBuyNowFoodButtonClicked(ShopItemViewPresenter itemView, FoodItemDataModel shopItem)
         {
-            PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked -= delegate(System.Object sender, ButtonPresenterEventArgs e) {
-                OnBuyNowFoodButtonClicked(itemView, shopItem);
-            };
+            PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked -= _skipVideoHandler;
             AddFoodItemToInventory(itemView, shopItem);
         }
 
         private void OnBuyNowPowerupButtonClicked(ShopItemViewPresenter itemView, PowerupDataModel shopItem)
         {
-            PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked -= delegate(System.Object sender, ButtonPresenterEventArgs e) {
-                OnBuyNowPowerupButtonClicked(itemView, shopItem);
-            };
+            PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked -= _skipVideoHandler;
             AddPowerupItemToInventory(true, itemView, shopItem);
         }
 
@@ -836,10 +831,12 @@ namespace UI.Popups.Controllers {
             {
                 PopupNoCoinsViewController.Init(shopItem.Coins);
                 PopupNoCoinsViewController.ShowView();
-                PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked += delegate(System.Object sender, ButtonPresenterEventArgs e)
+                PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked -= _skipVideoHandler;
+                _skipVideoHandler = delegate(System.Object sender, ButtonPresenterEventArgs e)
                 {
                     OnBuyNowFoodButtonClicked(itemView, shopItem);
                 };
+                PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked += _skipVideoHandler;
             }
 		}
 
@@ -856,10 +853,12 @@ namespace UI.Popups.Controllers {
 				} else {
                     PopupNoCoinsViewController.Init(shopItem.Coins);
                     PopupNoCoinsViewController.ShowView();
-                    PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked += delegate(System.Object sender, ButtonPresenterEventArgs e)
+                    PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked -= _skipVideoHandler;
+                    _skipVideoHandler = delegate(System.Object sender, ButtonPresenterEventArgs e)
                     {
                         OnBuyNowPowerupButtonClicked(itemView, shopItem);
                     };
+                    PopupNoCoinsViewController.PopupNoCoinsView.SkipVideoButton.ButtonClicked += _skipVideoHandler;
                 }
 			} else {
 				MonoBehaviourSingleton<GUIManager>.Instance.ShowProgressWindow(GUIManager.ProgressType.Purchase);

@@ -20,6 +20,7 @@ namespace UI.Popups.Presenters
 
         public event System.EventHandler OnPowerupsButtonClickedEvent;
         public event System.EventHandler OnFoodButtonClickedEvent;
+        System.EventHandler<UI.Presenters.ButtonPresenterEventArgs> _powerupsClicked, _foodClicked;
 
         bool _objectActive;
         bool _checkMovementFinger;
@@ -114,12 +115,12 @@ namespace UI.Popups.Presenters
             PowerupsButton.Show();
             FoodButton.Show();
 
-            PowerupsButton.ButtonClicked += new System.EventHandler<UI.Presenters.ButtonPresenterEventArgs>((object sender, UI.Presenters.ButtonPresenterEventArgs e) => 
+            PowerupsButton.ButtonClicked += _powerupsClicked = new System.EventHandler<UI.Presenters.ButtonPresenterEventArgs>((object sender, UI.Presenters.ButtonPresenterEventArgs e) => 
 				{
                     OnPowerupsButtonClicked();
 				});
 
-            FoodButton.ButtonClicked += new System.EventHandler<UI.Presenters.ButtonPresenterEventArgs>((object sender, UI.Presenters.ButtonPresenterEventArgs e) => 
+            FoodButton.ButtonClicked += _foodClicked = new System.EventHandler<UI.Presenters.ButtonPresenterEventArgs>((object sender, UI.Presenters.ButtonPresenterEventArgs e) => 
 				{
                     OnFoodButtonClicked();
 				});
@@ -148,15 +149,8 @@ namespace UI.Popups.Presenters
             PowerupsButton.Hide();
             FoodButton.Hide();
 
-            PowerupsButton.ButtonClicked -= new System.EventHandler<UI.Presenters.ButtonPresenterEventArgs>((object sender, UI.Presenters.ButtonPresenterEventArgs e) =>
-                {
-                    OnPowerupsButtonClicked();
-                });
-
-            FoodButton.ButtonClicked -= new System.EventHandler<UI.Presenters.ButtonPresenterEventArgs>((object sender, UI.Presenters.ButtonPresenterEventArgs e) =>
-                {
-                    OnFoodButtonClicked();
-                });
+            PowerupsButton.ButtonClicked -= _powerupsClicked;
+            FoodButton.ButtonClicked -= _foodClicked;
 
             GameEngine.Instance.EventManager.RemoveListener<GameEvents.ResetHUDTimes>(OnResetHUDTimes);
         }

@@ -19,6 +19,7 @@ namespace UI.Popups.Presenters
         public event EventHandler OnSpecialPackButtonClickedEvent;
 
         private EShopState _currentState;
+        private EventHandler<ButtonPresenterEventArgs> _coinsClicked, _powerupsClicked, _foodClicked, _wardrobeClicked, _specialPackClicked;
         public GameObject ExitButton;
         public ButtonViewPresenter CoinsButton;
         public ButtonViewPresenter WardrobeButton;
@@ -238,11 +239,11 @@ namespace UI.Popups.Presenters
             FoodButton.Show();
             SpecialPackButton.Show();
 
-            CoinsButton.ButtonClicked += (sender, e) => OnCoinsButtonClicked();
-            PowerupsButton.ButtonClicked += (sender, e) => OnPowerupsButtonClicked();
-            FoodButton.ButtonClicked += (sender, e) => OnFoodButtonClicked();
-            WardrobeButton.ButtonClicked += (sender, e) => OnWardrobeButtonClicked();
-            SpecialPackButton.ButtonClicked += (sender, e) => OnSpecialPackButtonClicked();
+            CoinsButton.ButtonClicked += _coinsClicked = (sender, e) => OnCoinsButtonClicked();
+            PowerupsButton.ButtonClicked += _powerupsClicked = (sender, e) => OnPowerupsButtonClicked();
+            FoodButton.ButtonClicked += _foodClicked = (sender, e) => OnFoodButtonClicked();
+            WardrobeButton.ButtonClicked += _wardrobeClicked = (sender, e) => OnWardrobeButtonClicked();
+            SpecialPackButton.ButtonClicked += _specialPackClicked = (sender, e) => OnSpecialPackButtonClicked();
 
             // Buttons are activated before the default tab is chosen, so the later Enable and
             // Disable calls set each button's final state.
@@ -267,11 +268,11 @@ namespace UI.Popups.Presenters
             WardrobeButton.Hide();
             FoodButton.Hide();
 
-            CoinsButton.ButtonClicked -= (sender, e) => OnCoinsButtonClicked();
-            PowerupsButton.ButtonClicked -= (sender, e) => OnPowerupsButtonClicked();
-            FoodButton.ButtonClicked -= (sender, e) => OnFoodButtonClicked();
-            WardrobeButton.ButtonClicked -= (sender, e) => OnWardrobeButtonClicked();
-            SpecialPackButton.ButtonClicked -= (sender, e) => OnSpecialPackButtonClicked();
+            CoinsButton.ButtonClicked -= _coinsClicked;
+            PowerupsButton.ButtonClicked -= _powerupsClicked;
+            FoodButton.ButtonClicked -= _foodClicked;
+            WardrobeButton.ButtonClicked -= _wardrobeClicked;
+            SpecialPackButton.ButtonClicked -= _specialPackClicked;
         }
 
         //Hack force a language refresh OnEnable
