@@ -90,9 +90,11 @@ public class ActivitiesTests : GameTest
 		Assert.Equal(0u, InventoryManager.Instance.Coins);
 		Assert.Equal(0u, ActivityManager.Instance.GetActivityLevel("com.fitthefat2.activity_dumbbells"));
 
-		// Closed and opened again, its exit shows one interstitial.
+		// Closed and opened again, its buttons are back and its exit shows one interstitial.
 		Tap("PopupNoCoinsView/ExitButton");
 		Unlock("DumbbellsButtonLocked");
+		Find("PopupNoCoinsView/WatchVideoButton");
+		Find("PopupNoCoinsView/SkipVideoButton");
 		var ads = new List<string>();
 		Application.LogCallback onLog = (text, stack, type) => { if (text.EndsWith("NoEnoughCoins shown")) ads.Add(text); };
 		Application.logMessageReceived += onLog;

@@ -114,6 +114,19 @@ public class ShopTests : GameTest
 		Assert.False(shop.PopupShopView.ShopContainerList[1].gameObject.activeInHierarchy);
 		CoinsDataModel smallCoins = CoinsItemsManager.Instance.GetCoinsByAmount(100);
 		Assert.NotNull(ShopView(shop, smallCoins.AwardDisplayName));
+
+		// Shown again, closed and shown once more: its skip buys the item once.
+		GUIManager.Instance.ActivePopupShop(true, EShopState.Powerups);
+		Tap(view.ItemCoinsButton);
+		Tap(noCoinsView.ExitButton);
+		Tap(view.ItemCoinsButton);
+		PlayFabManager.Instance.AddCoins(200, (success, error) => { });
+		Wait(1f);
+		var checkouts = new System.Collections.Generic.List<GameEvents.ShopCartPurchase>();
+		GameEngine.Instance.EventManager.AddListener<GameEvents.ShopCartPurchase>(checkouts.Add);
+		Tap(noCoinsView.SkipVideoButton);
+		Wait(3f);
+		Assert.Equal(80d, Assert.Single(checkouts).Price);
 	}
 
 	[Fact]

@@ -279,8 +279,7 @@ namespace UI
 
 		/// <summary>
 		/// The link account popup: with accountLinked it offers to switch to the account this sign-in is
-		/// already linked to, otherwise to link it. Each opening gets a fresh controller: its buttons close
-		/// it through the base HideView, which leaves their handlers attached.
+		/// already linked to, otherwise to link it. Each opening gets a fresh controller.
 		/// </summary>
 		public void ShowLinkAccount(bool accountLinked, string description)
 		{

@@ -123,15 +123,16 @@ namespace UI.Popups.Presenters
 		{
 			base.Hide(endAnimationCallback);
 
+			// A hidden button is left on (the popup itself is off), so the next Show finds and shows it.
 			if (SkipVideoButton != null && SkipVideoButton.gameObject.activeSelf)
 			{
-				SkipVideoButton.Hide();
+				SkipVideoButton.Hide(() => SkipVideoButton.gameObject.SetActive(true));
 				SkipVideoButton.ButtonClicked -= OnSkipVideoButtonPressed;
 			}
 
 			if (WatchVideoButton != null && WatchVideoButton.gameObject.activeSelf)
 			{
-				WatchVideoButton.Hide();
+				WatchVideoButton.Hide(() => WatchVideoButton.gameObject.SetActive(true));
 				WatchVideoButton.ButtonClicked -= OnWatchVideoButtonPressed;
 			}
 
