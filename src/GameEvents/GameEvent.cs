@@ -66,7 +66,7 @@ namespace GameEvents
 	public class WeightUpdateEvent {
 		public float Weight;
 		/// <summary>
-		/// The field name says pounds, but the unit of the value is up to the publisher.
+		/// Pounds lost since the previous update; negative when weight was gained.
 		/// </summary>
 		public float LbsLost;
 		public float Delay;

@@ -1,6 +1,6 @@
 namespace GameEvents {
 	/// <summary>
-	/// Unlike its sibling events, the field here is lowercase stamina rather than Quantity.
+	/// The stamina the run started with, all of it spent without a stumble.
 	/// </summary>
 	public class RunDepleteStaminaWithoutFailing {
 		public float stamina;
