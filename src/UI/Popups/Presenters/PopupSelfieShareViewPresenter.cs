@@ -27,15 +27,13 @@ namespace UI.Popups.Presenters
 		{
 			// Gym takes precedence over bedroom or sleep. Every other state uses the kitchen
 			// background.
-			bool flag = MonoBehaviourSingleton<GameStateManager>.Instance.IsInState<GameStateGym>() || MonoBehaviourSingleton<GameStateManager>.Instance.PlayerIsInGymActivity;
-			if (flag)
+			if (MonoBehaviourSingleton<GameStateManager>.Instance.IsInState<GameStateGym>() || MonoBehaviourSingleton<GameStateManager>.Instance.PlayerIsInGymActivity)
 			{
 				BackgroundEnvironment.mainTexture = Resources.Load<Texture>("Background_Gym");
 			}
 			else
 			{
-				bool flag2 = MonoBehaviourSingleton<GameStateManager>.Instance.IsInState<GameStateBedroom>() || MonoBehaviourSingleton<GameStateManager>.Instance.IsInState<GameStateSleep>();
-				if (flag2)
+				if (MonoBehaviourSingleton<GameStateManager>.Instance.IsInState<GameStateBedroom>() || MonoBehaviourSingleton<GameStateManager>.Instance.IsInState<GameStateSleep>())
 				{
 					BackgroundEnvironment.mainTexture = Resources.Load<Texture>("Background_Bedroom");
 				}
@@ -53,14 +51,14 @@ namespace UI.Popups.Presenters
 			string coloredDays = string.Format("[11D9E4FF]{0}[-]", days);
 			DaysLabel.text = string.Format(MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$selfiemenu.days.text"), coloredDays);
 			// The same unit text goes on both unit labels and follows the player's metric setting.
-			string localizedEntry = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$kg.text");
+			string unitText = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$kg.text");
 			if (!MonoBehaviourSingleton<PlayerManager>.Instance.IsMetricSystem)
 			{
-				localizedEntry = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$lbs.text");
+				unitText = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$lbs.text");
 			}
 			LostLbsLabelLocalization.text = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$statsmenu.lostweight.text");
-			LbsLabelLocalization1.text = localizedEntry;
-			LbsLabelLocalization2.text = localizedEntry;
+			LbsLabelLocalization1.text = unitText;
+			LbsLabelLocalization2.text = unitText;
 		}
 	}
 }
