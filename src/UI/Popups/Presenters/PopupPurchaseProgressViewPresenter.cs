@@ -10,20 +10,20 @@ namespace UI.Popups.Presenters
 		{
 			// Any progress type not listed below sets an empty label instead of leaving the
 			// previous text showing.
-			string text = string.Empty;
+			string progressText = string.Empty;
 			switch (type)
 			{
 			case GUIManager.ProgressType.AddToInventory:
-				text = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$progress.addinventory.text");
+				progressText = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$progress.addinventory.text");
 				break;
 			case GUIManager.ProgressType.Purchase:
-				text = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$progress.purchase.text");
+				progressText = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$progress.purchase.text");
 				break;
 			case GUIManager.ProgressType.AwardItems:
-				text = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$progress.awarditems.text");
+				progressText = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$progress.awarditems.text");
 				break;
 			}
-			PurchaseProgressLabel.text = text;
+			PurchaseProgressLabel.text = progressText;
 		}
 	}
 }
