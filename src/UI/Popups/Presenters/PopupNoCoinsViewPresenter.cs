@@ -15,12 +15,12 @@ namespace UI.Popups.Presenters
 			_modelObject = Create3dModel("Shop/Coins/" + modelPath, PropDummy, true, true);
 			ShowObject(_modelObject);
 			SetButtons(coins);
-			float property = MonoBehaviourSingleton<SettingsGlobalsManager>.Instance.GetSettings("ShopOscilationAngle").GetProperty<float>("Food");
+			float oscAngle = MonoBehaviourSingleton<SettingsGlobalsManager>.Instance.GetSettings("ShopOscilationAngle").GetProperty<float>("Food");
 			_propDummyRotation = PropDummy.GetComponent<TweenRotation>();
 			// The setting gives the swing angle. The Y rotation tweens from minus to plus that
 			// angle, so 15 gives -15 to 15, while X and Z stay as they were.
-			_propDummyRotation.@from = new Vector3(_propDummyRotation.@from.x, 0f - property, _propDummyRotation.@from.z);
-			_propDummyRotation.to = new Vector3(_propDummyRotation.@from.x, property, _propDummyRotation.@from.z);
+			_propDummyRotation.from = new Vector3(_propDummyRotation.from.x, -oscAngle, _propDummyRotation.from.z);
+			_propDummyRotation.to = new Vector3(_propDummyRotation.from.x, oscAngle, _propDummyRotation.from.z);
 		}
 
 		public override void Hide(Action endAnimationCallback)
