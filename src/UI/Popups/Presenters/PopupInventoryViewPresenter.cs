@@ -26,7 +26,7 @@ namespace UI.Popups.Presenters
         bool _checkMovementFinger;
         GameObject _moveObject;
 
-        Vector2 _initFighterPosition = Vector2.zero;
+        Vector2 _initFingerPosition = Vector2.zero;
 
         public event System.EventHandler DragPropButtonClicked;
         public event System.EventHandler DiscardPropButtonClicked;
@@ -115,15 +115,15 @@ namespace UI.Popups.Presenters
             PowerupsButton.Show();
             FoodButton.Show();
 
-            PowerupsButton.ButtonClicked += _powerupsClicked = new System.EventHandler<UI.Presenters.ButtonPresenterEventArgs>((object sender, UI.Presenters.ButtonPresenterEventArgs e) => 
+            PowerupsButton.ButtonClicked += _powerupsClicked = (sender, e) =>
 				{
                     OnPowerupsButtonClicked();
-				});
+				};
 
-            FoodButton.ButtonClicked += _foodClicked = new System.EventHandler<UI.Presenters.ButtonPresenterEventArgs>((object sender, UI.Presenters.ButtonPresenterEventArgs e) => 
+            FoodButton.ButtonClicked += _foodClicked = (sender, e) =>
 				{
                     OnFoodButtonClicked();
-				});
+				};
 
             ActivateInventoryState(EInventoryState.Food);
 
@@ -301,7 +301,7 @@ namespace UI.Popups.Presenters
 
                 if (InventoryContainerViewList[i].gameObject.activeSelf)
                 {
-                    if (InventoryContainerViewList[i].UIScrollView.isDragging == true) continue;
+                    if (InventoryContainerViewList[i].UIScrollView.isDragging) continue;
 
 
                     bool isNearToLimit = InventoryContainerViewList[i].ItemsScrollView.isNearToMaxHorizontalScroll(true);
@@ -337,7 +337,7 @@ namespace UI.Popups.Presenters
 
         void TouchedBegan(Touch finger)
         {
-            _initFighterPosition = finger.position;
+            _initFingerPosition = finger.position;
         }
 
         /// <summary>
@@ -346,7 +346,7 @@ namespace UI.Popups.Presenters
         /// </summary>
         void TouchedFingerMove(Touch finger)
         {
-            Vector2 dirVector = new Vector2(finger.position.x - _initFighterPosition.x, finger.position.y - _initFighterPosition.y);
+            Vector2 dirVector = new Vector2(finger.position.x - _initFingerPosition.x, finger.position.y - _initFingerPosition.y);
 
             
 
