@@ -65,7 +65,7 @@ namespace UI.Popups.Presenters
 
 		private GameObject CreateRow(int idx)
 		{
-			GameObject row = (GameObject)Instantiate(ChallengeItem, ChallengesList.transform);
+			GameObject row = Instantiate(ChallengeItem, ChallengesList.transform);
 			row.SetActive(true);
 			// Rows keep their place in the list: a claimed challenge is replaced by its new one.
 			row.FindChild("ClaimButton").GetComponent<ButtonViewPresenter>().ButtonClicked += (sender, e) => OnClaimButtonClicked(idx);
