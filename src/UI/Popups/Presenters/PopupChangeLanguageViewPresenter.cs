@@ -71,11 +71,11 @@ namespace UI.Popups.Presenters
 			// Any other Languages value leaves both buttons in their current state.
 			switch (selectedLanguage)
 			{
-				case UI.Popups.Controllers.Languages.enGB:
+				case Languages.enGB:
 					EnglishButton.Disable();
 					SpanishButton.Enable();
 					break;
-				case UI.Popups.Controllers.Languages.esES:
+				case Languages.esES:
 					EnglishButton.Enable();
 					SpanishButton.Disable();
 					break;
