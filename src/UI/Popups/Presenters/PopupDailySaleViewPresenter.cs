@@ -34,13 +34,13 @@ namespace UI.Popups.Presenters
         /// Fills the popup. It builds the prop model under PropDummy and sets the rotation tween on
         /// PropDummy to swing evenly around Y.
         /// </summary>
-        public void SetButtons(string modelPath, int offerAmmount, string offerType, string offerDescription, float cashOld, float cashNew)
+        public void SetButtons(string modelPath, int offerAmount, string offerType, string offerDescription, float cashOld, float cashNew)
         {
             _modelObject = Create3dModel(modelPath, PropDummy);
             ShowObject(_modelObject);
 
             // The localized entry is a format string whose {0} receives the offer amount as text.
-            OfferAmountLabel.text = string.Format(LocalizationManager.Instance.GetLocalizedEntry("$buttons.offer.text"), offerAmmount.ToString());
+            OfferAmountLabel.text = string.Format(LocalizationManager.Instance.GetLocalizedEntry("$buttons.offer.text"), offerAmount.ToString());
             OfferTypeLabel.text = offerType;
             OfferDescriptionLabel.text = offerDescription;
 
