@@ -281,11 +281,11 @@ namespace UI.Popups.Presenters
 
             // By default GetComponentsInChildren skips inactive children, so only active localized
             // elements are refreshed here.
-            LocalizedElement[] el = transform.GetComponentsInChildren<LocalizedElement>();
+            LocalizedElement[] elements = transform.GetComponentsInChildren<LocalizedElement>();
 
-            foreach (LocalizedElement e in el)
+            foreach (LocalizedElement element in elements)
             {
-                e.UpdateLanguage();
+                element.UpdateLanguage();
             }
         }
 
