@@ -59,7 +59,7 @@ public class GameStateInit : GameStateManager.GameState
 			// spawn player
 			GameObject playerResource = Resources.Load<GameObject>("Player");
 			GameObject finalPosition = GameObject.Find("FinalPlayerPosition");
-			GameObject playerGO = (GameObject)GameObject.Instantiate(playerResource);
+			GameObject playerGO = GameObject.Instantiate(playerResource);
 			// Without a FinalPlayerPosition object in the scene, the player falls back to the
 			// fixed point (4, 0, -3).
 			Vector3 playerStartPos = finalPosition == null ? new Vector3(4.0f, 0.0f, -3.0f) : finalPosition.transform.position;
@@ -68,7 +68,7 @@ public class GameStateInit : GameStateManager.GameState
 			// camera
 			// spawn singleton main camera
 			GameObject mainCameraPrefab = Resources.Load<GameObject>("MainCamera");
-			GameObject mainCamera = (GameObject)GameObject.Instantiate(mainCameraPrefab);
+			GameObject mainCamera = GameObject.Instantiate(mainCameraPrefab);
 			// The camera outlives scene loads, so later states reuse this single instance.
 			GameObject.DontDestroyOnLoad(mainCamera);
 	

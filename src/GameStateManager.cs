@@ -86,7 +86,7 @@ public class GameStateManager : MonoBehaviourSingleton<GameStateManager>
 		{
 			Destroy(_room);
 		}
-		_room = (GameObject)Instantiate(Resources.Load<GameObject>("Rooms/" + roomName));
+		_room = Instantiate(Resources.Load<GameObject>("Rooms/" + roomName));
 		_room.name = roomName;
 		MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.SceneLoadedEvent());
 		return _room;
