@@ -63,8 +63,7 @@ public class BaseInProgress
                     return IncValue(Rule.EAttribute.coins, ev.Amount);
                 break;
 			case Resource.ResourceType.LEVEL:
-				System.Int32 playerLvl = (System.Int32)ev.CurrentValue;
-				return SetValue(Rule.EAttribute.XPLevel, playerLvl);
+				return SetValue(Rule.EAttribute.XPLevel, (int)ev.CurrentValue);
 		}
 
 		return false;

@@ -60,9 +60,9 @@ public class Challenge
 
 			// Saved values overwrite the defaults created from the rules, including the current
 			// player level.
-			foreach (Rule.EAttribute attrbiute in savedInfo.AttributesValues.Keys)
+			foreach (Rule.EAttribute attribute in savedInfo.AttributesValues.Keys)
 			{
-				values[attrbiute] = savedInfo.AttributesValues[attrbiute];
+				values[attribute] = savedInfo.AttributesValues[attribute];
 			}
 		}
 
@@ -106,7 +106,7 @@ public class Challenge
 
 				if (rule != null)
 				{
-					Rule.EAttribute attr = rule.Attribute;;
+					Rule.EAttribute attr = rule.Attribute;
 
                     if (values.ContainsKey(attr))
                     {
