@@ -258,9 +258,9 @@ public class PaymentManager : MonoBehaviourSingleton<PaymentManager>, ManagerInt
 
 	private void OnQueryInventoryFailedEvent(string error) 
 	{
-		var text = string.Format("[PaymentManager] Query inventory failed: {0}", error);
-		Fabric.Crashlytics.Crashlytics.Log(text);
-		Debug.LogError(text);
+		var message = string.Format("[PaymentManager] Query inventory failed: {0}", error);
+		Fabric.Crashlytics.Crashlytics.Log(message);
+		Debug.LogError(message);
 	}
 	
 	private void OnPurchaseSucceededEvent(Purchase purchase)
@@ -326,9 +326,9 @@ public class PaymentManager : MonoBehaviourSingleton<PaymentManager>, ManagerInt
 
 		_presenterItemView = null;
 		
-		var text = string.Format("[PaymentManager] Purchase failed: {0} - {1}", code, error);
-		Fabric.Crashlytics.Crashlytics.Log(text);
-		Debug.LogError(text);
+		var message = string.Format("[PaymentManager] Purchase failed: {0} - {1}", code, error);
+		Fabric.Crashlytics.Crashlytics.Log(message);
+		Debug.LogError(message);
 	}
 	
 	private void ValidatePurchase(Purchase purchase)
@@ -431,9 +431,9 @@ public class PaymentManager : MonoBehaviourSingleton<PaymentManager>, ManagerInt
 		GUIManager.Instance.HideProgressWindow();
 		GUIManager.Instance.ShowAlert(false, LocalizationManager.Instance.GetLocalizedEntry("$restorepurchases.failed.text"), null, null);
 
-		var text = string.Format("[PaymentManager] Restore purchases failed: {0}", error);
-		Fabric.Crashlytics.Crashlytics.Log(text);
-		Debug.LogError(text);
+		var message = string.Format("[PaymentManager] Restore purchases failed: {0}", error);
+		Fabric.Crashlytics.Crashlytics.Log(message);
+		Debug.LogError(message);
 	}
 	
 	private void OnTransactionRestoredEvent(string sku)
