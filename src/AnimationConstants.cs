@@ -40,9 +40,9 @@ public static class AnimationConstants
 	public static class Reaction
 	{
 		public const float SceneTransition = 1f;
-		public const float Hungry = 13f;
-		public const float ScratchHead = 18f;
-		public const float SitTired = 21f;
+		public const float Hungry = (float)SpecialAnimationDataModel.EnumAnimationString.HUNGRY;
+		public const float ScratchHead = (float)SpecialAnimationDataModel.EnumAnimationString.SCRATCH_HEAD;
+		public const float SitTired = (float)SpecialAnimationDataModel.EnumAnimationString.SIT_TIRED;
 	}
 
 	/// <summary>Values of Parameters.Idle: 0 is rested, up to 1 when very tired.</summary>
