@@ -71,7 +71,7 @@ public class ChallengeManager : DataManagerSingleton<ChallengeManager, Challenge
 
 	public void Initialize()
 	{
-		_socialPlatform = Application.platform == RuntimePlatform.IPhonePlayer ? (ISocialPlatform)new iOSPlatform() : new NullPlatform();
+		_socialPlatform = Application.platform == RuntimePlatform.IPhonePlayer ? new iOSPlatform() : new NullPlatform();
 		_socialPlatform.Initialize();
 	}
 
