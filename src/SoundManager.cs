@@ -53,16 +53,16 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager> , ManagerInterf
     /// <summary>
     /// Clips load immediately from Resources; a missing path leaves a null entry in the array.
     /// </summary>
-    public SoundByPlayerAnimEvent(string[] files, string[] a, bool s, float v = 1f, int st = 1)
+    public SoundByPlayerAnimEvent(string[] files, string[] animsName, bool stoppable, float volume = 1f, int steps = 1)
     {
       clips = new AudioClip[files.Length];
 
       for (int i = 0; i < files.Length; i++)
         clips[i] = Resources.Load<AudioClip>(files[i]);
-      anims = a;
-      stoppableOnPlay = s;
-      volume = v;
-      steps = st;
+      anims = animsName;
+      stoppableOnPlay = stoppable;
+      this.volume = volume;
+      this.steps = steps;
     }
 
     public AudioClip Clip
@@ -380,7 +380,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager> , ManagerInterf
       foreach(AnimatorClipInfo clip in clips)
       {
         // Is it on the given layer?
-        if(System.Linq.Enumerable.Contains( anims, clip.clip.name) && clip.weight > minValidAnimWeight)
+        if(anims.Contains(clip.clip.name) && clip.weight > minValidAnimWeight)
         {
           return true;
         }
@@ -452,7 +452,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager> , ManagerInterf
   {
     for (int i = 0; i < number; i++)
     {
-      GameObject go = Instantiate(soundPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+      GameObject go = Instantiate(soundPrefab, Vector3.zero, Quaternion.identity);
       go.SetActive(false);
       go.transform.parent = transform;
       freePool.Add(go);
