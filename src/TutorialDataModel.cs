@@ -266,8 +266,8 @@ public class TutorialDataModel : BaseDataModel
 		// throw.
 		for(int i=0; i<Stats.Count; i+=2){
 			string stat = Stats[i].ToString();
-			string val = Stats[i+1].ToString();
-			float value = (float) StringToFormula.Eval(val);
+			string formula = Stats[i+1].ToString();
+			float value = (float) StringToFormula.Eval(formula);
 			
 			// The name "coins" is paid out as a coin reward, truncated to an int, and the
 			// multiplier is not applied to it.

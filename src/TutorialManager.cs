@@ -74,10 +74,10 @@ public class TutorialManager : DataManagerSingleton<TutorialManager, TutorialDat
 	public void PostInitialize(){
 		
 		//set main tutorial status
-		var tutorialsCompleted = this.FirstSessionTutorialsCompleted ();
+		var firstSessionCompleted = this.FirstSessionTutorialsCompleted ();
 		// With 0 done, or fewer done than defined, the sequence resumes after a 3 second delay,
 		// e.g. 2 of 5 done restarts at the third.
-		if( tutorialsCompleted == 0 || tutorialsCompleted < this.GetFirstSessionTutorialsNumber ()){
+		if( firstSessionCompleted == 0 || firstSessionCompleted < this.GetFirstSessionTutorialsNumber ()){
 			this.StartFirstSessionTutorials (3);
 		}
 		
@@ -112,8 +112,7 @@ public class TutorialManager : DataManagerSingleton<TutorialManager, TutorialDat
 
 	
 	public TutorialDataModel GetTutorialById(int id){
-		TutorialDataModel tutorial = itemList.Find (e => e.TutorialId == id);
-		return tutorial;
+		return itemList.Find (e => e.TutorialId == id);
 	}
 	
 	public TutorialDataModel GetNextFirstSessionTutorial(){
@@ -190,9 +189,7 @@ public class TutorialManager : DataManagerSingleton<TutorialManager, TutorialDat
 		}
 	}
 	
-	public void ShowNextStep(TutorialDataModel tutoriapStep){
-		TutorialDataModel nextStep = tutoriapStep;
-		
+	public void ShowNextStep(TutorialDataModel nextStep){
 		if(nextStep != null){
 			CurrentTutorialStep = nextStep;
 			
@@ -268,12 +265,12 @@ public class TutorialManager : DataManagerSingleton<TutorialManager, TutorialDat
 				// Uses CurrentTutorial, not the argument, to choose the chain, so when a step
 				// finished the parent, the parent's type decides what follows.
 				if(CurrentTutorial.ETutorialType == TutorialDataModel.EnumTutorialType.FirstSession){
-					var tutorialsCompleted = this.FirstSessionTutorialsCompleted ();
+					var firstSessionCompleted = this.FirstSessionTutorialsCompleted ();
 					// Both current fields are cleared, also after the last one: the coroutine that
 					// restarts the sequence and every later tutorial wait for CurrentTutorial to be null.
 					CurrentTutorial = null;
 					CurrentTutorialStep = null;
-					if( tutorialsCompleted == 0 || tutorialsCompleted < this.GetFirstSessionTutorialsNumber ()){
+					if( firstSessionCompleted == 0 || firstSessionCompleted < this.GetFirstSessionTutorialsNumber ()){
 						
 						// The short delay lets the finished tutorial's view close before the next
 						// one is created.
@@ -299,8 +296,8 @@ public class TutorialManager : DataManagerSingleton<TutorialManager, TutorialDat
 						if (!TutorialManager.Instance.IsTutorialCompleted (TutorialManager.TutorialNoStaminaInActivity) ){
 							tutorialsCompleted.Add (TutorialManager.TutorialNoStaminaInActivity);
 							
-							var idUserDataKey2 = string.Format ("Tutorial_{0}", TutorialManager.TutorialNoStaminaInActivity);
-							UserDataManager.Instance.SetTutorial(idUserDataKey2, true);
+							var noStaminaUserDataKey = string.Format ("Tutorial_{0}", TutorialManager.TutorialNoStaminaInActivity);
+							UserDataManager.Instance.SetTutorial(noStaminaUserDataKey, true);
 						}
 					}
 				}
