@@ -98,7 +98,7 @@ public class PlayerManager : DataManagerSingleton<PlayerManager, PlayerLevelData
 				return 1f;
 			}
 			PlayerLevelDataModel next = itemList[index + 1];
-			return Mathf.Clamp01((Xp - current.XP) / (float)(next.XP - current.XP));
+			return Mathf.Clamp01((Xp - current.XP) / (next.XP - current.XP));
 		}
 	}
 

@@ -41,5 +41,5 @@ public class ShopItemDataModel : BaseDataModel
     /// <summary>
     /// Price is held in hundredths, e.g. 499 shows as 4.99.
     /// </summary>
-    public float DisplayPrice { get { return (float)Price / 100.0f; } }
+    public float DisplayPrice { get { return Price / 100.0f; } }
 }

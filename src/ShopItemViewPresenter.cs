@@ -294,8 +294,8 @@ public class ShopItemViewPresenter : BaseViewPresenter
     public void SetContainer(ShopContainerViewPresenter containerViewPresenter)
     {
         // Lets drags that start on the info button scroll the container's list.
-        UIDragScrollView UIDragScrollView = InfoButton.GetComponent<UIDragScrollView>();
-        UIDragScrollView.scrollView = containerViewPresenter.ScrollListView.ScrollView;
+        UIDragScrollView dragScrollView = InfoButton.GetComponent<UIDragScrollView>();
+        dragScrollView.scrollView = containerViewPresenter.ScrollListView.ScrollView;
     }
 
     /// <summary>

@@ -28,8 +28,7 @@ public class StatsManager : DataManagerSingleton<StatsManager, StatDataModel>, M
 			StatDataModel stat = statList[i];
 			// Each stat class needs a constructor taking a single StatDataModel, since it is built
 			// by reflection with that one argument.
-			BaseStat obj = Activator.CreateInstance(stat.StatClassType, new object[]{stat}) as BaseStat;
-			readyData.Add(obj);
+			readyData.Add(Activator.CreateInstance(stat.StatClassType, new object[]{stat}) as BaseStat);
 			
 			Debug.LogFormat("[StatManager]: Created {0} for {1}", statList[i].StatType, statList[i].Name);
 		}

@@ -49,8 +49,8 @@ internal class UserData<T>
 			{
 				// Conversion failure is logged and reported to Crashlytics and leaves the stored
 				// value as it was.
-				T val = (T)System.Convert.ChangeType(value, typeof(T));
-				SetValue(val);
+				T converted = (T)System.Convert.ChangeType(value, typeof(T));
+				SetValue(converted);
 			}
 			catch (Exception exception) when (exception is InvalidCastException || exception is FormatException)
 			{

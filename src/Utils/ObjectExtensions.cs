@@ -12,9 +12,9 @@ namespace Utils
 		{
 			if (obj == null || (obj is UnityEngine.Object && (UnityEngine.Object)(object)obj == null))
 			{
-				string text = "Missing " + typeof(T).Name + (message == null ? "" : ": " + message);
-				Debug.LogError(text);
-				throw new NullReferenceException(text);
+				string error = "Missing " + typeof(T).Name + (message == null ? "" : ": " + message);
+				Debug.LogError(error);
+				throw new NullReferenceException(error);
 			}
 			return obj;
 		}
