@@ -37,16 +37,12 @@ public class SettingsGlobalsManager :
 	{
         // Returns the first record with an exact, case-sensitive name match, or null when none
         // exists.
-        SettingsGlobalsDataModel res = itemList.Find(e => e.Name == name);
-
-        return res;
+        return itemList.Find(e => e.Name == name);
     }
 
 	public SettingsGlobalsDataModel GetCPLByName(string name)
 	{
-        SettingsGlobalsDataModel res = itemList.Find(e => e.Name == name);
-
-        return res;
+        return itemList.Find(e => e.Name == name);
     }
 
 	/// <summary>
@@ -54,23 +50,17 @@ public class SettingsGlobalsManager :
 	/// </summary>
 	public SettingsGlobalsDataModel GetSecondsForNextGift()
 	{
-        SettingsGlobalsDataModel res = itemList.Find(e => e.Name == "SecondsNextFreeGift");
-
-        return res;
+        return itemList.Find(e => e.Name == "SecondsNextFreeGift");
     }
 
 	public SettingsGlobalsDataModel GetHealthDataDailyLimits()
 	{
-        SettingsGlobalsDataModel res = itemList.Find(e => e.Name == "HealthDataDailyLimits");
-
-        return res;
+        return itemList.Find(e => e.Name == "HealthDataDailyLimits");
     }
 
 	public SettingsGlobalsDataModel GetGameSettings()
 	{
-        SettingsGlobalsDataModel res = itemList.Find(e => e.Name == "GameSettings");
-
-        return res;
+        return itemList.Find(e => e.Name == "GameSettings");
     }
 
 	public bool IsCostFixed()

@@ -133,8 +133,7 @@ public class UserDataManager : MonoBehaviourSingleton<UserDataManager>, ManagerI
     public bool ShouldSyncFromServer()
     {
         // Only the presence of the key matters; its stored value is never read.
-        bool result = !PlayerPrefs.HasKey("LocalDataAvailable");
-        return result;
+        return !PlayerPrefs.HasKey("LocalDataAvailable");
     }
 
     private IEnumerator SyncFromServerDelay()
