@@ -36,12 +36,12 @@ public class RopeManager : MonoBehaviour {
 
 		transform.position = midPoint;
 
-		Vector3 rotationTargetNoZ = rotationTarget.position;
+		Vector3 rotationTargetNoX = rotationTarget.position;
 		// Pinning x to the pivot keeps the direction in the y-z plane, so only rotation about x is
 		// applied.
-		rotationTargetNoZ.x = transform.position.x;
+		rotationTargetNoX.x = transform.position.x;
 
-		rotationVector = rotationTargetNoZ - transform.position;
+		rotationVector = rotationTargetNoX - transform.position;
 
 		float sign = 1f;
 		// Vector3.Angle is never negative, so the z side picks which way to swing.

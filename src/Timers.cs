@@ -12,11 +12,11 @@ public static class Timers
 			if (PlayerPrefs.HasKey("SuspendTime"))
 			{
 				var currentTime = DateTime.UtcNow;
-				var timeToCome = PlayerPrefs.GetString("SuspendTime");
+				var savedTime = PlayerPrefs.GetString("SuspendTime");
 				// The stored string comes from DateTime.ToString in the current culture and is
 				// parsed back with that culture; a culture change between save and load can make
 				// this parse fail or differ.
-				var suspendTime = DateTime.Parse(timeToCome);
+				var suspendTime = DateTime.Parse(savedTime);
 				// A saved time of 10:00:00 read at 10:05:30 gives 330 seconds.
 				return currentTime.Subtract(suspendTime).TotalSeconds;
 			}
@@ -49,9 +49,9 @@ public static class Timers
 			if (PlayerPrefs.HasKey("LastFoodTime"))
 			{
 				var currentTime = DateTime.UtcNow;
-				var timeToCome = PlayerPrefs.GetString("LastFoodTime");
-				var suspendTime = DateTime.Parse(timeToCome);
-				return currentTime.Subtract(suspendTime).TotalSeconds;
+				var savedTime = PlayerPrefs.GetString("LastFoodTime");
+				var lastFoodTime = DateTime.Parse(savedTime);
+				return currentTime.Subtract(lastFoodTime).TotalSeconds;
 			}
 			return 0;
 		}
@@ -101,9 +101,9 @@ public static class Timers
 			if (PlayerPrefs.HasKey("LastRestTime"))
 			{
 				var currentTime = DateTime.UtcNow;
-				var timeToCome = PlayerPrefs.GetString("LastRestTime");
-				var suspendTime = DateTime.Parse(timeToCome);
-				return currentTime.Subtract(suspendTime).TotalSeconds;
+				var savedTime = PlayerPrefs.GetString("LastRestTime");
+				var lastRestTime = DateTime.Parse(savedTime);
+				return currentTime.Subtract(lastRestTime).TotalSeconds;
 			}
 			return 0;
 		}
@@ -139,13 +139,13 @@ public static class Timers
 	public static void StopSession()
 	{
 		// Whole seconds only; a session of 59.9 seconds adds 59.
-		int t = (int)(DateTime.Now - _lastStartTime).TotalSeconds;
+		int seconds = (int)(DateTime.Now - _lastStartTime).TotalSeconds;
 		// The session length is added to the stored total, and the start is reset so a second stop
 		// does not count the same time twice.
-		MonoBehaviourSingleton<UserDataManager>.Instance.SetStatistic("TimePlayed", TimePlayed + t);
+		MonoBehaviourSingleton<UserDataManager>.Instance.SetStatistic("TimePlayed", TimePlayed + seconds);
 		_lastStartTime = DateTime.Now;
 
-		Debug.LogFormat("[Timers] Stopping Session - Session Length {0}s", t);
+		Debug.LogFormat("[Timers] Stopping Session - Session Length {0}s", seconds);
 	}
 	
 	public static int TimePlayed => MonoBehaviourSingleton<UserDataManager>.Instance.GetStatistic("TimePlayed");
