@@ -267,8 +267,7 @@ public class Player : MonoBehaviourSingleton<Player>, PlayerSkeletonInterface
             animator.SetBool(AnimationConstants.Parameters.Walk, true);
             // Walks back to the fixed idle spot (4, 0, -3) at 3 units per second; exact equality
             // works because MoveTowards lands on the target.
-            bool restored = RestorePosition(MonoBehaviourSingleton<Player>.Instance.transform.position, new Vector3(4f, 0f, -3f), 3f);
-            if (restored)
+            if (RestorePosition(MonoBehaviourSingleton<Player>.Instance.transform.position, new Vector3(4f, 0f, -3f), 3f))
             {
                 playerState = PlayerState.Idle;
             }

@@ -335,20 +335,20 @@ public class SROptions
 	{
 		// Each call re-enables the camera disabled last time and disables the next one, cycling by
 		// the count of calls, so the last camera is enabled again when the cycle wraps.
-		UICamera[] _cameras = MonoBehaviour.FindObjectsOfType<UICamera>();
+		UICamera[] cameras = MonoBehaviour.FindObjectsOfType<UICamera>();
 
 		if(_camerasCount > 0)
 		{
-			_cameras[(_camerasCount - 1) % _cameras.Length].GetComponent<Camera>().enabled = true;
+			cameras[(_camerasCount - 1) % cameras.Length].GetComponent<Camera>().enabled = true;
 		}
 
-		_cameras[_camerasCount % _cameras.Length].GetComponent<Camera>().enabled = false;
+		cameras[_camerasCount % cameras.Length].GetComponent<Camera>().enabled = false;
 
 		_camerasCount ++;
 
 		// The count is advanced before logging, so the name logged is the next camera in the
 		// cycle, not the one just disabled.
-		Debug.Log("DISABLE CAMERA " + _cameras[_camerasCount % _cameras.Length].transform.name);
+		Debug.Log("DISABLE CAMERA " + cameras[_camerasCount % cameras.Length].transform.name);
 	}
 
 	[Category("Health Data")]

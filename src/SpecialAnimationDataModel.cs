@@ -82,9 +82,9 @@ public class SpecialAnimationDataModel : BaseDataModel
 			if (_animations == null)
 			{
 				_animations = new List<string>();
-				JsonArray ja = GetProperty<JsonArray>("Animations");
+				JsonArray animationNames = GetProperty<JsonArray>("Animations");
 
-				foreach (string value in ja)
+				foreach (string value in animationNames)
 				{
 					_animations.Add(value);
 				}
