@@ -256,29 +256,29 @@ namespace UI.Popups.Controllers
         }
 
         /// <summary>
-        /// List index 0 holds the food tab and index 1 the powerup tab, despite the local names.
+        /// List index 0 holds the food tab and index 1 the powerup tab.
         /// The tab left behind (_lastState) is hidden and deactivated before the new one is shown.
         /// </summary>
         private void ShowTab()
         {
-            ShopSubContainerViewPresenter littleStateContainer = PopupInventoryView.InventoryContainerViewList[0];
-            ShopSubContainerViewPresenter foodStateContainer = PopupInventoryView.InventoryContainerViewList[1];
+            ShopSubContainerViewPresenter foodStateContainer = PopupInventoryView.InventoryContainerViewList[0];
+            ShopSubContainerViewPresenter powerupStateContainer = PopupInventoryView.InventoryContainerViewList[1];
 
             if (_lastState == EInventoryState.Food)
             {
-                littleStateContainer.HideWithoutTransition();
-                littleStateContainer.gameObject.SetActive(false);
+                foodStateContainer.HideWithoutTransition();
+                foodStateContainer.gameObject.SetActive(false);
             }
             else if (_lastState == EInventoryState.Powerups)
             {
-                foodStateContainer.HideWithoutTransition();
-                foodStateContainer.gameObject.SetActive(false);
+                powerupStateContainer.HideWithoutTransition();
+                powerupStateContainer.gameObject.SetActive(false);
             }
 
             if (_state == EInventoryState.Food)
             {
                 PopupInventoryView.ActivateInventoryState(EInventoryState.Food);
-                littleStateContainer.gameObject.SetActive(true);    
+                foodStateContainer.gameObject.SetActive(true);    
 
                 // Item views are built only the first time a tab is opened while the panel is
                 // shown; tabOpened is cleared in ShowView. Later openings only rescale the
@@ -287,38 +287,38 @@ namespace UI.Popups.Controllers
                 {
                     tabOpened.Add("food");
                     List<ShopItemViewPresenter> foodItemViews = CreateItemViews("food");
-                    littleStateContainer.ShowItems(foodItemViews, false);
-                    littleStateContainer.ShowWithoutTransition();
+                    foodStateContainer.ShowItems(foodItemViews, false);
+                    foodStateContainer.ShowWithoutTransition();
                 }
                 else
                 {
-                    littleStateContainer.ResscaleItems();
+                    foodStateContainer.ResscaleItems();
                 }
                       
-                littleStateContainer.ShowWithoutTransition();
+                foodStateContainer.ShowWithoutTransition();
 
-                _currentContainer = littleStateContainer;
+                _currentContainer = foodStateContainer;
             }
             else if (_state == EInventoryState.Powerups)
             {
                 PopupInventoryView.ActivateInventoryState(EInventoryState.Powerups);
-                foodStateContainer.gameObject.SetActive(true);
+                powerupStateContainer.gameObject.SetActive(true);
 
                 if (!tabOpened.Contains("powerup"))
                 {
                     tabOpened.Add("powerup");
                     List<ShopItemViewPresenter> powerupItemViews = CreateItemViews("powerup");
-                    foodStateContainer.ShowItems(powerupItemViews, false);
-                    foodStateContainer.ShowWithoutTransition();
+                    powerupStateContainer.ShowItems(powerupItemViews, false);
+                    powerupStateContainer.ShowWithoutTransition();
                 }
                 else {
-                    foodStateContainer.ResscaleItems();
+                    powerupStateContainer.ResscaleItems();
                 }
                
 
-                foodStateContainer.ShowWithoutTransition();
+                powerupStateContainer.ShowWithoutTransition();
 
-                _currentContainer = foodStateContainer;
+                _currentContainer = powerupStateContainer;
             }      
         }
                 
@@ -775,7 +775,7 @@ namespace UI.Popups.Controllers
             SetPowerupItem(itemView, shopPowerup);
         }
 
-        private void OnInventoryPowerupPressed(ShopItemViewPresenter itemView, PowerupDataModel shopFood)
+        private void OnInventoryPowerupPressed(ShopItemViewPresenter itemView, PowerupDataModel shopPowerup)
         {
             if (!InventoryActive)
             {
@@ -783,7 +783,7 @@ namespace UI.Popups.Controllers
             }
 
             _currentItemView = itemView;
-            _currentPowerup = shopFood;
+            _currentPowerup = shopPowerup;
 
             PopupInventoryView.CheckMovementFinger(true);
         }
