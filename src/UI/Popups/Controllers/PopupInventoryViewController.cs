@@ -437,8 +437,7 @@ namespace UI.Popups.Controllers
             {
                 localPath = UIPaths.KInventoryOpenShopView;
             }
-            var itemView = Resources.Load<GameObject>(localPath);
-            return itemView;
+            return Resources.Load<GameObject>(localPath);
         }
 
         private void SetupItemsViewData(ShopItemViewPresenter itemView, FoodItemDataModel shopItem, int amount)
@@ -583,7 +582,7 @@ namespace UI.Popups.Controllers
 
             MonoBehaviourSingleton<SoundManager>.Instance.PlayUI("FX/Blue Food Button");
             GameObject foodViewObj = Resources.Load<GameObject>("Shop/Food/" + shopFood.ShopPrefabName);
-            GameObject foodObj = GameObject.Instantiate(foodViewObj) as GameObject;
+            GameObject foodObj = GameObject.Instantiate(foodViewObj);
 
             _currentShopFood = shopFood;
 
@@ -695,7 +694,7 @@ namespace UI.Popups.Controllers
         public void SetPowerupItem(ShopItemViewPresenter itemView, PowerupDataModel shopPowerup)
         {
             GameObject powerupViewObj = Resources.Load<GameObject>("Shop/Powerup/" + shopPowerup.PrefabName);
-            GameObject powerupObj = GameObject.Instantiate(powerupViewObj) as GameObject;
+            GameObject powerupObj = GameObject.Instantiate(powerupViewObj);
             // The instance is parked far off-screen (-1,000 on every axis) so it stays unseen
             // until a state or the plate reparents it.
             powerupObj.transform.localPosition = Vector3.one * -1000;
@@ -832,7 +831,7 @@ namespace UI.Popups.Controllers
                 InventoryActive = false;
 
                 GameObject powerupViewObj = Resources.Load<GameObject>("Shop/Powerup/" + shopPowerup.PrefabName);
-                GameObject powerupObj = GameObject.Instantiate(powerupViewObj) as GameObject;
+                GameObject powerupObj = GameObject.Instantiate(powerupViewObj);
                 // The instance is parked off-screen as in SetPowerupItem. The dragged copy sits on
                 // the UI layer, so it is replaced by a fresh world instance for the drink state.
                 powerupObj.transform.localPosition = Vector3.one * -1000;
@@ -928,7 +927,7 @@ namespace UI.Popups.Controllers
             }
 
             Transform currentTransform = _currentItemView.PropDummy.transform;
-            GameObject propInstantiated = GameObject.Instantiate(prefab) as GameObject;
+            GameObject propInstantiated = GameObject.Instantiate(prefab);
             // The prop is placed at the slot's screen position with z -1 so it draws in front of
             // the panel. It starts at a tenth of its scale and goes on the panel's layer so the UI
             // camera renders it.
