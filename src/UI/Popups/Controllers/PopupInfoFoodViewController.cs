@@ -30,16 +30,16 @@ namespace UI.Popups.Controllers
             // ShowView.
             if (_shopItemDataModel != null)
             {
-                var tex = "";
+                var prefabFolder = "";
 
                 // A special pack takes priority over isFood. For a food item with prefab name X,
                 // the path is "Shop/Food/X".
                 if (_isSpecialPack)
-                    tex = "Shop/SpecialPack/";
+                    prefabFolder = "Shop/SpecialPack/";
                 else
-                    tex = _isFood ? "Shop/Food/" : "Shop/Powerup/";
+                    prefabFolder = _isFood ? "Shop/Food/" : "Shop/Powerup/";
 
-                PopupInfoFoodView.SetButtons(tex + _shopItemDataModel.ShopPrefabName, _shopItemDataModel.DisplayName, _shopItemDataModel.Description);
+                PopupInfoFoodView.SetButtons(prefabFolder + _shopItemDataModel.ShopPrefabName, _shopItemDataModel.DisplayName, _shopItemDataModel.Description);
                 PopupInfoFoodView.TitleLabel.text = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$buttons.info.text");
                 if (_foodItemDataModel != null)
                     PopupInfoFoodView.SetFood(_foodItemDataModel);

@@ -134,9 +134,9 @@ namespace UI.Popups.Controllers
                     }
                     else
                     {
-                        string text = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$levelup.networkerror.text");
+                        string errorText = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$levelup.networkerror.text");
                         string buttonRetryLabel = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$error.retry.text");
-                        MonoBehaviourSingleton<GUIManager>.Instance.ShowError(false, text, null, buttonRetryLabel, () =>
+                        MonoBehaviourSingleton<GUIManager>.Instance.ShowError(false, errorText, null, buttonRetryLabel, () =>
                             {
                                 MonoBehaviourSingleton<GUIManager>.Instance.StartCoroutine(ClaimLevelUpDelay());
                             }

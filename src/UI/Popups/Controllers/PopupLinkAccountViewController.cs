@@ -65,11 +65,11 @@ namespace UI.Popups.Controllers
             PlayerPrefs.DeleteAll();
             PlayerPrefs.SetString("LinkedAccount", Social.localUser.userName);
             PlayerPrefs.Save();
-            string text = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$account.linkedexistingaccount.description");
+            string description = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$account.linkedexistingaccount.description");
             string title = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$account.linkedexistingaccount.title");
             string buttonLabel = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$accounts.restart");
 
-            MonoBehaviourSingleton<GUIManager>.Instance.ShowError(false, text, title, buttonLabel, () =>
+            MonoBehaviourSingleton<GUIManager>.Instance.ShowError(false, description, title, buttonLabel, () =>
                 {
                     // The only way out of this dialog quits the app, so the next start runs with
                     // the cleared preferences.
