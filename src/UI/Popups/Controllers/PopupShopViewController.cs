@@ -457,15 +457,15 @@ namespace UI.Popups.Controllers {
 
 		private List<ShopItemViewPresenter> InstantiateFoodItemViews(List<FoodItemDataModel> items) {
 			// Set the views where the items are going to be standed
-			List<ShopItemViewPresenter> foodContainerSubContainerPresenter = new List<ShopItemViewPresenter>(items.Count + 1);
+			List<ShopItemViewPresenter> foodItemViews = new List<ShopItemViewPresenter>(items.Count + 1);
 			
 			for (int i = 0; i < items.Count; i++) {
                 // Drinks use a separate prefab from foods; anything else falls back to the food
                 // prefab in GetPrefabForShopItemType.
-                GameObject Food = GetPrefabForShopItemType(items[i].IsDrink ? "drink" : "food");
-                foodContainerSubContainerPresenter.Add(MonoBehaviourSingleton<GUIManager>.Instance.InstantiatePrefabInsideNGUIHierarchy(Food, GUIManager.CameraType.HUDCamera).GetComponent<ShopItemViewPresenter>());
+                GameObject foodPrefab = GetPrefabForShopItemType(items[i].IsDrink ? "drink" : "food");
+                foodItemViews.Add(MonoBehaviourSingleton<GUIManager>.Instance.InstantiatePrefabInsideNGUIHierarchy(foodPrefab, GUIManager.CameraType.HUDCamera).GetComponent<ShopItemViewPresenter>());
 			}
-			return foodContainerSubContainerPresenter;
+			return foodItemViews;
 		}
 		
 		private List<ShopItemViewPresenter> InstantiatePowerupsItemViews(List<PowerupDataModel> items) {
