@@ -15,8 +15,7 @@ namespace UI.Popups.Controllers
         
         public static PopupChallengesViewController Create()
         {
-            PopupChallengesViewController popupTestController = new PopupChallengesViewController();
-            return popupTestController;
+            return new PopupChallengesViewController();
         }
         
         public override void ShowView(System.Action endAnimationCallback = null)

@@ -17,8 +17,7 @@ namespace UI.Popups.Controllers
 
         public static PopupChangeLanguageViewController Create()
         {
-            PopupChangeLanguageViewController popupInfoController = new PopupChangeLanguageViewController();
-            return popupInfoController;
+            return new PopupChangeLanguageViewController();
         }
 
         public override void ShowView(System.Action endAnimationCallback = null)

@@ -12,8 +12,7 @@ namespace UI.Popups.Controllers
 
         public static PopupCountdownViewController Create()
         {
-            PopupCountdownViewController popupInfoController = new PopupCountdownViewController();
-            return popupInfoController;
+            return new PopupCountdownViewController();
         }
 
         public override void ShowView(System.Action endAnimationCallback = null)

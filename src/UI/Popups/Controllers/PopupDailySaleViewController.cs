@@ -21,8 +21,7 @@ namespace UI.Popups.Controllers
 
         public static PopupDailySaleViewController Create()
         {
-            PopupDailySaleViewController popupInfoController = new PopupDailySaleViewController();
-            return popupInfoController;
+            return new PopupDailySaleViewController();
         }
 
         public override void ShowView(System.Action endAnimationCallback = null)

@@ -23,8 +23,7 @@ namespace UI.Popups.Controllers
 
         public static PopupErrorViewController Create(string path)
         {
-            PopupErrorViewController popupInfoController = new PopupErrorViewController(path);
-            return popupInfoController;
+            return new PopupErrorViewController(path);
         }
 
         public override void ShowView(System.Action endAnimationCallback = null)

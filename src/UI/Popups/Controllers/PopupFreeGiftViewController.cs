@@ -25,8 +25,7 @@ namespace UI.Popups.Controllers
         /// </summary>
         public static PopupFreeGiftViewController Create()
         {
-            PopupFreeGiftViewController popupTestController = new PopupFreeGiftViewController(UIPaths.KPopupFreeGiftView, GUIManager.CameraType.TopHUDCamera, true);
-            return popupTestController;
+            return new PopupFreeGiftViewController(UIPaths.KPopupFreeGiftView, GUIManager.CameraType.TopHUDCamera, true);
         }
 
         public override void ShowView(System.Action endAnimationCallback = null)

@@ -18,8 +18,7 @@ namespace UI.Popups.Controllers
 
         public static PopupInfoFoodViewController Create()
         {
-            PopupInfoFoodViewController popupInfoController = new PopupInfoFoodViewController();
-            return popupInfoController;
+            return new PopupInfoFoodViewController();
         }
 
         public override void ShowView(System.Action endAnimationCallback = null)

@@ -60,9 +60,7 @@ namespace UI.Popups.Controllers
 
         public static PopupInventoryViewController Create()
         {
-            PopupInventoryViewController viewController;
-            viewController = new PopupInventoryViewController();
-            return viewController;
+            return new PopupInventoryViewController();
         }
 
         public override void ShowView(Action endAnimationCallback = null)

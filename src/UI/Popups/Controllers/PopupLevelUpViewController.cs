@@ -32,8 +32,7 @@ namespace UI.Popups.Controllers
 
         public static PopupLevelUpViewController Create()
         {
-            var popupLevelUpView = new PopupLevelUpViewController();
-            return popupLevelUpView;
+            return new PopupLevelUpViewController();
         }
 
         /// <summary>

@@ -21,8 +21,7 @@ namespace UI.Popups.Controllers
 
         public static PopupLinkAccountViewController Create(string path)
         {
-            var popupLinkAccountView = new PopupLinkAccountViewController(path);
-            return popupLinkAccountView;
+            return new PopupLinkAccountViewController(path);
         }
 
         public override void ShowView(Action endAnimationCallback = null)

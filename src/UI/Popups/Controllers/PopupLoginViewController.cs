@@ -29,8 +29,7 @@ namespace UI.Popups.Controllers
 
         public static PopupLoginViewController Create()
         {
-            var popupLoginView = new PopupLoginViewController();
-            return popupLoginView;
+            return new PopupLoginViewController();
         }
 
         public override void ShowView(Action endAnimationCallback = null)

@@ -17,8 +17,7 @@ namespace UI.Popups.Controllers
 
         public static PopupNoCoinsViewController Create()
         {
-            var popupNoCoinssView = new PopupNoCoinsViewController();
-            return popupNoCoinssView;
+            return new PopupNoCoinsViewController();
         }
 
         public void Init(float coins)

@@ -17,8 +17,7 @@ namespace UI.Popups.Controllers
 
         public static PopupPassiveIncentiveViewController Create()
         {
-            var popupIncentiveView = new PopupPassiveIncentiveViewController();
-            return popupIncentiveView;
+            return new PopupPassiveIncentiveViewController();
         }
     }
 }

@@ -12,8 +12,7 @@ namespace UI.Popups.Controllers
 
         public static PopupPurchaseProgressViewController Create()
         {
-            var popupPurchaseProgressView = new PopupPurchaseProgressViewController();
-            return popupPurchaseProgressView;
+            return new PopupPurchaseProgressViewController();
         }
 
         /// <summary>

@@ -16,8 +16,7 @@ namespace UI.Popups.Controllers
 
         public static PopupRateUsViewController Create()
         {
-            var popupRateUsView = new PopupRateUsViewController();
-            return popupRateUsView;
+            return new PopupRateUsViewController();
         }
 
         public override void ShowView(Action endAnimationCallback = null)

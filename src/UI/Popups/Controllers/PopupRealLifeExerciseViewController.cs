@@ -13,8 +13,7 @@ namespace UI.Popups.Controllers
 
         public static PopupRealLifeExerciseViewController Create()
         {
-            var popupRealLifeExerciseView = new PopupRealLifeExerciseViewController();
-            return popupRealLifeExerciseView;
+            return new PopupRealLifeExerciseViewController();
         }
 
         public override void ShowView(Action endAnimationCallback = null)

@@ -36,8 +36,7 @@ namespace UI.Popups.Controllers
 
         public static PopupRewardActivityViewController Create()
         {
-            var popupRewardActivityView = new PopupRewardActivityViewController();
-            return popupRewardActivityView;
+            return new PopupRewardActivityViewController();
         }
 
         /// <summary>

@@ -18,8 +18,7 @@ namespace UI.Popups.Controllers
 
         public static PopupSelfieShareViewController Create()
         {
-            var popupSreenShareView = new PopupSelfieShareViewController();
-            return popupSreenShareView;
+            return new PopupSelfieShareViewController();
         }
 
         public override void ShowView(Action endAnimationCallback = null)

@@ -19,8 +19,7 @@ namespace UI.Popups.Controllers
 
         public static PopupSelfieViewController Create()
         {
-            var popupSreenView = new PopupSelfieViewController();
-            return popupSreenView;
+            return new PopupSelfieViewController();
         }
 
         public override void ShowView(Action endAnimationCallback = null)

@@ -23,8 +23,7 @@ namespace UI.Popups.Controllers
 		// Public methods
 		public static PopupSettingsViewController Create()
 		{	
-			var popup = new PopupSettingsViewController();
-			return popup;
+			return new PopupSettingsViewController();
 		}
 		
 		public override void ShowView(Action endAnimationCallback = null)

@@ -16,8 +16,7 @@ namespace UI.Popups.Controllers
 
         public static PopupStatsShareViewController Create()
         {
-            var controller = new PopupStatsShareViewController();
-            return controller;
+            return new PopupStatsShareViewController();
         }
 
         public override void ShowView(System.Action endAnimationCallback = null)

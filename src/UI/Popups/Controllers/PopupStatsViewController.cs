@@ -31,8 +31,7 @@ namespace UI.Popups.Controllers
 
 		public static PopupStatsViewController Create()
 		{
-			var controller = new PopupStatsViewController();
-			return controller;
+			return new PopupStatsViewController();
 		}
 
 		public override void ShowView(System.Action endAnimationCallback = null)

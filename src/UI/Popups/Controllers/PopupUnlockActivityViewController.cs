@@ -17,8 +17,7 @@ namespace UI.Popups.Controllers
 
 		public static PopupUnlockActivityViewController Create()
 		{
-			var controller = new PopupUnlockActivityViewController();
-			return controller;
+			return new PopupUnlockActivityViewController();
 		}
 
 		public override void ShowView(System.Action endAnimationCallback = null)

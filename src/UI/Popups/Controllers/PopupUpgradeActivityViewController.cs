@@ -18,8 +18,7 @@ namespace UI.Popups.Controllers
 
 		public static PopupUpgradeActivityViewController Create()
 		{
-			var controller = new PopupUpgradeActivityViewController();
-			return controller;
+			return new PopupUpgradeActivityViewController();
 		}
 
 		public override void ShowView(System.Action endAnimationCallback = null)

@@ -19,8 +19,7 @@ namespace UI.Popups.Controllers
 
 		public static PopupUpgradePropViewController Create(bool isFood)
 		{
-			var controller = new PopupUpgradePropViewController(isFood);
-			return controller;
+			return new PopupUpgradePropViewController(isFood);
 		}
 
 		public override void ShowView(System.Action endAnimationCallback = null)
