@@ -63,8 +63,8 @@ namespace UI.Popups.Controllers
             }
             else if (_actionType == ActionType.FACEBOOK_LINK)
             {
-                string _fanPageId = MonoBehaviourSingleton<SettingsGlobalsManager>.Instance.GetSettings("FacebookIncentive").GetProperty<string>("Id");
-                Application.OpenURL(String.Format("fb://page/{0}", _fanPageId));
+                string fanPageId = MonoBehaviourSingleton<SettingsGlobalsManager>.Instance.GetSettings("FacebookIncentive").GetProperty<string>("Id");
+                Application.OpenURL(String.Format("fb://page/{0}", fanPageId));
                 // The reward is granted as soon as the URL is opened. Nothing checks that the page
                 // was actually visited.
                 MonoBehaviourSingleton<PlayerManager>.Instance.AddReward(_incentiveType, _rewardAmount, false);

@@ -9,7 +9,7 @@ namespace UI.Popups.Controllers
     /// </summary>
     public class PopupSelfieShareViewController : PopupViewController
     {
-        public PopupSelfieShareViewPresenter PopupSelfieView;
+        public PopupSelfieShareViewPresenter PopupSelfieShareView;
         private float previousTimeScale = 1.0f;
 
         public PopupSelfieShareViewController() : base(UIPaths.KPopupSelfieShareView, GUIManager.CameraType.UISelfieCamera, true)
@@ -32,9 +32,9 @@ namespace UI.Popups.Controllers
             }
 
             base.ShowView(endAnimationCallback);
-            PopupSelfieView = (PopupSelfieShareViewPresenter)this.PopupViewPresenter;
-            PopupSelfieView.SetButtons(MonoBehaviourSingleton<FitnessManager>.Instance.UnitAdaptedWeight, MonoBehaviourSingleton<FitnessManager>.Instance.WeightLost, MonoBehaviourSingleton<PlayerManager>.Instance.DaysPlayed);
-            PopupSelfieView.Show();
+            PopupSelfieShareView = (PopupSelfieShareViewPresenter)this.PopupViewPresenter;
+            PopupSelfieShareView.SetButtons(MonoBehaviourSingleton<FitnessManager>.Instance.UnitAdaptedWeight, MonoBehaviourSingleton<FitnessManager>.Instance.WeightLost, MonoBehaviourSingleton<PlayerManager>.Instance.DaysPlayed);
+            PopupSelfieShareView.Show();
 
             // The selfie popup raises SelfieClosed when it hides, which closes this one too.
             MonoBehaviourSingleton<GameEngine>.Instance.EventManager.AddListener<GameEvents.SelfieClosed>(OnSelfieClosed);
