@@ -509,8 +509,7 @@ namespace UI.Popups.Controllers {
 			case "specialpack": prefabName = UIPaths.KShopSpecialPackView; break;
 			};
 			
-            GameObject shopItemViewPrefab = Resources.Load(prefabName) as GameObject;
-			return shopItemViewPrefab;
+            return Resources.Load(prefabName) as GameObject;
 		}
 
 		private void SetContainer(ShopItemViewPresenter itemView, ShopContainerViewPresenter containerViewPresenter) {
@@ -1117,9 +1116,8 @@ namespace UI.Popups.Controllers {
 		private void ShowItemAnimation(GameObject propDummy, Vector3 originalScale) {
 			// Items without a prop dummy are bought without the punch-scale animation.
 			if(propDummy != null) {
-				Vector3 amount = originalScale;
 				iTween.PunchScale(propDummy, iTween.Hash(
-						"amount", amount,
+						"amount", originalScale,
 						"time", 0.8f
 					)
 				);
