@@ -18,8 +18,7 @@ namespace UI.Popups.Controllers
 
         public static PopupInfoFoodViewController Create()
         {
-            PopupInfoFoodViewController popupInfoController = new PopupInfoFoodViewController();
-            return popupInfoController;
+            return new PopupInfoFoodViewController();
         }
 
         public override void ShowView(System.Action endAnimationCallback = null)
@@ -30,16 +29,16 @@ namespace UI.Popups.Controllers
             // ShowView.
             if (_shopItemDataModel != null)
             {
-                var tex = "";
+                var prefabFolder = "";
 
                 // A special pack takes priority over isFood. For a food item with prefab name X,
                 // the path is "Shop/Food/X".
                 if (_isSpecialPack)
-                    tex = "Shop/SpecialPack/";
+                    prefabFolder = "Shop/SpecialPack/";
                 else
-                    tex = _isFood ? "Shop/Food/" : "Shop/Powerup/";
+                    prefabFolder = _isFood ? "Shop/Food/" : "Shop/Powerup/";
 
-                PopupInfoFoodView.SetButtons(tex + _shopItemDataModel.ShopPrefabName, _shopItemDataModel.DisplayName, _shopItemDataModel.Description);
+                PopupInfoFoodView.SetButtons(prefabFolder + _shopItemDataModel.ShopPrefabName, _shopItemDataModel.DisplayName, _shopItemDataModel.Description);
                 PopupInfoFoodView.TitleLabel.text = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$buttons.info.text");
                 if (_foodItemDataModel != null)
                     PopupInfoFoodView.SetFood(_foodItemDataModel);

@@ -60,9 +60,7 @@ namespace UI.Popups.Controllers
 
         public static PopupInventoryViewController Create()
         {
-            PopupInventoryViewController viewController;
-            viewController = new PopupInventoryViewController();
-            return viewController;
+            return new PopupInventoryViewController();
         }
 
         public override void ShowView(Action endAnimationCallback = null)
@@ -256,29 +254,29 @@ namespace UI.Popups.Controllers
         }
 
         /// <summary>
-        /// List index 0 holds the food tab and index 1 the powerup tab, despite the local names.
+        /// List index 0 holds the food tab and index 1 the powerup tab.
         /// The tab left behind (_lastState) is hidden and deactivated before the new one is shown.
         /// </summary>
         private void ShowTab()
         {
-            ShopSubContainerViewPresenter littleStateContainer = PopupInventoryView.InventoryContainerViewList[0];
-            ShopSubContainerViewPresenter foodStateContainer = PopupInventoryView.InventoryContainerViewList[1];
+            ShopSubContainerViewPresenter foodStateContainer = PopupInventoryView.InventoryContainerViewList[0];
+            ShopSubContainerViewPresenter powerupStateContainer = PopupInventoryView.InventoryContainerViewList[1];
 
             if (_lastState == EInventoryState.Food)
             {
-                littleStateContainer.HideWithoutTransition();
-                littleStateContainer.gameObject.SetActive(false);
+                foodStateContainer.HideWithoutTransition();
+                foodStateContainer.gameObject.SetActive(false);
             }
             else if (_lastState == EInventoryState.Powerups)
             {
-                foodStateContainer.HideWithoutTransition();
-                foodStateContainer.gameObject.SetActive(false);
+                powerupStateContainer.HideWithoutTransition();
+                powerupStateContainer.gameObject.SetActive(false);
             }
 
             if (_state == EInventoryState.Food)
             {
                 PopupInventoryView.ActivateInventoryState(EInventoryState.Food);
-                littleStateContainer.gameObject.SetActive(true);    
+                foodStateContainer.gameObject.SetActive(true);    
 
                 // Item views are built only the first time a tab is opened while the panel is
                 // shown; tabOpened is cleared in ShowView. Later openings only rescale the
@@ -287,38 +285,38 @@ namespace UI.Popups.Controllers
                 {
                     tabOpened.Add("food");
                     List<ShopItemViewPresenter> foodItemViews = CreateItemViews("food");
-                    littleStateContainer.ShowItems(foodItemViews, false);
-                    littleStateContainer.ShowWithoutTransition();
+                    foodStateContainer.ShowItems(foodItemViews, false);
+                    foodStateContainer.ShowWithoutTransition();
                 }
                 else
                 {
-                    littleStateContainer.ResscaleItems();
+                    foodStateContainer.ResscaleItems();
                 }
                       
-                littleStateContainer.ShowWithoutTransition();
+                foodStateContainer.ShowWithoutTransition();
 
-                _currentContainer = littleStateContainer;
+                _currentContainer = foodStateContainer;
             }
             else if (_state == EInventoryState.Powerups)
             {
                 PopupInventoryView.ActivateInventoryState(EInventoryState.Powerups);
-                foodStateContainer.gameObject.SetActive(true);
+                powerupStateContainer.gameObject.SetActive(true);
 
                 if (!tabOpened.Contains("powerup"))
                 {
                     tabOpened.Add("powerup");
                     List<ShopItemViewPresenter> powerupItemViews = CreateItemViews("powerup");
-                    foodStateContainer.ShowItems(powerupItemViews, false);
-                    foodStateContainer.ShowWithoutTransition();
+                    powerupStateContainer.ShowItems(powerupItemViews, false);
+                    powerupStateContainer.ShowWithoutTransition();
                 }
                 else {
-                    foodStateContainer.ResscaleItems();
+                    powerupStateContainer.ResscaleItems();
                 }
                
 
-                foodStateContainer.ShowWithoutTransition();
+                powerupStateContainer.ShowWithoutTransition();
 
-                _currentContainer = foodStateContainer;
+                _currentContainer = powerupStateContainer;
             }      
         }
                 
@@ -437,8 +435,7 @@ namespace UI.Popups.Controllers
             {
                 localPath = UIPaths.KInventoryOpenShopView;
             }
-            var itemView = Resources.Load<GameObject>(localPath);
-            return itemView;
+            return Resources.Load<GameObject>(localPath);
         }
 
         private void SetupItemsViewData(ShopItemViewPresenter itemView, FoodItemDataModel shopItem, int amount)
@@ -583,7 +580,7 @@ namespace UI.Popups.Controllers
 
             MonoBehaviourSingleton<SoundManager>.Instance.PlayUI("FX/Blue Food Button");
             GameObject foodViewObj = Resources.Load<GameObject>("Shop/Food/" + shopFood.ShopPrefabName);
-            GameObject foodObj = GameObject.Instantiate(foodViewObj) as GameObject;
+            GameObject foodObj = GameObject.Instantiate(foodViewObj);
 
             _currentShopFood = shopFood;
 
@@ -695,7 +692,7 @@ namespace UI.Popups.Controllers
         public void SetPowerupItem(ShopItemViewPresenter itemView, PowerupDataModel shopPowerup)
         {
             GameObject powerupViewObj = Resources.Load<GameObject>("Shop/Powerup/" + shopPowerup.PrefabName);
-            GameObject powerupObj = GameObject.Instantiate(powerupViewObj) as GameObject;
+            GameObject powerupObj = GameObject.Instantiate(powerupViewObj);
             // The instance is parked far off-screen (-1,000 on every axis) so it stays unseen
             // until a state or the plate reparents it.
             powerupObj.transform.localPosition = Vector3.one * -1000;
@@ -775,7 +772,7 @@ namespace UI.Popups.Controllers
             SetPowerupItem(itemView, shopPowerup);
         }
 
-        private void OnInventoryPowerupPressed(ShopItemViewPresenter itemView, PowerupDataModel shopFood)
+        private void OnInventoryPowerupPressed(ShopItemViewPresenter itemView, PowerupDataModel shopPowerup)
         {
             if (!InventoryActive)
             {
@@ -783,7 +780,7 @@ namespace UI.Popups.Controllers
             }
 
             _currentItemView = itemView;
-            _currentPowerup = shopFood;
+            _currentPowerup = shopPowerup;
 
             PopupInventoryView.CheckMovementFinger(true);
         }
@@ -832,7 +829,7 @@ namespace UI.Popups.Controllers
                 InventoryActive = false;
 
                 GameObject powerupViewObj = Resources.Load<GameObject>("Shop/Powerup/" + shopPowerup.PrefabName);
-                GameObject powerupObj = GameObject.Instantiate(powerupViewObj) as GameObject;
+                GameObject powerupObj = GameObject.Instantiate(powerupViewObj);
                 // The instance is parked off-screen as in SetPowerupItem. The dragged copy sits on
                 // the UI layer, so it is replaced by a fresh world instance for the drink state.
                 powerupObj.transform.localPosition = Vector3.one * -1000;
@@ -928,7 +925,7 @@ namespace UI.Popups.Controllers
             }
 
             Transform currentTransform = _currentItemView.PropDummy.transform;
-            GameObject propInstantiated = GameObject.Instantiate(prefab) as GameObject;
+            GameObject propInstantiated = GameObject.Instantiate(prefab);
             // The prop is placed at the slot's screen position with z -1 so it draws in front of
             // the panel. It starts at a tenth of its scale and goes on the panel's layer so the UI
             // camera renders it.

@@ -32,8 +32,7 @@ namespace UI.Popups.Controllers
 
         public static PopupLevelUpViewController Create()
         {
-            var popupLevelUpView = new PopupLevelUpViewController();
-            return popupLevelUpView;
+            return new PopupLevelUpViewController();
         }
 
         /// <summary>
@@ -134,9 +133,9 @@ namespace UI.Popups.Controllers
                     }
                     else
                     {
-                        string text = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$levelup.networkerror.text");
+                        string errorText = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$levelup.networkerror.text");
                         string buttonRetryLabel = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$error.retry.text");
-                        MonoBehaviourSingleton<GUIManager>.Instance.ShowError(false, text, null, buttonRetryLabel, () =>
+                        MonoBehaviourSingleton<GUIManager>.Instance.ShowError(false, errorText, null, buttonRetryLabel, () =>
                             {
                                 MonoBehaviourSingleton<GUIManager>.Instance.StartCoroutine(ClaimLevelUpDelay());
                             }

@@ -21,8 +21,7 @@ namespace UI.Popups.Controllers
 
         public static PopupLinkAccountViewController Create(string path)
         {
-            var popupLinkAccountView = new PopupLinkAccountViewController(path);
-            return popupLinkAccountView;
+            return new PopupLinkAccountViewController(path);
         }
 
         public override void ShowView(Action endAnimationCallback = null)
@@ -65,11 +64,11 @@ namespace UI.Popups.Controllers
             PlayerPrefs.DeleteAll();
             PlayerPrefs.SetString("LinkedAccount", Social.localUser.userName);
             PlayerPrefs.Save();
-            string text = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$account.linkedexistingaccount.description");
+            string description = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$account.linkedexistingaccount.description");
             string title = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$account.linkedexistingaccount.title");
             string buttonLabel = MonoBehaviourSingleton<LocalizationManager>.Instance.GetLocalizedEntry("$accounts.restart");
 
-            MonoBehaviourSingleton<GUIManager>.Instance.ShowError(false, text, title, buttonLabel, () =>
+            MonoBehaviourSingleton<GUIManager>.Instance.ShowError(false, description, title, buttonLabel, () =>
                 {
                     // The only way out of this dialog quits the app, so the next start runs with
                     // the cleared preferences.

@@ -457,15 +457,15 @@ namespace UI.Popups.Controllers {
 
 		private List<ShopItemViewPresenter> InstantiateFoodItemViews(List<FoodItemDataModel> items) {
 			// Set the views where the items are going to be standed
-			List<ShopItemViewPresenter> foodContainerSubContainerPresenter = new List<ShopItemViewPresenter>(items.Count + 1);
+			List<ShopItemViewPresenter> foodItemViews = new List<ShopItemViewPresenter>(items.Count + 1);
 			
 			for (int i = 0; i < items.Count; i++) {
                 // Drinks use a separate prefab from foods; anything else falls back to the food
                 // prefab in GetPrefabForShopItemType.
-                GameObject Food = GetPrefabForShopItemType(items[i].IsDrink ? "drink" : "food");
-                foodContainerSubContainerPresenter.Add(MonoBehaviourSingleton<GUIManager>.Instance.InstantiatePrefabInsideNGUIHierarchy(Food, GUIManager.CameraType.HUDCamera).GetComponent<ShopItemViewPresenter>());
+                GameObject foodPrefab = GetPrefabForShopItemType(items[i].IsDrink ? "drink" : "food");
+                foodItemViews.Add(MonoBehaviourSingleton<GUIManager>.Instance.InstantiatePrefabInsideNGUIHierarchy(foodPrefab, GUIManager.CameraType.HUDCamera).GetComponent<ShopItemViewPresenter>());
 			}
-			return foodContainerSubContainerPresenter;
+			return foodItemViews;
 		}
 		
 		private List<ShopItemViewPresenter> InstantiatePowerupsItemViews(List<PowerupDataModel> items) {
@@ -509,8 +509,7 @@ namespace UI.Popups.Controllers {
 			case "specialpack": prefabName = UIPaths.KShopSpecialPackView; break;
 			};
 			
-            GameObject shopItemViewPrefab = Resources.Load(prefabName) as GameObject;
-			return shopItemViewPrefab;
+            return Resources.Load(prefabName) as GameObject;
 		}
 
 		private void SetContainer(ShopItemViewPresenter itemView, ShopContainerViewPresenter containerViewPresenter) {
@@ -1117,9 +1116,8 @@ namespace UI.Popups.Controllers {
 		private void ShowItemAnimation(GameObject propDummy, Vector3 originalScale) {
 			// Items without a prop dummy are bought without the punch-scale animation.
 			if(propDummy != null) {
-				Vector3 amount = originalScale;
 				iTween.PunchScale(propDummy, iTween.Hash(
-						"amount", amount,
+						"amount", originalScale,
 						"time", 0.8f
 					)
 				);
