@@ -223,8 +223,8 @@ namespace UI.Controllers
 
         private void InstantiateFx(Vector3 position, string fxName)
         {
-            var loadeed = UnityEngine.Object.Instantiate(Resources.Load(fxName)) as GameObject;
-            loadeed.transform.position = position;
+            var fx = UnityEngine.Object.Instantiate(Resources.Load(fxName)) as GameObject;
+            fx.transform.position = position;
         }
 
         /// <summary>
@@ -261,7 +261,7 @@ namespace UI.Controllers
 
         public override GameObject GetButtonElement(UIButtonType type)
         {
-            GameObject obj = null;
+            GameObject element = null;
 
             switch (type)
             {
@@ -270,41 +270,41 @@ namespace UI.Controllers
                 case UIButtonType.ShowHideButton:
                 {
                     _hudView.PlayAnimation(false);
-                    obj = _hudView.ShowHideGameStatesButton.Button.gameObject;
+                    element = _hudView.ShowHideGameStatesButton.Button.gameObject;
                     break;
                 }
                 
                 case UIButtonType.GymButton:
                 {
                     _hudView.PlayAnimation(true);
-                    obj = _hudView.GymButton.Button.gameObject;
+                    element = _hudView.GymButton.Button.gameObject;
                     break;
                 }
                 
                 case UIButtonType.KitchenButton:
                 {
                     _hudView.PlayAnimation(true);
-                    obj = _hudView.KitchenButton.Button.gameObject;
+                    element = _hudView.KitchenButton.Button.gameObject;
                     break;
                 }
                 
                 case UIButtonType.SleepButton:
                 {
                     _hudView.PlayAnimation(true);
-                    obj = _hudView.BedroomButton.Button.gameObject;
+                    element = _hudView.BedroomButton.Button.gameObject;
                     break;
                 }
 
                 case UIButtonType.ShopButton:
                 {
                     _hudView.PlayAnimation(true);
-                    obj = _hudView.ShopButton.Button.gameObject;
+                    element = _hudView.ShopButton.Button.gameObject;
                     break;
                 }
             }
 
             // Unhandled button types return null without animating.
-            return obj;
+            return element;
         }
 
         private void LaunchTransitionAnimation()
