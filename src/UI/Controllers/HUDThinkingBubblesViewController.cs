@@ -161,9 +161,9 @@ namespace UI.Controllers
 		{
 			// Clears the current activity animation before the state switch.
 			MonoBehaviourSingleton<Player>.Instance.animator.SetInteger(AnimationConstants.Parameters.Activity, AnimationConstants.Activity.None);
-			Type state1 = Type.GetType(gameState);
-            GameStateManager.GameState gameState1 = (Activator.CreateInstance(state1) as GameStateManager.GameState);
-            MonoBehaviourSingleton<GameStateManager>.Instance.ChangeGameState(gameState1);
+			Type classType = Type.GetType(gameState);
+            GameStateManager.GameState newGameState = Activator.CreateInstance(classType) as GameStateManager.GameState;
+            MonoBehaviourSingleton<GameStateManager>.Instance.ChangeGameState(newGameState);
 		}
 
         #endregion
