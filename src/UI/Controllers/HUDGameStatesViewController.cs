@@ -86,13 +86,13 @@ namespace UI.Controllers
                 gs.PlayerWakeUp(() =>
                 {
                     MonoBehaviourSingleton<Player>.Instance.ResetCameraPosition();
-                    ChangeGameSate("GameStateGym");
+                    ChangeGameState("GameStateGym");
                 });
             }
             else
             {
                 // The transition reaction plays only on the direct path, not after waking.
-                ChangeGameSate("GameStateGym");
+                ChangeGameState("GameStateGym");
                 LaunchTransitionAnimation();
             }
         }
@@ -118,13 +118,13 @@ namespace UI.Controllers
                     }
                     else
                     {
-                        ChangeGameSate("GameStateKitchen");
+                        ChangeGameState("GameStateKitchen");
                     }
                 });
             }
             else
             {
-                ChangeGameSate("GameStateKitchen");
+                ChangeGameState("GameStateKitchen");
                 LaunchTransitionAnimation();
             }
         }
@@ -136,7 +136,7 @@ namespace UI.Controllers
             var bedroom = MonoBehaviourSingleton<GameStateManager>.Instance.currentGameState as GameStateBedroom;
             if (bedroom == null)
             {
-                ChangeGameSate("GameStateBedroom");
+                ChangeGameState("GameStateBedroom");
                 LaunchTransitionAnimation();
             }
             else if (MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(StatDataModel.EnumStatsType.STAMINA))
@@ -231,7 +231,7 @@ namespace UI.Controllers
         /// Per-room HUD timers, patrol and activity animation are reset before switching so nothing
         /// carries over into the new room.
         /// </summary>
-        private void ChangeGameSate(string gameState)
+        private void ChangeGameState(string gameState)
         {
             MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.ResetGameStateHUDTimes());
             MonoBehaviourSingleton<Player>.Instance.CancelPatrol();

@@ -112,7 +112,7 @@ namespace UI.Controllers
                         _bubblesView.ResetBubble();
                         return;
                     }
-                    ChangeGameSate("GameStateBedroom");
+                    ChangeGameState("GameStateBedroom");
                     break;
                 case EBubbleType.FOOD:
                     if (MonoBehaviourSingleton<GameStateManager>.Instance.IsInState<GameStateKitchen>() || MonoBehaviourSingleton<GameStateManager>.Instance.IsInState<GameStateEatandDrink>())
@@ -120,7 +120,7 @@ namespace UI.Controllers
                         _bubblesView.ResetBubble();
                         return;
                     }
-                    ChangeGameSate("GameStateKitchen");
+                    ChangeGameState("GameStateKitchen");
                     break;
                 case EBubbleType.GYM:
                     if (MonoBehaviourSingleton<GameStateManager>.Instance.IsInState<GameStateGym>())
@@ -128,7 +128,7 @@ namespace UI.Controllers
                         _bubblesView.ResetBubble();
                         return;
                     }
-                    ChangeGameSate("GameStateGym");
+                    ChangeGameState("GameStateGym");
                     break;
                 case EBubbleType.GIFT:
                     // The gift bubble raises the glow event and resets at once; the game state
@@ -157,7 +157,7 @@ namespace UI.Controllers
 		/// Type.GetType without an assembly name. Otherwise the instance is null and is still
 		/// passed on.
 		/// </summary>
-		void ChangeGameSate(string gameState)
+		void ChangeGameState(string gameState)
 		{
 			// Clears the current activity animation before the state switch.
 			MonoBehaviourSingleton<Player>.Instance.animator.SetInteger(AnimationConstants.Parameters.Activity, AnimationConstants.Activity.None);
