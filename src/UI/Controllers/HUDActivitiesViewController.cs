@@ -31,8 +31,7 @@ namespace UI.Controllers
         #region Public methods
         public static HUDActivitiesViewController Create()
         {
-            var instance = new HUDActivitiesViewController();
-            return instance;
+            return new HUDActivitiesViewController();
         }
 
         public HUDActivitiesViewController():base()

@@ -21,8 +21,7 @@ namespace UI.Controllers
         #region Public methods
         public static HUDBubblesViewController Create()
         {
-            var instance = new HUDBubblesViewController();
-            return instance;
+            return new HUDBubblesViewController();
         }
 
         public HUDBubblesViewController():base()

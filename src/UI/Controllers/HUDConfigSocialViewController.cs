@@ -32,8 +32,7 @@ namespace UI.Controllers
 
         public static HUDConfigSocialViewController Create()
         {
-            var hud = new HUDConfigSocialViewController();
-            return hud;
+            return new HUDConfigSocialViewController();
         }
 
         private void RegisterEvents()

@@ -13,8 +13,7 @@ namespace UI.Controllers
 
         public static HUDFadeInOutViewController Create()
         {
-            var hud = new HUDFadeInOutViewController();
-            return hud;
+            return new HUDFadeInOutViewController();
         }
 
         public void SetFadeInOut(FadeState state, Color backgroundColor, float time)

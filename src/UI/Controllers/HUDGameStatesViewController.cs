@@ -30,8 +30,7 @@ namespace UI.Controllers
 
         public static HUDGameStatesViewController Create()
         {
-            var hud = new HUDGameStatesViewController();
-            return hud;
+            return new HUDGameStatesViewController();
         }
 
         private void RegisterEvents()

@@ -22,8 +22,7 @@ namespace UI.Controllers
 
         public static HUDPowerupEffectsViewController Create()
         {
-            var hud = new HUDPowerupEffectsViewController();
-            return hud;
+            return new HUDPowerupEffectsViewController();
         }
 
         private void RegisterEvents()

@@ -29,8 +29,7 @@ namespace UI.Controllers
 
         public static HUDSelfieTutorialViewController Create()
         {
-            var hud = new HUDSelfieTutorialViewController();
-            return hud;
+            return new HUDSelfieTutorialViewController();
         }
 
         private void RegisterEvents()

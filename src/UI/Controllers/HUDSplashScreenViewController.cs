@@ -30,8 +30,7 @@ namespace UI.Controllers
 
         public static HUDSplashScreenViewController Create()
         {
-            var hud = new HUDSplashScreenViewController();
-            return hud;
+            return new HUDSplashScreenViewController();
         }
 
         private void RegisterEvents()

@@ -69,9 +69,7 @@ namespace UI.Controllers
 
         public static HUDStatsBarsViewController Create ()
         {
-            HUDStatsBarsViewController HUDStatsBarsViewController = new HUDStatsBarsViewController ();
-
-            return HUDStatsBarsViewController;
+            return new HUDStatsBarsViewController ();
         }
 
         #region Event Listeners

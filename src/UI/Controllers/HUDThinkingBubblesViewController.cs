@@ -26,9 +26,7 @@ namespace UI.Controllers
 
         public static HUDThinkingBubblesViewController Create()
         {
-            HUDThinkingBubblesViewController HUDThinkingBubblesViewController = new HUDThinkingBubblesViewController();
-
-            return HUDThinkingBubblesViewController;
+            return new HUDThinkingBubblesViewController();
         }
 
         #region UI Listeners

@@ -21,8 +21,7 @@ namespace UI.Controllers
 
         public static HUDTreadmillViewController Create()
         {
-            var controller = new HUDTreadmillViewController();
-            return controller;
+            return new HUDTreadmillViewController();
         }
 
         public override void Hide()

@@ -39,9 +39,7 @@ namespace UI.Controllers
 
         public static HUDTutorialViewController Create(TutorialDataModel tutorialDataModel, bool normalCamera)
         {
-            HUDTutorialViewController popUpController = new HUDTutorialViewController(tutorialDataModel, normalCamera);
-
-            return popUpController;
+            return new HUDTutorialViewController(tutorialDataModel, normalCamera);
         }
 
         /// <summary>
