@@ -142,7 +142,7 @@ namespace UI.Presenters
             // 30 of 120 remaining gives a fill of 0.25.
             if(timeTotal > 0)
             {
-                var relative = (float)time / (float)timeTotal;
+                var relative = (float)time / timeTotal;
                 DoubleWeightLossRadialBar.fillAmount = Mathf.Clamp(relative, 0, 1);
             }
         }
@@ -160,7 +160,7 @@ namespace UI.Presenters
 
             if (timeTotal > 0)
             {
-                var relative = (float)time / (float)timeTotal;
+                var relative = (float)time / timeTotal;
                 NoWeightGainRadialBar.fillAmount = Mathf.Clamp(relative, 0, 1);
             }
         }
