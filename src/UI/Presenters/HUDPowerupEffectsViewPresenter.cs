@@ -46,7 +46,7 @@ namespace UI.Presenters
         void Awake()
         {
             // The icons' taps, as the prefab wired them.
-            NoWeightGainView.ButtonClicked += (sender, args) => ONoWeightGainTooltipClicked();
+            NoWeightGainView.ButtonClicked += (sender, args) => OnNoWeightGainTooltipClicked();
             DoubleWeightLossView.ButtonClicked += (sender, args) => OnDoubleWeightTooltipClicked();
         }
     
@@ -115,7 +115,7 @@ namespace UI.Presenters
             ShowText(true);
         }
 
-        public void ONoWeightGainTooltipClicked()
+        public void OnNoWeightGainTooltipClicked()
         {
             _tooltipShown = true;
             EffectLabel.text = _noWeightGainText;
