@@ -34,14 +34,14 @@ namespace UI.Presenters
             set { _isNoWeightGainActivate = value; }
         }
 
-        public bool IsDoubleWeightLossView
+        public bool IsDoubleWeightLossActivate
         {
-            get { return _isDoubleWeightLossView; }
-            set { _isDoubleWeightLossView = value; }
+            get { return _isDoubleWeightLossActivate; }
+            set { _isDoubleWeightLossActivate = value; }
         }
 
         private bool _isNoWeightGainActivate;
-        private bool _isDoubleWeightLossView;
+        private bool _isDoubleWeightLossActivate;
 
         void Awake()
         {
@@ -50,7 +50,7 @@ namespace UI.Presenters
             DoubleWeightLossView.ButtonClicked += (sender, args) => OnDoubleWeightTooltipClicked();
         }
     
-        public void InitButtons(bool isNoWeightGainActivate, bool isDoubleWeightLossView)
+        public void InitButtons(bool isNoWeightGainActivate, bool isDoubleWeightLossActivate)
         {
             
             // Resets the tooltip countdown so a new session starts with the full 3 seconds.
@@ -62,12 +62,12 @@ namespace UI.Presenters
             _doubleWeigthLocString = LocalizationManager.Instance.GetLocalizedEntry("$powerupeffect.doubleweigthloss.text");
 
             _isNoWeightGainActivate = isNoWeightGainActivate;
-            _isDoubleWeightLossView = isDoubleWeightLossView;
+            _isDoubleWeightLossActivate = isDoubleWeightLossActivate;
 
             if (_isNoWeightGainActivate)
                 NoWeightGainView.Show();
 
-            if (_isDoubleWeightLossView)
+            if (_isDoubleWeightLossActivate)
                 DoubleWeightLossView.Show();
         }
 
@@ -78,7 +78,7 @@ namespace UI.Presenters
             if(_isNoWeightGainActivate)
                 NoWeightGainView.ShowWithoutTransition();
 
-            if(_isDoubleWeightLossView)
+            if(_isDoubleWeightLossActivate)
                 DoubleWeightLossView.ShowWithoutTransition();
         }
 
@@ -95,14 +95,14 @@ namespace UI.Presenters
             // Only effects still active are shown, so an effect that ended during Update stays
             // hidden.
             if (_isNoWeightGainActivate) NoWeightGainView.Show();
-            if (_isDoubleWeightLossView) DoubleWeightLossView.Show();
+            if (_isDoubleWeightLossActivate) DoubleWeightLossView.Show();
         }
 
         public override void Hide(System.Action endAnimationCallback)
         {
             base.Hide(endAnimationCallback);
             if (_isNoWeightGainActivate) NoWeightGainView.Hide();
-            if (_isDoubleWeightLossView) DoubleWeightLossView.Hide();
+            if (_isDoubleWeightLossActivate) DoubleWeightLossView.Hide();
         }
 
         public void OnDoubleWeightTooltipClicked()
@@ -169,7 +169,7 @@ namespace UI.Presenters
         {
             // A remaining time of 0 or below (other than -1) ends the effect. The flag is cleared
             // so the view is hidden only once and stays hidden until InitButtons runs again.
-            if(_isDoubleWeightLossView)
+            if(_isDoubleWeightLossActivate)
             {
                 if(PowerupItemsManager.Instance.RemainingTimeDoubleWeightLoss > 0)
                 {
@@ -181,7 +181,7 @@ namespace UI.Presenters
                 }
                 else
                 {
-                    _isDoubleWeightLossView = false;
+                    _isDoubleWeightLossActivate = false;
                     DoubleWeightLossView.Hide();
                 }
             }
