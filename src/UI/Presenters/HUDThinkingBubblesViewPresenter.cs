@@ -237,9 +237,7 @@ namespace UI.Presenters
 		{
 			if(active)
 			{
-				bool bubbleActive = RefreshBubbleType();
-				
-				if(bubbleActive)
+				if(RefreshBubbleType())
 				{
 					Show(null);
 					_bubbleIsShown = true;
