@@ -58,7 +58,7 @@ namespace UI.Presenters
 		public GameObject Create3dModel(string resourcePath, GameObject parent, bool keepPrefabTransform = false, bool setParentLayer = true)
 		{
 			GameObject prefab = Resources.Load<GameObject>(resourcePath).BreakIfNull(resourcePath);
-			GameObject model = (GameObject)Instantiate(prefab, parent.transform);
+			GameObject model = Instantiate(prefab, parent.transform);
 			model.CleanNameClone();
 			if (!keepPrefabTransform)
 			{
