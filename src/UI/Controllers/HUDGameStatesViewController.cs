@@ -30,8 +30,7 @@ namespace UI.Controllers
 
         public static HUDGameStatesViewController Create()
         {
-            var hud = new HUDGameStatesViewController();
-            return hud;
+            return new HUDGameStatesViewController();
         }
 
         private void RegisterEvents()
@@ -86,13 +85,13 @@ namespace UI.Controllers
                 gs.PlayerWakeUp(() =>
                 {
                     MonoBehaviourSingleton<Player>.Instance.ResetCameraPosition();
-                    ChangeGameSate("GameStateGym");
+                    ChangeGameState("GameStateGym");
                 });
             }
             else
             {
                 // The transition reaction plays only on the direct path, not after waking.
-                ChangeGameSate("GameStateGym");
+                ChangeGameState("GameStateGym");
                 LaunchTransitionAnimation();
             }
         }
@@ -118,13 +117,13 @@ namespace UI.Controllers
                     }
                     else
                     {
-                        ChangeGameSate("GameStateKitchen");
+                        ChangeGameState("GameStateKitchen");
                     }
                 });
             }
             else
             {
-                ChangeGameSate("GameStateKitchen");
+                ChangeGameState("GameStateKitchen");
                 LaunchTransitionAnimation();
             }
         }
@@ -136,7 +135,7 @@ namespace UI.Controllers
             var bedroom = MonoBehaviourSingleton<GameStateManager>.Instance.currentGameState as GameStateBedroom;
             if (bedroom == null)
             {
-                ChangeGameSate("GameStateBedroom");
+                ChangeGameState("GameStateBedroom");
                 LaunchTransitionAnimation();
             }
             else if (MonoBehaviourSingleton<StatsManager>.Instance.IsFullResource(StatDataModel.EnumStatsType.STAMINA))
@@ -223,15 +222,15 @@ namespace UI.Controllers
 
         private void InstantiateFx(Vector3 position, string fxName)
         {
-            var loadeed = UnityEngine.Object.Instantiate(Resources.Load(fxName)) as GameObject;
-            loadeed.transform.position = position;
+            var fx = UnityEngine.Object.Instantiate(Resources.Load(fxName)) as GameObject;
+            fx.transform.position = position;
         }
 
         /// <summary>
         /// Per-room HUD timers, patrol and activity animation are reset before switching so nothing
         /// carries over into the new room.
         /// </summary>
-        private void ChangeGameSate(string gameState)
+        private void ChangeGameState(string gameState)
         {
             MonoBehaviourSingleton<GameEngine>.Instance.EventManager.Raise(new GameEvents.ResetGameStateHUDTimes());
             MonoBehaviourSingleton<Player>.Instance.CancelPatrol();
@@ -261,7 +260,7 @@ namespace UI.Controllers
 
         public override GameObject GetButtonElement(UIButtonType type)
         {
-            GameObject obj = null;
+            GameObject element = null;
 
             switch (type)
             {
@@ -270,41 +269,41 @@ namespace UI.Controllers
                 case UIButtonType.ShowHideButton:
                 {
                     _hudView.PlayAnimation(false);
-                    obj = _hudView.ShowHideGameStatesButton.Button.gameObject;
+                    element = _hudView.ShowHideGameStatesButton.Button.gameObject;
                     break;
                 }
                 
                 case UIButtonType.GymButton:
                 {
                     _hudView.PlayAnimation(true);
-                    obj = _hudView.GymButton.Button.gameObject;
+                    element = _hudView.GymButton.Button.gameObject;
                     break;
                 }
                 
                 case UIButtonType.KitchenButton:
                 {
                     _hudView.PlayAnimation(true);
-                    obj = _hudView.KitchenButton.Button.gameObject;
+                    element = _hudView.KitchenButton.Button.gameObject;
                     break;
                 }
                 
                 case UIButtonType.SleepButton:
                 {
                     _hudView.PlayAnimation(true);
-                    obj = _hudView.BedroomButton.Button.gameObject;
+                    element = _hudView.BedroomButton.Button.gameObject;
                     break;
                 }
 
                 case UIButtonType.ShopButton:
                 {
                     _hudView.PlayAnimation(true);
-                    obj = _hudView.ShopButton.Button.gameObject;
+                    element = _hudView.ShopButton.Button.gameObject;
                     break;
                 }
             }
 
             // Unhandled button types return null without animating.
-            return obj;
+            return element;
         }
 
         private void LaunchTransitionAnimation()

@@ -26,9 +26,7 @@ namespace UI.Controllers
 
         public static HUDThinkingBubblesViewController Create()
         {
-            HUDThinkingBubblesViewController HUDThinkingBubblesViewController = new HUDThinkingBubblesViewController();
-
-            return HUDThinkingBubblesViewController;
+            return new HUDThinkingBubblesViewController();
         }
 
         #region UI Listeners
@@ -112,7 +110,7 @@ namespace UI.Controllers
                         _bubblesView.ResetBubble();
                         return;
                     }
-                    ChangeGameSate("GameStateBedroom");
+                    ChangeGameState("GameStateBedroom");
                     break;
                 case EBubbleType.FOOD:
                     if (MonoBehaviourSingleton<GameStateManager>.Instance.IsInState<GameStateKitchen>() || MonoBehaviourSingleton<GameStateManager>.Instance.IsInState<GameStateEatandDrink>())
@@ -120,7 +118,7 @@ namespace UI.Controllers
                         _bubblesView.ResetBubble();
                         return;
                     }
-                    ChangeGameSate("GameStateKitchen");
+                    ChangeGameState("GameStateKitchen");
                     break;
                 case EBubbleType.GYM:
                     if (MonoBehaviourSingleton<GameStateManager>.Instance.IsInState<GameStateGym>())
@@ -128,7 +126,7 @@ namespace UI.Controllers
                         _bubblesView.ResetBubble();
                         return;
                     }
-                    ChangeGameSate("GameStateGym");
+                    ChangeGameState("GameStateGym");
                     break;
                 case EBubbleType.GIFT:
                     // The gift bubble raises the glow event and resets at once; the game state
@@ -157,13 +155,13 @@ namespace UI.Controllers
 		/// Type.GetType without an assembly name. Otherwise the instance is null and is still
 		/// passed on.
 		/// </summary>
-		void ChangeGameSate(string gameState)
+		void ChangeGameState(string gameState)
 		{
 			// Clears the current activity animation before the state switch.
 			MonoBehaviourSingleton<Player>.Instance.animator.SetInteger(AnimationConstants.Parameters.Activity, AnimationConstants.Activity.None);
-			Type state1 = Type.GetType(gameState);
-            GameStateManager.GameState gameState1 = (Activator.CreateInstance(state1) as GameStateManager.GameState);
-            MonoBehaviourSingleton<GameStateManager>.Instance.ChangeGameState(gameState1);
+			Type classType = Type.GetType(gameState);
+            GameStateManager.GameState newGameState = Activator.CreateInstance(classType) as GameStateManager.GameState;
+            MonoBehaviourSingleton<GameStateManager>.Instance.ChangeGameState(newGameState);
 		}
 
         #endregion
